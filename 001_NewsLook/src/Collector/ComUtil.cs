@@ -1,0 +1,274 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Collections;
+using System.Windows.Forms;
+
+using Microsoft.Office.Interop.Outlook;
+
+using evveno.NewsLook.Worker;
+
+namespace NewsLook
+{
+	internal class ComUtil
+	{
+		private ComUtil()
+		{
+		}
+
+		public static Microsoft.Office.Interop.Outlook.Application outlookApplication;
+
+		public static Connect connect;
+
+	    public static void ReleaseComObject(object o)
+		{
+			try
+			{
+                if(o!=null)
+					while(true) 
+					{
+						 int xx = Marshal.ReleaseComObject(o);
+						 if(xx <= 0) {break;}
+					}
+			}
+			catch(System.Exception){}
+		}
+
+		private static string newsLookOutboxName;
+		public static string NewsLookOutboxName
+		{
+			get
+			{
+				if(newsLookOutboxName != null && newsLookOutboxName != "")
+					if(!MAPIWrapper.FolderExists(newsLookOutboxName,false))
+						newsLookOutboxName ="";
+				if(newsLookOutboxName == null || newsLookOutboxName == "") 
+				{
+					NameSpace nSpace          = null;
+					MAPIFolder inbox          = null;
+
+					try
+					{
+						nSpace                = outlookApplication.GetNamespace("MAPI");
+						inbox                 = nSpace.GetDefaultFolder(OlDefaultFolders.olFolderOutbox);
+                        newsLookOutboxName    = inbox.FullFolderPath+"\\NewsLookOutbox";
+					    //Create folder if not exists
+						MAPIWrapper.FolderExists(newsLookOutboxName,true);
+					}
+					catch(System.Exception e)
+					{
+						Logger.Log("ComUtil.OutboxName: "+e.Message,e,LoggerType.Status);
+					}
+					finally
+					{
+						ReleaseComObject(nSpace);
+						ReleaseComObject(inbox);
+					}
+				}
+				return newsLookOutboxName;
+			}
+		}
+
+		public static MAPIFolder NewslookOutbox()
+		{
+			string foldPath             = NewsLookOutboxName;
+			NameSpace nSpace          = null;
+			MAPIFolder inbox          = null;
+			MAPIFolder newsLookOutbox = null;
+
+			try
+			{
+				nSpace             = outlookApplication.GetNamespace("MAPI");
+				inbox              = nSpace.GetDefaultFolder(OlDefaultFolders.olFolderOutbox);
+				newsLookOutbox     = inbox.Folders["NewsLookOutbox"] as MAPIFolder;
+			}
+			catch(System.Exception e)
+			{
+				Logger.Log("ComUtil.OutboxName: "+e.Message,e,LoggerType.Status);
+			}
+			finally
+			{
+				ReleaseComObject(nSpace);
+				ReleaseComObject(inbox);
+			}
+			return newsLookOutbox;
+		}
+
+		public static bool IsOutlook2002{get{return outlookApplication.Version.IndexOf("10.") == 0;}}
+
+        public static string FolderNameForPost(PostItem post)
+		{
+			MAPIFolder folderParent     = post.Parent as MAPIFolder;
+			string fname                = folderParent.FolderPath;
+			ReleaseComObject(folderParent);
+			return fname;
+		}
+
+		public static NNTPServer ServerForItem(PostItem post)
+		{
+			MAPIFolder folderParent     = post.Parent as MAPIFolder;
+			try
+			{
+				return ServerForItem(folderParent);
+			}
+			finally
+			{
+				if(folderParent != null)
+					ReleaseComObject(folderParent);
+			}
+		}
+
+		public static NewsGroup GroupForItem(PostItem post,NNTPServer server)
+		{
+			MAPIFolder folderParent     = post.Parent as MAPIFolder;
+			if(folderParent != null)
+			{
+				foreach(NewsGroup ng in server.Groups)
+					if(ng.Name == folderParent.Name)
+						return ng;
+			}
+			return null;
+		}
+
+		public static NNTPServer ServerForItem(MAPIFolder groupFolder)
+		{
+			if(groupFolder != null)
+			{
+				foreach(NNTPServer server in Bootstrap.Servers.Values)
+					foreach(NewsGroup ng in server.Groups)
+						if(ng.Name == groupFolder.Name && 
+							groupFolder.FullFolderPath.IndexOf(server.FolderName) == 0)
+							return server;
+			}
+			return null;
+		}
+
+		/* Newsgroup */
+		public static bool FolderIsGroupFolder(MAPIFolder f)
+		{
+			bool success = false;
+			if(f != null)
+			{
+				foreach(NNTPServer server in Bootstrap.Servers.Values)
+				{
+					if(server.FolderName != null && server.FolderName != "")
+					{
+						if(f.FullFolderPath.IndexOf(server.FolderName) == 0)
+						{
+							foreach(NewsGroup group in server.Groups)
+							{
+								if(group.Name.ToLower() == f.Name.ToLower())
+								{
+									success = true;
+									break;
+								}
+							}
+						}
+					}
+				}
+			}
+			return success;
+		}
+
+        /// <summary>
+        /// used as part of the collection.
+        /// Returns a list of servers which include the Outlook folder, the local MessageStores,
+        /// ie those which are can be collected from .
+        /// </summary>
+		public static NNTPServer[] ServersCapableOfCollection(CollectionSet collectionGroup)
+		{
+			NNTPServer[] servers = null;
+			Logger.Log("ServersCapableOfCollecting",collectionGroup == null ? "All" : collectionGroup.Name,LoggerType.Detailed);
+			
+			SortedList serversTried = new SortedList();
+
+		    Hashtable hServers = new Hashtable();
+			
+		    if(collectionGroup != null)
+		    {
+                foreach(CollectMember collectionMember in collectionGroup.Members.Values)
+				{
+				   NNTPServer xrServer = null;
+
+					if(hServers.Contains(collectionMember.ServerName))
+						xrServer = hServers[collectionMember.ServerName] as NNTPServer;
+					else
+					{
+						NNTPServer rawServer = Bootstrap.Server(collectionMember.ServerName);
+						if(rawServer != null && MAPIWrapper.FolderExists(rawServer.FolderName,true))
+						{
+							/* copy */
+							xrServer = new NNTPServer();
+							xrServer.ServerName = rawServer.ServerName;
+							xrServer.FolderId   = rawServer.FolderId;
+							xrServer.FolderName = rawServer.FolderName;
+							xrServer.PassWord   = rawServer.PassWord;
+							xrServer.Port   = rawServer.Port;
+							xrServer.IsSsl   = rawServer.IsSsl;
+							xrServer.ServerType   = rawServer.ServerType;
+							xrServer.ServerUrl   = rawServer.ServerUrl;
+							xrServer.StoreId   = rawServer.StoreId;
+							xrServer.UserName   = rawServer.UserName;
+							
+							hServers.Add(collectionMember.ServerName,xrServer);
+						}
+					}
+
+				    if(xrServer != null)
+				    {
+					   NNTPServer rawServer = Bootstrap.Server(collectionMember.ServerName);
+					   if(rawServer != null)
+					   {
+						   NewsGroup rawGroup = rawServer[collectionMember.GroupName];
+						   if(rawGroup != null)
+						       if(MAPIWrapper.FolderExists(rawServer.FolderName+"\\"+rawGroup.Name,true))
+						       {
+							       /* copy */
+							       NewsGroup cpGroup = new NewsGroup();
+							       cpGroup.IsSubscribed        = true; 
+                                   cpGroup.Name                = collectionMember.GroupName;
+							       cpGroup.LastMessageSequence = rawGroup.LastMessageSequence;
+							       cpGroup.FolderName          = rawGroup.FolderName;
+							       xrServer.Groups.Add(cpGroup);
+						       }
+					   }
+				    }
+				
+                }
+                foreach(string key in hServers.Keys)
+                {
+                    NNTPServer rl = hServers[key] as NNTPServer;
+                    if(rl != null)
+                        serversTried.Add(rl.ServerName,rl);
+                }
+		    }
+            else /* All servers */
+            {
+                serversTried = Bootstrap.Servers;
+            }
+			
+            //Now check to see if the folders really exist, this can easily happen
+            //Any servers without valid folders are not eligible for collection
+            //Any groups without valid folders are not eligible for collection
+            ArrayList sret = new ArrayList();
+			Logger.Log("ServersCapableOfCollecting",LoggerType.Detailed);
+			foreach(NNTPServer serv in serversTried.Values)
+			{
+				if(MAPIWrapper.FolderExists(serv.FolderName))
+				{
+					int goodGroups = 0;
+					foreach(NewsGroup grp in serv.Groups)
+						if(MAPIWrapper.FolderExists(serv.FolderName+"\\"+grp.Name))
+							goodGroups++;
+					if(goodGroups > 0) 
+						sret.Add(serv);
+				}
+			}
+			
+			Logger.Log("ServersCapableOfCollecting found: "+sret.Count.ToString(),LoggerType.Detailed);
+			if(sret.Count > 0)
+				servers = (NNTPServer[])sret.ToArray(typeof(NNTPServer));
+			return servers;	
+		}
+
+	}
+}

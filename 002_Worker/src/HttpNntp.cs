@@ -1,0 +1,126 @@
+using System;
+using evveno.NewsLook.Worker.NewsLookGroups;
+using System.Collections;
+
+namespace evveno.NewsLook.Worker
+{
+	public class HttpNntp
+	{
+		public HttpNntp()
+		{
+			
+		}
+		public string TestConnection(NNTPServer server)
+		{
+			NewsLookNews nln = new NewsLookNews();
+			nln.Url = server.ServerUrl;
+			string retVal = "";
+			try
+			{
+				retVal = nln.TestConnection(Bootstrap.NewsLookSystem().Licence);
+			}
+			catch(Exception exc)
+			{
+				retVal = "Error making connection: " + exc.Message;
+			}
+			finally
+			{
+				nln.Dispose();
+			}
+			return retVal;
+		}
+		
+		public SortedList GroupList(NNTPServer server)
+		{
+			NewsLookNews nln = new NewsLookNews();
+			nln.Url = server.ServerUrl;
+			string ac = nln.List(Bootstrap.NewsLookSystem().Licence);
+
+			SortedList gl = new SortedList();
+
+			string realAc = ac.Replace("\r", "");
+			string[] groups = realAc.Split('\n');
+			for(int i  = 1; i < groups.GetUpperBound(0) - 1; i++)
+			{
+				string currentString = groups[i];
+				string[] props = currentString.Split(' ');
+				NewsGroup workg = new NewsGroup();
+				workg.Name = props[0];
+				try{workg.Last = Convert.ToInt64(props[1]);}catch{}
+				try{workg.First = Convert.ToInt64(props[2]);}catch{}
+				try{workg.Flag = props[3] == "y" ? true : false;}catch{}
+				gl.Add(workg.Name, workg);
+			}
+			return gl;
+		}
+		public Hashtable CollectLastXMessages(NNTPServer server, NewsGroup group, int maxMessages)
+		{
+			Hashtable list = new Hashtable();
+			NewsLookNews news = new NewsLookNews();
+			news.Url = server.ServerUrl;
+			try
+			{
+			
+				string ac = news.Group(Bootstrap.NewsLookSystem().Licence, group.Name);
+			
+				Logger.Log("HttpNntp from " + group.Name,"Local last " + group.LastMessageSequence.ToString() + " group: " + ac, LoggerType.CollectionStartAndStop);
+				string[] groupfigs = ac.Split(' ');
+				if(groupfigs[0] != "211")
+				{
+					Logger.Log("group " + group.Name + " returned " + ac ,  LoggerType.Exceptions);					
+					throw new InvalidOperationException("group " + group.Name + " returned " + ac);
+				}
+				long firstMessage = Convert.ToInt64(groupfigs[2]);
+				if(firstMessage <= group.LastMessageSequence)
+					firstMessage = group.LastMessageSequence + 1;
+				long lastMessage = Convert.ToInt64(groupfigs[3]);
+				long difference = lastMessage - firstMessage + 1;								
+				if( difference > maxMessages && maxMessages != 0)
+					firstMessage = lastMessage - maxMessages + 1;
+
+				for(long msg = firstMessage; msg <= lastMessage; msg++)
+				{
+					string acMessage = news.Article(Bootstrap.NewsLookSystem().Licence, group.Name, msg);
+					if(acMessage.IndexOf("220") == 0)
+					{
+									
+						acMessage = acMessage.Replace("\n", "\r\n");
+						if(acMessage.Length > 5)
+						{
+							string lastfive = acMessage.Substring(acMessage.Length - 5);
+							if(lastfive == "\r\n.\r\n")
+								acMessage = acMessage.Substring(0, acMessage.Length - 5);
+						}
+						NewsMessage nm = new NewsMessage(acMessage, server, group);
+						nm.ServerId = msg;
+						if(nm.MessageId != null && nm.MessageId != "" && !list.Contains(nm.MessageId))
+							list.Add(nm.MessageId, nm);
+					}
+				
+				}
+				group.LastMessageSequence = lastMessage;
+			}
+			finally
+			{
+				news.Dispose();
+			}			
+			return list;
+		}
+        public string Post(NNTPServer server, NewsMessage message)
+        {
+			NewsLookNews nln = new NewsLookNews();
+            nln.Url = server.ServerUrl;
+            string completeText = message.CompleteText + "\r\n" + "." + "\r\n";
+            string acResult = nln.Post(Bootstrap.NewsLookSystem().Licence, completeText);
+            if (acResult.IndexOf("240") == 0)
+                return acResult;
+            else
+            {
+                Logger.Log("HttpNntp Post returned " + acResult, LoggerType.Exceptions);
+                throw new Exception("Posting returned " + acResult);
+            }
+            
+        }
+
+	}
+}

@@ -1,0 +1,5 @@
+namespace evveno.NewsLook.Worker
+{
+	public delegate void GroupCollectionCompleteEventHandler (object sender , 
+												GroupCollectionEventArgs e);
+}
