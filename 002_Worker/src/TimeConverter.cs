@@ -111,7 +111,7 @@ namespace evveno.NewsLook.Worker
 					{
 						try
 						{
-							string pathname = Bootstrap.ConfigFolder + "\\TimeZones.xml";
+							string pathname = Bootstrap.SeededFile("TimeZones.xml");
 							XmlDocument xd = new XmlDocument();
 							xd.Load(pathname);
 							tzs = new SortedList();
@@ -150,7 +150,7 @@ namespace evveno.NewsLook.Worker
 				sb.Append(tz.ToXml());
 			}
 			root.InnerXml = sb.ToString();
-			xmlDocument.Save(Bootstrap.ConfigFolder + "\\TimeZones.xml");
+			xmlDocument.Save(System.IO.Path.Combine(Bootstrap.ConfigFolder, "TimeZones.xml"));
 		}
 	}
 

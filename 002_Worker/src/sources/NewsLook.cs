@@ -443,13 +443,13 @@ namespace evveno.NewsLook.Worker
 		public void DeleteConfig()
 		{
 			string configFolder = Bootstrap.ConfigFolder;
-			string groupsPath = configFolder + @"\" + nntpServer + ".groups.xml";
+			string groupsPath = Path.Combine(configFolder, nntpServer) + ".groups.xml";
 			if (File.Exists(groupsPath))
 				File.Delete(groupsPath);
-			string localGroupsPath = configFolder + @"\" + nntpServer + ".groups.dat";
+			string localGroupsPath = Path.Combine(configFolder, nntpServer) + ".groups.dat";
 			if (File.Exists(localGroupsPath))
 				File.Delete(localGroupsPath);
-			string messagesPath = configFolder + @"\" + nntpServer + ".CollectionHistory.xml";
+			string messagesPath = Path.Combine(configFolder, nntpServer) + ".CollectionHistory.xml";
 			if (File.Exists(messagesPath))
 				File.Delete(messagesPath);
 		}
@@ -459,7 +459,7 @@ namespace evveno.NewsLook.Worker
 			try
 			{
 				string configFolder = Bootstrap.ConfigFolder;
-				string groupsPath = configFolder + @"\" + nntpServer + ".groups.xml";
+				string groupsPath = Path.Combine(configFolder, nntpServer) + ".groups.xml";
 				XmlSerializer serializer = new XmlSerializer(typeof(NewsGroup[]));
 				XmlSerializerNamespaces ns = new XmlSerializerNamespaces();
 				ns.Add("NewsGroup", "urn:svs-NewsLook");
@@ -506,7 +506,7 @@ namespace evveno.NewsLook.Worker
 			FileStream fs = null;
 			try
 			{
-				string path = Bootstrap.ConfigFolder + "\\" + ServerName + ".groups.dat";
+				string path = Path.Combine(Bootstrap.ConfigFolder, ServerName) + ".groups.dat";
 				fs = new FileStream(path, FileMode.OpenOrCreate, FileAccess.Write);
 				foreach (string nname in serverGroups.Keys)
 				{
@@ -541,7 +541,7 @@ namespace evveno.NewsLook.Worker
 			FileStream fs = null;
 			try
 			{
-				string filename = Bootstrap.ConfigFolder + "\\" + ServerName + ".groups.dat";
+				string filename = Path.Combine(Bootstrap.ConfigFolder, ServerName) + ".groups.dat";
 				fs = new FileStream(filename, FileMode.OpenOrCreate, FileAccess.Read);
 				serverGroups = new SortedList();
 				int bufferSize = 4096;
@@ -657,7 +657,7 @@ namespace evveno.NewsLook.Worker
 		{
 			if (group.PostHtml != allow)
 			{
-				string nameCompound = Bootstrap.ConfigFolder + "\\" + ServerName + "." + group.Name + ".Html";
+				string nameCompound = Path.Combine(Bootstrap.ConfigFolder, ServerName) + "." + group.Name + ".Html";
 				if (allow)
 				{
 					if (! File.Exists(nameCompound))
@@ -674,7 +674,7 @@ namespace evveno.NewsLook.Worker
 		{
 			groups = new ArrayList();
 			string configFolder = Bootstrap.ConfigFolder;
-			string groupsPath = configFolder + @"\" + nntpServer + ".groups.xml";
+			string groupsPath = Path.Combine(configFolder, nntpServer) + ".groups.xml";
 			if (File.Exists(groupsPath))
 			{
 				XmlTextReader xmlReader = new XmlTextReader(groupsPath);
@@ -689,7 +689,7 @@ namespace evveno.NewsLook.Worker
 						{
 							groups.Add(grouper[n]);
 							names.Add(grouper[n].Name);
-							string nameCompound = Bootstrap.ConfigFolder + "\\" + ServerName + "." + grouper[n].Name + ".Html";
+							string nameCompound = Path.Combine(Bootstrap.ConfigFolder, ServerName) + "." + grouper[n].Name + ".Html";
 							grouper[n].SetPostHtml(File.Exists(nameCompound));
 						}
 					}

@@ -413,7 +413,7 @@ namespace evveno.NewsLook.Worker
 				string bodyText = "{\\rtf1\\ansi\\ansicpg" + codepage + "\\fromtext {\\colortbl\\red0\\green0\\blue0;\\red0\\green0\\blue255;}\\uc1\\pard\\plain\\deftab360 \\f0\\fs20" + rawText + "\\par\r\n}";
 				if (codepage != 1252)
 				{
-					string filename = Bootstrap.ConfigFolder + "\\" + this.GetHashCode().ToString() + ".rtf";
+					string filename = Path.Combine(Bootstrap.ConfigFolder, this.GetHashCode().ToString() + ".rtf");
 					byte[] data = CodePage.EncodingForCharset(charset).GetBytes(bodyText);
 					FileStream fs = null;
 					try

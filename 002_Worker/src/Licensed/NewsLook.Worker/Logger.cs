@@ -27,7 +27,7 @@ namespace evveno.NewsLook.Worker {
                         // To Debug threading
                         "\r\n-----Thread " + Thread.CurrentThread.Name + " isBG = " + Thread.CurrentThread.IsBackground.ToString() +
                         " isTP = " + Thread.CurrentThread.IsThreadPoolThread.ToString() + " -------------\r\n\r\n";
-	                string LogFile = Bootstrap.ConfigFolder + @"\NewsLookLogging.txt";
+	                string LogFile = Path.Combine(Bootstrap.ConfigFolder, "NewsLookLogging.txt");
 	                byte[] encodedText = Encoding.UTF8.GetBytes(LogMessage);
 	                FileStream LogStream = null;
 	                lock(lockableDEBUGthing) {

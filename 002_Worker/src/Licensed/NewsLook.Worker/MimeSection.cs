@@ -271,7 +271,7 @@ namespace evveno.NewsLook.Worker
 		private static string AttachmentPath(string folder, string filename)
 		{
 			string name = System.IO.Path.GetFileName(filename);
-			string baseDir = System.IO.Path.GetFullPath(folder).TrimEnd('\\') + "\\";
+			string baseDir = System.IO.Path.GetFullPath(folder).TrimEnd(System.IO.Path.DirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar;
 			string full = System.IO.Path.GetFullPath(System.IO.Path.Combine(baseDir, name));
 			if (!full.StartsWith(baseDir, StringComparison.OrdinalIgnoreCase) || full.Length == baseDir.Length)
 				throw new ArgumentException("Invalid attachment file name: " + filename);

@@ -218,7 +218,7 @@ namespace evveno.NewsLook.Worker {
             ArrayList allMembers = new ArrayList();
             collectionGroup = new CollectionSetCollection();
             string configDir = Bootstrap.ConfigFolder;
-            string collectionFile = configDir + @"\CollectionGroups.xml";
+            string collectionFile = System.IO.Path.Combine(configDir, "CollectionGroups.xml");
             if (System.IO.File.Exists(collectionFile)) {
                 XmlTextReader reader = new XmlTextReader(collectionFile);
                 reader.DtdProcessing = DtdProcessing.Prohibit;
@@ -259,7 +259,7 @@ namespace evveno.NewsLook.Worker {
 		public void SaveCollectionSets() {
             if (collectionGroup != null) {
                 string configDir = Bootstrap.ConfigFolder;
-                string collectionFile = configDir + @"\CollectionGroups.xml";
+                string collectionFile = System.IO.Path.Combine(configDir, "CollectionGroups.xml");
                 System.IO.TextWriter textWriter = new System.IO.StreamWriter(collectionFile);
                 System.Xml.Serialization.XmlSerializer serializer =
                 new System.Xml.Serialization.XmlSerializer(typeof(CollectionSet[]));
