@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.IO;
-using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
 
@@ -90,7 +89,8 @@ namespace evveno.NewsLook.Worker
 		{
 			lock (lockableThing)
 			{
-				File.WriteAllText(Path.Combine(ConfigFolder, "NewsLookSystem.xml"), XmlSystem, Encoding.UTF8);
+				using (StreamWriter writer = new StreamWriter(Path.Combine(ConfigFolder, "NewsLookSystem.xml")))
+					new XmlSerializer(typeof(NewsLookSystem)).Serialize(writer, NewsLookSystem());
 			}
 		}
 

@@ -30,7 +30,7 @@ namespace NewsLook.Tests
 		}
 
 		/// <summary>Posts a raw article (headers, blank line, body); a Message-ID is added when missing. Returns the Message-ID.</summary>
-		public static string Post(string group, string subject, string body, string extraHeaders = "")
+		public static string Post(string group, string subject, string body, string extraHeaders = "", Encoding encoding = null)
 		{
 			string id = "<" + Guid.NewGuid().ToString("N") + "@test.invalid>";
 			if (extraHeaders.IndexOf("Message-ID:", StringComparison.OrdinalIgnoreCase) >= 0)
@@ -44,7 +44,8 @@ namespace NewsLook.Tests
 				reader.ReadLine();
 				Send(stream, "POST\r\n");
 				Expect(reader, "340");
-				Send(stream, article + "\r\n.\r\n");
+				byte[] data = (encoding ?? Encoding.UTF8).GetBytes(article + "\r\n.\r\n");
+				stream.Write(data, 0, data.Length);
 				Expect(reader, "240");
 				Send(stream, "QUIT\r\n");
 			}
@@ -67,6 +68,13 @@ namespace NewsLook.Tests
 					text.Append(line + "\r\n");
 				return text.ToString();
 			}
+		}
+
+		/// <summary>Forgets the settings and servers loaded so far, as a new start of NewsLook does</summary>
+		public static void Restart()
+		{
+			foreach (string name in new[] { "system", "servers" })
+				typeof(Bootstrap).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		}
 
 		private static void Send(NetworkStream stream, string text)

@@ -479,12 +479,12 @@ namespace evveno.NewsLook.Worker
 						string text = code.Substring(2);
 						int num =0;
 						string next = "";
-						for (int n = 0; n <= text.Length - 3; n++)
+						for (int n = 0; n < text.Length; n++)
 						{
 							if (num <= 0)
 							{
-								string hexed = text.Substring(n, 3);
-								if (hexed.Substring(0,1) == "=")
+								string hexed = text.Substring(n, Math.Min(3, text.Length - n));
+								if (hexed.Length == 3 && hexed.Substring(0,1) == "=")
 								{
 									string c1 = hexed.Substring(1, 1);
 									string c2 = hexed.Substring(2, 1);
@@ -494,7 +494,7 @@ namespace evveno.NewsLook.Worker
 									num = 3;
 								}
 								else
-									next = next + text.Substring(n, 1);
+									next = next + text.Substring(n, 1).Replace("_", " ");
 							}
 							num--;
 						}

@@ -257,7 +257,7 @@ namespace evveno.NewsLook.Worker
                             fileCreator.Close();
                             fileCreator = null;
                             sections.Add(new MimeSection(saveFile, "Inline UUEncoded"));
-							SectionText = start_body;
+							sectionText = start_body;
 						} // if (filename != "")
 					} // isUUEncoded
 				} // Mainn try
@@ -271,6 +271,7 @@ namespace evveno.NewsLook.Worker
 		private static string AttachmentPath(string folder, string filename)
 		{
 			string name = System.IO.Path.GetFileName(filename);
+			if (folder == "") folder = System.IO.Path.GetTempPath(); // Mono has no InternetCache folder
 			string baseDir = System.IO.Path.GetFullPath(folder).TrimEnd(System.IO.Path.DirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar;
 			string full = System.IO.Path.GetFullPath(System.IO.Path.Combine(baseDir, name));
 			if (!full.StartsWith(baseDir, StringComparison.OrdinalIgnoreCase) || full.Length == baseDir.Length)
