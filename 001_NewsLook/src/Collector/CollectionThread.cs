@@ -177,7 +177,7 @@ namespace NewsLook
 	       	   catch(Exception e)
 			   {
 				   Logger.Log("Collection Thread "+server.ServerName+" "+Thread.CurrentThread.Name+" errored on group "+name,e,LoggerType.Status);
-				   TellProgress(server,group,0,CollectionState.ErroredOut,e);
+				   TellProgress(server,group,0,CollectionState.Aborted,e);
 			   }
 		   }
 
@@ -185,7 +185,7 @@ namespace NewsLook
 	   
 	   private void StartRetrieval(NNTPServer server,NewsGroup group,int maxMessages)
 	   {
-		   TellProgress(server,group,0,CollectionState.Starting,null);
+		   TellProgress(server,group,0,CollectionState.Collecting,null);
 
            Hashtable returnObjects = null;
 
@@ -234,7 +234,7 @@ namespace NewsLook
 
 		   if(returnObjects != null)
 		   {
-			  TellProgress(server,group,returnObjects.Count,CollectionState.RawCollectDone,null);
+			  TellProgress(server,group,returnObjects.Count,CollectionState.Threading,null);
 
 	 		  GroupCollectionEventArgs e = new GroupCollectionEventArgs();
 			  e.Messages   = returnObjects;
@@ -244,7 +244,7 @@ namespace NewsLook
 		     e.ServerName  = server.ServerName;	
 		     RaiseGroupCollectionComplete(e);
 			  
-		      TellProgress(server,group,returnObjects.Count,CollectionState.StorageDone,null);
+		      TellProgress(server,group,returnObjects.Count,CollectionState.Done,null);
 		   }
 
 	   }

@@ -32,13 +32,13 @@ namespace NewsLook
 			this.post = post;
 			postingServer = ComUtil.ServerForItem(folder);
 			wrapper = new MAPIWrapper(post);
-			isHtml = wrapper.GetNamedProperty("IsHtml") != null;
+			isHtml = wrapper.GetNamedProperty("IsHtml") != "";
 		}
 		public MessagePoster(MAPIWrapper wrapper, NNTPServer server) 
 		{ 
 			postingServer = server; 
 			this.wrapper = wrapper;
-			isHtml = wrapper.GetNamedProperty("IsHtml") != null;
+			isHtml = wrapper.GetNamedProperty("IsHtml") != "";
 		}
 		public MessagePoster(Outlook.PostItem post, NNTPServer server)
 		{
@@ -53,8 +53,9 @@ namespace NewsLook
 		/// Post the message
 		/// 
 		/// </summary>
-		public void Post()
+		public DialogResult Post()
 		{
+			DialogResult res = DialogResult.Yes;
 			try
 			{
 				Logger.Log("MessagePoster.Post", LoggerType.Outlook);
@@ -75,7 +76,6 @@ namespace NewsLook
 				SetPostProperties(message, postingServer);
 				Logger.Log("MessagePoster collated message", LoggerType.Outlook) ;
 
-				DialogResult res = DialogResult.Yes;
 				if (!isBackground && Bootstrap.NewsLookSystem().PreviewMessages)
 				{
 					PostPreview pp = new PostPreview();
@@ -96,10 +96,11 @@ namespace NewsLook
 			}
 			catch (Exception e)
 			{
-				DialogResult res = DialogResult.Abort;
+				res = DialogResult.Abort;
 				Logger.Log("Posting: set properties", e, LoggerType.Error);
 				throw;
 			}
+			return res;
 		}
 
 

@@ -71,7 +71,7 @@ namespace NewsLook
 										imageIndex = 2;
 										break;
 									}
-									case CollectionState.Posting :
+									case CollectionState.Done :
 									{
 										nodeText = e.group.Name + " Posted " 
 											+ e.MessagesCollected + " messages " + 
@@ -79,7 +79,7 @@ namespace NewsLook
 										imageIndex = 3;
 										break;
 									}
-									case CollectionState.Complete :
+									case CollectionState.Aborted :
 									{
 										nodeText = e.group.Name +
 											" Aborted at " + e.TimeStamp.ToString("HH:mm:ss");

@@ -253,10 +253,10 @@ namespace NewsLook
 							try {
 								string codeBase = System.Reflection.Assembly.GetExecutingAssembly().CodeBase;
 								if (codeBase.IndexOf("file:///") == 0) {
-									codeBase = codeBase.Substring(8);
+									codeBase = new Uri(codeBase).LocalPath;
 								}
 								System.IO.FileInfo fi = new System.IO.FileInfo(codeBase);
-								string path = fi.Directory.FullName+"\\NewsLook.chm";
+								string path = System.IO.Path.Combine(fi.Directory.FullName, "NewsLook.chm");
 								
 								System.Diagnostics.Process.Start(path);
 							}

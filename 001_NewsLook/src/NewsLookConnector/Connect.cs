@@ -620,13 +620,13 @@ namespace NewsLook
             // Outlook inserts the value as "file:///", which needs to be stripped, if on
             if (formPath.IndexOf("file:///") == 0)
             {
-                formPath = formPath.Substring(8);
+                formPath = Path.GetDirectoryName(new Uri(formPath).LocalPath);
             }
-            FileInfo fi = new FileInfo(formPath + "\\evveno.Usenet.oft");
+            FileInfo fi = new FileInfo(Path.Combine(formPath, "evveno.Usenet.oft"));
             string fileToUse = "";
-            if (File.Exists(formPath + "\\evveno.Usenet.oft"))
+            if (fi.Exists)
             {
-                fileToUse = formPath + "\\evveno.Usenet.oft";
+                fileToUse = fi.FullName;
             }
             else
             {

@@ -22,10 +22,10 @@ namespace NewsLook
 			string path = Assembly.GetExecutingAssembly().CodeBase;
 			if(path.IndexOf("file:///") == 0)
 			{
-				path = path.Substring(8);
+				path = new Uri(path).LocalPath;
 			}
 			path = System.IO.Path.GetDirectoryName(path);
-			System.IO.FileInfo fi = new System.IO.FileInfo(path + "\\evveno.Usenet.oft");
+			System.IO.FileInfo fi = new System.IO.FileInfo(System.IO.Path.Combine(path, "evveno.Usenet.oft"));
 			return fi.FullName;
 		}
 

@@ -143,7 +143,7 @@ namespace NewsLook
             Thread.Sleep(10);
 
             evveno.NewsLook.Worker.KillAction actionFrom 
-				= KillAction.NONE;
+				= KillAction.TreatAsNormal;
 			try
 			{
 				actionFrom
@@ -151,18 +151,18 @@ namespace NewsLook
 					msg.From,
 					serverName,
 					group.Name);
-				if (actionFrom == KillAction.NONE)
+				if (actionFrom == KillAction.TreatAsNormal)
 				{
 					actionFrom
 						= evveno.NewsLook.Worker.NLEntry.KillFile.ActionFor(
-						KillType.NORMALIZED_SUBJECT,
+						KillType.Conversation,
 						node.message.ConversationTitle,
 						serverName,
 						group.Name);
-					if (actionFrom == KillAction.NONE)
+					if (actionFrom == KillAction.TreatAsNormal)
 						actionFrom
 							= evveno.NewsLook.Worker.NLEntry.KillFile.ActionFor(
-							KillType.MESSAGE_ID,
+							KillType.RepliesToMessage,
 							node.message.References,
 							serverName,
 							group.Name);
@@ -177,7 +177,7 @@ namespace NewsLook
                 "Action: " + actionFrom.ToString(),
                 LoggerType.INFO);
 
-            if (actionFrom != KillAction.KILLED)
+            if (actionFrom != KillAction.DoNotSave)
             {
                 Thread.Sleep(10);
 
@@ -464,39 +464,39 @@ namespace NewsLook
 
                             switch(actionFrom)
                             {
-                                case KillAction.HIGHLIGHTED_LOW_IMPORTANCE:
+                                case KillAction.SetImportanceLow:
                                     importance
-                                        = 2; // Low
+                                        = 0; // Low
                                     break;
-                                case KillAction.HIGH_IMPORTANCE:
+                                case KillAction.SetImportanceHigh:
                                     importance
-                                        = 0; 
+                                        = 2; // High
                                     break;
-                                case KillAction.READ:
+                                case KillAction.MarkAsRead:
                                     messageFlags
                                         = 1; // Read
                                     break;
-                                case KillAction.HIGHLIGHTED_ONE:
+                                case KillAction.FlagOrange:
                                     fontColour
                                         = 6; // Rose
                                     break;
-                                case KillAction.HIGHLIGHTED_TWO:
+                                case KillAction.FlagPurple:
                                     fontColour
                                         = 5; // Purple
                                     break;
-                                case KillAction.HIGHLIGHTED_THREE:
+                                case KillAction.FlagBlue:
                                     fontColour
                                         = 4; // Blue
                                     break;
-                                case KillAction.HIGHLIGHTED_FOUR:
+                                case KillAction.FlagGreen:
                                     fontColour
                                         = 3; // Green
                                     break;
-                                case KillAction.HIGHLIGHTED_FIVE:
+                                case KillAction.FlagYellow:
                                     fontColour
                                         = 2; // Yellow
                                     break;
-                                case KillAction.HIGHLIGHTED_SIX:
+                                case KillAction.FlagRed:
                                     fontColour
                                         = 1; // Red
                                     break;
@@ -746,7 +746,7 @@ namespace NewsLook
 
         private MimeSection HtmlSection(MimeSection section)
         {
-            if (section.MimeType == MimeSection.SectionType.HTML)
+            if (section.MimeType == MimeSection.SectionType.Html)
                 return section;
             else
             {

@@ -16,10 +16,10 @@ namespace NewsLook
 		{
 			//get the form
 			string sPath = System.Reflection.Assembly.GetExecutingAssembly().CodeBase;
-			if (sPath.IndexOf("file:///") == 0) sPath = sPath.Substring(8);
+			if (sPath.IndexOf("file:///") == 0) sPath = new Uri(sPath).LocalPath;
 
 			System.IO.FileInfo fi = new System.IO.FileInfo(sPath);
-			string FormPath = fi.Directory.FullName+"\\evveno.Usenet.oft";
+			string FormPath = System.IO.Path.Combine(fi.Directory.FullName, "evveno.Usenet.oft");
 
 			if (!System.IO.File.Exists(FormPath))
 			{
@@ -538,9 +538,9 @@ namespace NewsLook
 			{
 				Console.WriteLine(sender == null ? "" : sender.GetType().FullName);
 				string sPath = System.Reflection.Assembly.GetExecutingAssembly().CodeBase;
-				if (sPath.IndexOf("file:///") == 0) sPath = sPath.Substring(8);
+				if (sPath.IndexOf("file:///") == 0) sPath = new Uri(sPath).LocalPath;
 				System.IO.FileInfo fi = new System.IO.FileInfo(sPath);
-				string helpFilePath = fi.Directory.FullName +  "\\NewsLook.chm"; 
+				string helpFilePath = System.IO.Path.Combine(fi.Directory.FullName, "NewsLook.chm"); 
 				System.Diagnostics.Process.Start(helpFilePath);
 			}
 			catch (System.Exception ex)

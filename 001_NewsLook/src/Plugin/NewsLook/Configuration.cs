@@ -321,7 +321,7 @@ namespace NewsLook {
 			}
 		}
 		private void cmdAddServer_Click(object sender, System.EventArgs e) {
-			if(Bootstrap.NewsLookSystem().Licence == "" && Bootstrap.Servers.Count >= 3)
+			if(!Bootstrap.NewsLookSystem().FullLicence && Bootstrap.Servers.Count >= 3)
 				MessageBox.Show("A Trial Licence doesn't allow more than three NewsServers - sorry!", "NewsLook", MessageBoxButtons.OK, MessageBoxIcon.Information);
 			else {
 				txtNewsServer.Visible = true;
@@ -564,12 +564,12 @@ namespace NewsLook {
 		}
 		private bool AllowMoreGroups(NNTPServer _server) {
 			bool allow = true;
-			if(Bootstrap.NewsLookSystem().Licence == "") {
+			if(!Bootstrap.NewsLookSystem().FullLicence) {
 				// Trial licence - count all guys ...
 				int max = 0;
 				foreach(NNTPServer server in Bootstrap.Servers.Values)
 					max += server.Groups.Count;
-				if(max > 30)
+				if(max >= 30)
 					allow = false;
 			}
 			return allow;
