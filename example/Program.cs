@@ -145,9 +145,9 @@ static class Program
 
 	static Outlook.MAPIFolder Folder(string path)
 	{
-		Outlook.MAPIFolder folder = outlook.GetNamespace("MAPI").GetFolder(path);
-		if (folder == null)
-			throw new ArgumentException("No folder " + path);
+		Outlook.MAPIFolder folder = outlook.GetNamespace("MAPI").GetDefaultFolder(Outlook.OlDefaultFolders.olFolderInbox).Parent as Outlook.MAPIFolder;
+		foreach (string name in path.Substring(2).Split('\\').Skip(1))
+			folder = folder.Folders[name];
 		return folder;
 	}
 

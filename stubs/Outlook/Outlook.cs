@@ -133,11 +133,6 @@ namespace Microsoft.Office.Interop.Outlook
 			return PickedFolder;
 		}
 
-		public MAPIFolder GetFolder(string path)
-		{
-			StoreFolder folder = MapiStore.FindFolder(path);
-			return folder == null ? null : new MAPIFolder(application, folder);
-		}
 	}
 
 	public class NameSpace : _NameSpace
