@@ -257,7 +257,7 @@ namespace NewsLook
 				{
 					int goodGroups = 0;
 					foreach(NewsGroup grp in serv.Groups)
-						if(MAPIWrapper.FolderExists(serv.FolderName+"\\"+grp.Name))
+						if(MAPIWrapper.FolderExists(serv.FolderName+"\\"+grp.Name,true))
 							goodGroups++;
 					if(goodGroups > 0) 
 						sret.Add(serv);
