@@ -19,6 +19,9 @@ namespace NewsLook.Tests
 		public Connect Connect;
 		public List<string> Messages = new List<string>();
 		public DialogResult Answer = DialogResult.OK;
+		/// <summary>Acts on another window when it shows (a dialog the test answers); answers whether it acted</summary>
+		public Func<Form, bool> OnForm;
+		private List<Form> handled = new List<Form>();
 		private System.Windows.Forms.Timer watcher = new System.Windows.Forms.Timer();
 
 		public static Host Start(string profile = "Outlook")
@@ -46,6 +49,8 @@ namespace NewsLook.Tests
 					Messages.Add((string)text.GetValue(form));
 					form.DialogResult = Answer;
 				}
+				else if (form.Visible && OnForm != null && !handled.Contains(form) && OnForm(form))
+					handled.Add(form);
 			}
 		}
 

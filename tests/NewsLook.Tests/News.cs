@@ -35,7 +35,7 @@ namespace NewsLook.Tests
 			string id = "<" + Guid.NewGuid().ToString("N") + "@test.invalid>";
 			if (extraHeaders.IndexOf("Message-ID:", StringComparison.OrdinalIgnoreCase) >= 0)
 				id = null;
-			string article = "From: Poster <poster@example.com>\r\nNewsgroups: " + group + "\r\nSubject: " + subject + "\r\n"
+			string article = (extraHeaders.StartsWith("From:") ? "" : "From: Poster <poster@example.com>\r\n") + "Newsgroups: " + group + "\r\nSubject: " + subject + "\r\n"
 				+ (id != null ? "Message-ID: " + id + "\r\n" : "") + extraHeaders + "\r\n" + body.Replace("\r\n", "\n").Replace("\n", "\r\n");
 			using (TcpClient client = new TcpClient("127.0.0.1", Port))
 			{

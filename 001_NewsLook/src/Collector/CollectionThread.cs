@@ -424,8 +424,8 @@ namespace NewsLook
 
        private void MakeHomePage(NNTPServer baseServer)
        {
-		   string patha = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) 
-			   + "\\evveno\\NewsLook\\" ;
+		   string patha = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), "evveno", "NewsLook")
+			   + Path.DirectorySeparatorChar ;
 
 		   StringBuilder sb = new StringBuilder();
 		   sb.Append("<html><head><LINK href=\""+patha+"StyleSheet1.css\" type=\"text/css\" rel=\"stylesheet\"></head><body><table width=\"100%\"><tr><td align=\"left\"><h1>"+
