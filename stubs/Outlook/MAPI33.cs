@@ -219,6 +219,9 @@ namespace MAPI33
 		public Error QueryRows(int count, FLAGS flags, out MapiTypes.Value[,] values)
 		{
 			count = Math.Min(count, rows.Count);
+			values = null;
+			if (count == 0)
+				return Error.SUCCESS;
 			values = new MapiTypes.Value[count, columns.Length];
 			for (int r = 0; r < count; r++)
 				for (int c = 0; c < columns.Length; c++)

@@ -5,6 +5,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using MAPI33;
@@ -32,7 +33,8 @@ namespace Microsoft.Office.Interop.Outlook
 	/// <summary>The running Outlook: its namespace, explorers, published forms and the item on display</summary>
 	public class _Application
 	{
-		internal Dictionary<string, string[]> Forms = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase);
+		/// <summary>The personal forms registry of the store: published message classes and their actions</summary>
+		internal static Dictionary<string, FormDescription> Forms = new Dictionary<string, FormDescription>(StringComparer.OrdinalIgnoreCase);
 		internal NameSpace Session;
 		private Explorers explorers;
 		/// <summary>The item last displayed (Display), as the open inspector shows it</summary>
@@ -69,21 +71,25 @@ namespace Microsoft.Office.Interop.Outlook
 			return ActiveExplorer();
 		}
 
-		/// <summary>An item from a form template: the stand-in reads the plain template form, "MessageClass: ..." and "Action: ..." lines</summary>
+		/// <summary>An item from a form template: the stand-in reads the plain template form, "MessageClass: ...", "Action: ..." and
+		/// "ReplyField: ..." (a user field a response takes from the original) lines</summary>
 		public object CreateItemFromTemplate(string templatePath, object folder)
 		{
 			string messageClass = "IPM.Post";
 			List<string> actions = new List<string>();
+			List<string> fields = new List<string>();
 			foreach (string line in File.ReadAllLines(templatePath))
 			{
 				if (line.StartsWith("MessageClass:"))
 					messageClass = line.Substring(13).Trim();
 				else if (line.StartsWith("Action:"))
 					actions.Add(line.Substring(7).Trim());
+				else if (line.StartsWith("ReplyField:"))
+					fields.Add(line.Substring(11).Trim());
 			}
 			PostItem post = new PostItem(this, new StoreMessage(((MAPIFolder)folder).Store));
 			post.MessageClass = messageClass;
-			post.formDescription = new FormDescription(this, messageClass, actions.ToArray());
+			post.formDescription = new FormDescription(messageClass, actions.ToArray(), fields.ToArray());
 			return post;
 		}
 
@@ -488,16 +494,16 @@ namespace Microsoft.Office.Interop.Outlook
 		{
 			get
 			{
-				string[] names;
-				if (!Application.Forms.TryGetValue(MessageClass, out names))
-					names = new string[] { "Reply", "Post Reply", "Forward" };
-				return new Actions(this, names);
+				FormDescription form;
+				if (!_Application.Forms.TryGetValue(MessageClass, out form))
+					form = new FormDescription(MessageClass, new string[] { "Reply", "Post Reply", "Forward" }, new string[0]);
+				return new Actions(this, form);
 			}
 		}
 
 		public FormDescription FormDescription
 		{
-			get { return formDescription ?? new FormDescription(Application, MessageClass, new string[0]); }
+			get { return formDescription ?? new FormDescription(MessageClass, new string[0], new string[0]); }
 		}
 
 		/// <summary>Posts the item into its folder</summary>
@@ -560,7 +566,7 @@ namespace Microsoft.Office.Interop.Outlook
 			lock (Wired)
 			{
 				Wired.RemoveAll(w => !w.IsAlive);
-				views = Wired.ConvertAll(w => w.Target as PostItem).FindAll(p => p != null && p.Message == Message);
+				views = Wired.ConvertAll(w => w.Target as PostItem).FindAll(p => p != null && p.Message == Message).Distinct().ToList();
 			}
 			if (!views.Contains(this))
 				views.Add(this);
@@ -733,11 +739,13 @@ namespace Microsoft.Office.Interop.Outlook
 	{
 		private PostItem item;
 		private string[] names;
+		private FormDescription form;
 
-		internal Actions(_PostItem item, string[] names)
+		internal Actions(_PostItem item, FormDescription form)
 		{
 			this.item = (PostItem)item;
-			this.names = names;
+			this.form = form;
+			names = form.Actions;
 		}
 
 		public int Count
@@ -752,7 +760,7 @@ namespace Microsoft.Office.Interop.Outlook
 				string name = index is int ? names[(int)index - 1] : Array.Find(names, n => string.Compare(n, index.ToString(), true) == 0);
 				if (name == null)
 					throw new COMException("The action " + index + " does not exist");
-				return new Action(item, name);
+				return new Action(item, name, form.ReplyFields);
 			}
 		}
 	}
@@ -761,11 +769,13 @@ namespace Microsoft.Office.Interop.Outlook
 	{
 		private PostItem item;
 		private string name;
+		private string[] fields;
 
-		internal Action(PostItem item, string name)
+		internal Action(PostItem item, string name, string[] fields)
 		{
 			this.item = item;
 			this.name = name;
+			this.fields = fields;
 		}
 
 		public string Name
@@ -785,6 +795,9 @@ namespace Microsoft.Office.Interop.Outlook
 			response.MessageClass = item.MessageClass;
 			response.Subject = (name.ToLower().Contains("reply") ? "RE: " : "") + item.ConversationTopic;
 			response.Body = "";
+			foreach (string field in fields)
+				if (item.UserProperties[field] != null)
+					response.UserProperties.Add(field, OlUserPropertyType.olText, true, 1).Value = item.UserProperties[field].Value;
 			if (item.RaiseCustomAction(this, response))
 				return null;
 			return response;
@@ -793,15 +806,15 @@ namespace Microsoft.Office.Interop.Outlook
 
 	public class FormDescription
 	{
-		private _Application application;
 		private string messageClass;
-		private string[] actions;
+		internal string[] Actions;
+		internal string[] ReplyFields;
 
-		internal FormDescription(_Application application, string messageClass, string[] actions)
+		internal FormDescription(string messageClass, string[] actions, string[] replyFields)
 		{
-			this.application = application;
 			this.messageClass = messageClass;
-			this.actions = actions;
+			Actions = actions;
+			ReplyFields = replyFields;
 		}
 
 		public string MessageClass
@@ -811,7 +824,7 @@ namespace Microsoft.Office.Interop.Outlook
 
 		public void PublishForm(OlFormRegistry registry, object folder)
 		{
-			application.Forms[messageClass] = actions;
+			_Application.Forms[messageClass] = this;
 		}
 	}
 

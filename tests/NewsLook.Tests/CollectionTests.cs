@@ -13,66 +13,17 @@ namespace NewsLook.Tests
 {
 	public class CollectionTests
 	{
-		private static T Field<T>(object owner, string name)
-		{
-			return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-		}
-
-		private static string Tree(TreeNodeCollection nodes, string indent = "")
-		{
-			return string.Concat(nodes.Cast<TreeNode>().Select(n => indent + n.Text + (n.ImageIndex == 4 ? " [error]" : "") + "\n" + Tree(n.Nodes, indent + "  ")));
-		}
-
-		/// <summary>The progress tree of the collection NewsLook runs</summary>
-		private static string Progress(Host host)
-		{
-			return Tree(Field<TreeView>(Field<ImageHolder>(host.Connect, "imageHolder"), "tvProgress").Nodes);
-		}
-
-		/// <summary>Chooses a set in the NewsLook bar's combo and waits for the collection to finish</summary>
-		private static string Collect(Host host, string set)
-		{
-			host.Control<Office.CommandBarComboBox>("Set").Choose(set);
-			Assert.True(Host.Pump(() => Progress(host).Contains("Finished at")), Progress(host));
-			Host.Pump(() => !Field<ImageHolder>(host.Connect, "imageHolder").Working);
-			return Progress(host);
-		}
-
-		private static NNTPServer Server(Host host, string name, int port, params string[] groups)
-		{
-			NNTPServer server = News.Server(name, port);
-			foreach (string group in groups)
-				server.Groups.Add(new NewsGroup(group) { IsSubscribed = true });
-			Bootstrap.Servers[name] = server;
-			host.Folder(server.FolderName);
-			return server;
-		}
-
-		private static Outlook.PostItem[] Posts(Host host, NNTPServer server, string group)
-		{
-			return host.Folder(server.FolderName + "\\" + group).Items.Cast<Outlook.PostItem>().ToArray();
-		}
-
-		private static Host Start()
-		{
-			foreach (string name in Bootstrap.Servers.Keys.Cast<string>().ToArray())
-				Bootstrap.Servers.Remove(name);
-			Bootstrap.NewsLookSystem().MaxMessagesOnFirstRead = 0;
-			Bootstrap.NewsLookSystem().MaxMessagesEver = 0;
-			Bootstrap.NewsLookSystem().Crosspost = 1;
-			return Host.Start();
-		}
 
 		[Fact]
 		public void CollectAllMakesThreadedPostsInTheGroupFolders()
 		{
 			string root = News.Post("test.alpha", "Threaded topic", "The first line\nof the root");
 			News.Post("test.alpha", "Re: Threaded topic", "A reply", "References: " + root + "\r\n");
-			using (Host host = Start())
+			using (Host host = Host.Start())
 			{
-				NNTPServer server = Server(host, "collectall", News.Port, "test.alpha");
-				string progress = Collect(host, "All");
-				Outlook.PostItem[] posts = Posts(host, server, "test.alpha");
+				NNTPServer server = host.Server("collectall", News.Port, "test.alpha");
+				string progress = host.Collect("All");
+				Outlook.PostItem[] posts = host.Posts(server, "test.alpha");
 				Outlook.PostItem first = posts.Single(p => p.Subject == "Threaded topic");
 				Outlook.PostItem second = posts.Single(p => p.Subject == "Re: Threaded topic");
 				Assert.Equal("Poster", first.SenderName);
@@ -82,7 +33,7 @@ namespace NewsLook.Tests
 				Assert.StartsWith(BitConverter.ToString(first.ConversationIndexBytes), BitConverter.ToString(second.ConversationIndexBytes));
 				Assert.Contains("Started CollectionSet \"All\"", progress);
 				Assert.Contains("test.alpha Posted", progress);
-				Assert.Contains("Finished at", Tree(Field<TreeView>(Field<ImageHolder>(host.Connect, "imageHolder"), "tvHistory").Nodes));
+				Assert.Contains("Finished at", Host.Tree(Host.Field<TreeView>(Host.Field<ImageHolder>(host.Connect, "imageHolder"), "tvHistory").Nodes));
 				Assert.Contains("<h2>test.alpha</h2>", File.ReadAllText(Path.Combine(Bootstrap.ConfigFolder, "collectall.html")));
 			}
 		}
@@ -92,15 +43,15 @@ namespace NewsLook.Tests
 		{
 			for (int i = 1; i <= 3; i++)
 				News.Post("test.beta", "Beta " + i, "body " + i);
-			using (Host host = Start())
+			using (Host host = Host.Start())
 			{
 				Bootstrap.NewsLookSystem().MaxMessagesOnFirstRead = 2;
-				NNTPServer server = Server(host, "incremental", News.Port, "test.beta");
-				Collect(host, "All");
-				Assert.Equal(2, Posts(host, server, "test.beta").Length);
+				NNTPServer server = host.Server("incremental", News.Port, "test.beta");
+				host.Collect("All");
+				Assert.Equal(2, host.Posts(server, "test.beta").Length);
 				News.Post("test.beta", "Beta 4", "body 4");
-				Collect(host, "All");
-				Assert.Equal(new[] { "Beta 2", "Beta 3", "Beta 4" }, Posts(host, server, "test.beta").Select(p => p.Subject).OrderBy(s => s));
+				host.Collect("All");
+				Assert.Equal(new[] { "Beta 2", "Beta 3", "Beta 4" }, host.Posts(server, "test.beta").Select(p => p.Subject).OrderBy(s => s));
 				Assert.True(server["test.beta"].LastMessageSequence >= 4);
 				Assert.Contains("<LastMessageSequence>" + server["test.beta"].LastMessageSequence, File.ReadAllText(Path.Combine(Bootstrap.ConfigFolder, "incremental.groups.xml")));
 			}
@@ -113,12 +64,12 @@ namespace NewsLook.Tests
 		{
 			string subject = "Crossposted " + Guid.NewGuid();
 			News.Post("test.gamma,test.delta", subject, "in two groups");
-			using (Host host = Start())
+			using (Host host = Host.Start())
 			{
 				Bootstrap.NewsLookSystem().Crosspost = detection;
-				NNTPServer server = Server(host, "crosspost" + detection, News.Port, "test.gamma", "test.delta");
-				Collect(host, "All");
-				Assert.Equal(copies, Posts(host, server, "test.gamma").Concat(Posts(host, server, "test.delta")).Count(p => p.Subject == subject));
+				NNTPServer server = host.Server("crosspost" + detection, News.Port, "test.gamma", "test.delta");
+				host.Collect("All");
+				Assert.Equal(copies, host.Posts(server, "test.gamma").Concat(host.Posts(server, "test.delta")).Count(p => p.Subject == subject));
 			}
 		}
 
@@ -126,9 +77,9 @@ namespace NewsLook.Tests
 		public void ANamedSetOrTheSelectDialogCollectsItsGroupsAndCancelCollectsNothing()
 		{
 			News.Post("test.gamma", "For the set", "set body");
-			using (Host host = Start())
+			using (Host host = Host.Start())
 			{
-				NNTPServer server = Server(host, "sets", News.Port, "test.gamma", "test.delta");
+				NNTPServer server = host.Server("sets", News.Port, "test.gamma", "test.delta");
 				CollectionSet evening = new CollectionSet { Name = "Evening" };
 				evening.Add(new CollectMember { ServerName = "sets", GroupName = "test.gamma" });
 				Bootstrap.NewsLookSystem().CollectionSets.Add(evening);
@@ -136,11 +87,11 @@ namespace NewsLook.Tests
 
 				host.OnForm = f => { if (!(f is SelectCollectionSet)) return false; f.DialogResult = DialogResult.Cancel; return true; };
 				host.Control<Office.CommandBarComboBox>("Set").Choose("Select");
-				Assert.False(Field<ImageHolder>(host.Connect, "imageHolder").Working);
+				Assert.False(Host.Field<ImageHolder>(host.Connect, "imageHolder").Working);
 				Assert.Equal(0, host.Folder(server.FolderName).Folders.Count);
 
-				string progress = Collect(host, "Evening");
-				Assert.Contains("For the set", Posts(host, server, "test.gamma").Select(p => p.Subject));
+				string progress = host.Collect("Evening");
+				Assert.Contains("For the set", host.Posts(server, "test.gamma").Select(p => p.Subject));
 				Assert.DoesNotContain("test.delta", progress);
 				Bootstrap.NewsLookSystem().CollectionSets.Remove(evening);
 			}
@@ -150,27 +101,27 @@ namespace NewsLook.Tests
 		public void TimedCollectionCollectsADueSetUnlessTheProfileIsDisabled()
 		{
 			News.Post("test.delta", "Timed article", "timed body");
-			using (Host host = Start())
+			using (Host host = Host.Start())
 			{
-				NNTPServer server = Server(host, "timed", News.Port, "test.delta");
+				NNTPServer server = host.Server("timed", News.Port, "test.delta");
 				CollectionSet timed = new CollectionSet { Name = "Timed", CollectTimed = true, Interval = 5 };
 				timed.Add(new CollectMember { ServerName = "timed", GroupName = "test.delta" });
 				Bootstrap.NewsLookSystem().CollectionSets.Add(timed);
-				TimedCollector collector = Field<TimedCollector>(host.Connect, "timedCollector");
+				TimedCollector collector = Host.Field<TimedCollector>(host.Connect, "timedCollector");
 				try
 				{
 					collector.Tick(DateTime.Now);
-					Assert.False(Field<ImageHolder>(host.Connect, "imageHolder").Working);
+					Assert.False(Host.Field<ImageHolder>(host.Connect, "imageHolder").Working);
 					DateTime due = DateTime.Now.AddMinutes(Bootstrap.NewsLookSystem().InitialDelay + 1);
 					Bootstrap.NewsLookSystem().DisabledProfiles.Add(new DisabledProfile("Outlook", DateTime.Now));
 					Bootstrap.CurrentProfile = "Outlook";
 					collector.Tick(due);
-					Assert.False(Field<ImageHolder>(host.Connect, "imageHolder").Working);
+					Assert.False(Host.Field<ImageHolder>(host.Connect, "imageHolder").Working);
 					Bootstrap.NewsLookSystem().DisabledProfiles = new DisabledProfileCollection();
 					Bootstrap.CurrentProfile = "Outlook";
 					collector.Tick(due);
-					Assert.True(Host.Pump(() => Progress(host).Contains("Finished at")), Progress(host));
-					Assert.Contains("Timed article", Posts(host, server, "test.delta").Select(p => p.Subject));
+					Assert.True(Host.Pump(() => host.Progress().Contains("Finished at")), host.Progress());
+					Assert.Contains("Timed article", host.Posts(server, "test.delta").Select(p => p.Subject));
 					Assert.Equal(due, timed.LastCollection);
 				}
 				finally
@@ -186,17 +137,17 @@ namespace NewsLook.Tests
 			string tag = Guid.NewGuid().ToString("N").Substring(0, 8);
 			string root = News.Post("test.alpha", "Kill root " + tag, "root");
 			News.Post("test.alpha", "Spam " + tag, "spam", "From: Friend <friend@example.com>\r\n");
-			using (Host host = Start())
+			using (Host host = Host.Start())
 			{
-				NNTPServer server = Server(host, "killing", News.Port, "test.alpha");
+				NNTPServer server = host.Server("killing", News.Port, "test.alpha");
 				NLEntry.KillFile.Add("Poster", "killing", "test.alpha", KillAction.MarkAsRead);
 				NLEntry.KillFile.AddConversation("Spam " + tag, "killing", "test.alpha", KillAction.DoNotSave);
 				NLEntry.KillFile.AddReplies(root, "killing", "test.alpha", KillAction.SetImportanceHigh);
 				News.Post("test.alpha", "Re: Kill root " + tag, "reply", "From: Friend <friend@example.com>\r\nReferences: " + root + "\r\n");
 				try
 				{
-					Collect(host, "All");
-					Outlook.PostItem[] posts = Posts(host, server, "test.alpha").Where(p => p.Subject.Contains(tag)).ToArray();
+					host.Collect("All");
+					Outlook.PostItem[] posts = host.Posts(server, "test.alpha").Where(p => p.Subject.Contains(tag)).ToArray();
 					Assert.DoesNotContain(posts, p => p.Subject.StartsWith("Spam"));
 					Outlook.PostItem rootPost = posts.Single(p => p.Subject == "Kill root " + tag);
 					Assert.False(rootPost.UnRead);
@@ -214,14 +165,14 @@ namespace NewsLook.Tests
 		public void AServerThatFailsShowsItsErrorAndTheOthersStillCollect()
 		{
 			News.Post("test.gamma", "Still collected", "body");
-			using (Host host = Start())
+			using (Host host = Host.Start())
 			{
-				NNTPServer good = Server(host, "goodserver", News.Port, "test.gamma");
-				NNTPServer bad = Server(host, "badserver", News.AuthPort, "test.gamma");
+				NNTPServer good = host.Server("goodserver", News.Port, "test.gamma");
+				NNTPServer bad = host.Server("badserver", News.AuthPort, "test.gamma");
 				bad.UserName = "testuser";
 				bad.PassWord = Rot13.Apply("wrong");
-				string progress = Collect(host, "All");
-				Assert.Contains("Still collected", Posts(host, good, "test.gamma").Select(p => p.Subject));
+				string progress = host.Collect("All");
+				Assert.Contains("Still collected", host.Posts(good, "test.gamma").Select(p => p.Subject));
 				Assert.True(System.Text.RegularExpressions.Regex.IsMatch(progress, "badserver: .*\n.*test.gamma Aborted at .*\n.*Exception: 481"), progress);
 			}
 		}

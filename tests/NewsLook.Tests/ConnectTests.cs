@@ -13,9 +13,6 @@ namespace NewsLook.Tests
 		[Fact]
 		public void StartMakesTheNewsLookBarWhoseButtonsRunTheirHandlers()
 		{
-			NNTPServer server = News.Server("barserver");
-			server.Groups.Add(new NewsGroup("test.alpha") { IsSubscribed = true });
-			Bootstrap.Servers["barserver"] = server;
 			Bootstrap.NewsLookSystem().FormIsInstalled = false;
 			Bootstrap.NewsLookSystem().LicenceRef = 0;
 			using (Host host = Host.Start("Main"))
@@ -27,6 +24,7 @@ namespace NewsLook.Tests
 				Assert.Equal(new[] { "Select", "All", "default" }, Enumerable.Range(1, sets.ListCount).Select(i => sets.get_List(i)));
 
 				Assert.False(host.Control<Office.CommandBarButton>("New Post").Enabled);
+				NNTPServer server = host.Server("barserver", News.Port, "test.alpha");
 				host.Explorer.CurrentFolder = host.Folder(server.FolderName + "\\test.alpha");
 				Assert.True(host.Control<Office.CommandBarButton>("New Post").Enabled);
 
@@ -34,7 +32,6 @@ namespace NewsLook.Tests
 				Assert.NotNull(host.OpenForm<Configuration>());
 			}
 			Assert.Null(Application.OpenForms.OfType<Configuration>().FirstOrDefault());
-			Bootstrap.Servers.Remove("barserver");
 		}
 
 		[Fact]

@@ -6,6 +6,8 @@ using System.Threading;
 using System.Windows.Forms;
 using Outlook = Microsoft.Office.Interop.Outlook;
 using Office = Microsoft.Office.Core;
+using evveno.NewsLook.Worker;
+using Xunit;
 
 namespace NewsLook.Tests
 {
@@ -24,8 +26,14 @@ namespace NewsLook.Tests
 		private List<Form> handled = new List<Form>();
 		private System.Windows.Forms.Timer watcher = new System.Windows.Forms.Timer();
 
+		/// <summary>Starts NewsLook with no servers, collecting every article, crossposts detected on the same server</summary>
 		public static Host Start(string profile = "Outlook")
 		{
+			foreach (string name in Bootstrap.Servers.Keys.Cast<string>().ToArray())
+				Bootstrap.Servers.Remove(name);
+			Bootstrap.NewsLookSystem().MaxMessagesOnFirstRead = 0;
+			Bootstrap.NewsLookSystem().MaxMessagesEver = 0;
+			Bootstrap.NewsLookSystem().Crosspost = 1;
 			Host host = new Host();
 			host.Outlook = new Microsoft.Office.Interop.Outlook.Application(profile);
 			host.Explorer = host.Outlook.Explorers.Add(host.Outlook.GetNamespace("MAPI").GetDefaultFolder(Microsoft.Office.Interop.Outlook.OlDefaultFolders.olFolderInbox), null);
@@ -61,6 +69,47 @@ namespace NewsLook.Tests
 			foreach (string name in path.Substring(2).Split('\\').Skip(1))
 				folder = folder.Folders.Add(name);
 			return folder;
+		}
+
+		public static T Field<T>(object owner, string name)
+		{
+			return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+		}
+
+		public static string Tree(TreeNodeCollection nodes, string indent = "")
+		{
+			return string.Concat(nodes.Cast<TreeNode>().Select(n => indent + n.Text + "\n" + Tree(n.Nodes, indent + "  ")));
+		}
+
+		/// <summary>The progress tree of the collection NewsLook runs</summary>
+		public string Progress()
+		{
+			return Tree(Field<TreeView>(Field<ImageHolder>(Connect, "imageHolder"), "tvProgress").Nodes);
+		}
+
+		/// <summary>Chooses a set in the NewsLook bar's combo and waits for the collection to finish</summary>
+		public string Collect(string set)
+		{
+			Control<Office.CommandBarComboBox>("Set").Choose(set);
+			Assert.True(Pump(() => Progress().Contains("Finished at")), Progress());
+			Pump(() => !Field<ImageHolder>(Connect, "imageHolder").Working);
+			return Progress();
+		}
+
+		/// <summary>A server of the local INN with its folder and subscribed groups, as Options makes it</summary>
+		public NNTPServer Server(string name, int port, params string[] groups)
+		{
+			NNTPServer server = News.Server(name, port);
+			foreach (string group in groups)
+				server.Groups.Add(new NewsGroup(group) { IsSubscribed = true });
+			Bootstrap.Servers[name] = server;
+			Folder(server.FolderName);
+			return server;
+		}
+
+		public Outlook.PostItem[] Posts(NNTPServer server, string group)
+		{
+			return Folder(server.FolderName + "\\" + group).Items.Cast<Outlook.PostItem>().ToArray();
 		}
 
 		public Office.CommandBar Bar

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
 using System.Text;
 using evveno.NewsLook.Worker;
@@ -68,6 +69,15 @@ namespace NewsLook.Tests
 					text.Append(line + "\r\n");
 				return text.ToString();
 			}
+		}
+
+		/// <summary>The article with this subject in the group, read back through NewsLook's own NNTP client, waiting for it up to the time given</summary>
+		public static NewsMessage Find(string group, string subject, int seconds = 20)
+		{
+			NewsMessage found = null;
+			NewsLook.Tests.Host.Pump(() => (found = new NNTPWorker(Server("finder")).CollectLastXMessages(new NewsGroup(group), 0).Values
+				.Cast<NewsMessage>().FirstOrDefault(m => m.Subject == subject)) != null, seconds);
+			return found;
 		}
 
 		/// <summary>Forgets the settings and servers loaded so far, as a new start of NewsLook does</summary>

@@ -544,7 +544,7 @@ namespace NewsLook
 		{
 			MAPI33.MapiTypes.Value[] props = new MAPI33.MapiTypes.Value[2];
 			MAPI33.Tags[] columns;
-			columns = new MAPI33.Tags[] { MAPI33.Tags.PR_SENDER_EMAIL_ADDRESS_IW, MAPI33.Tags.PR_SENDER_NAME_IW };
+			columns = new MAPI33.Tags[] { MAPI33.Tags.PR_SENDER_NAME_IW, MAPI33.Tags.PR_SENDER_EMAIL_ADDRESS_IW };
 			MAPI33.Error err = mapiMessage.GetProps(columns, MAPI33.IMAPIProp.FLAGS.DEFAULT, out props);
 			if (err != MAPI33.Error.SUCCESS)
 				throw new ApplicationException("MAPI.NameAndEMail returned " + err.ToString());

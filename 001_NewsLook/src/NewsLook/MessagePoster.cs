@@ -517,6 +517,7 @@ namespace NewsLook
 
 			try
 			{
+				res = Property("Followups", post, null);
 			}
 			catch (Exception e)
 			{

@@ -35,19 +35,24 @@ namespace NewsLook
 		/// </summary>
 		public bool Post(Outlook.PostItem post, NNTPServer server)
 		{
+			MAPIWrapper original = new MAPIWrapper(post);
+			string[] names = new string[] { "Newsgroups", "Headers", "AddedHeaders", "Followups", "IsHtml" };
+			string[] values = Array.ConvertAll(names, name => original.GetNamedProperty(name));
 			MessagePoster poster = new MessagePoster(post, server);
 			poster.IsBackground = isBackground;
 			if (poster.Post() == DialogResult.Cancel)
+			{
+				original.Dispose();
 				return false;
-			MAPIWrapper original = new MAPIWrapper(post);
+			}
 			MAPIWrapper copy = new MAPIWrapper(ComUtil.NewsLookOutboxName, true);
 			try
 			{
 				foreach (MAPI33.Tags tag in new MAPI33.Tags[] { MAPI33.Tags.PR_MESSAGE_CLASS, MAPI33.Tags.PR_SUBJECT, MAPI33.Tags.PR_BODY, MAPI33.Tags.PR_BODY_HTML })
 					copy.SetField(tag, tag == MAPI33.Tags.PR_BODY_HTML ? original.HtmlBody() ?? "" : original.GetString(tag));
-				foreach (string name in new string[] { "Newsgroups", "Headers", "AddedHeaders", "Followups", "IsHtml" })
-					if (original.GetNamedProperty(name) != "")
-						copy.SetNamedProperty(name, original.GetNamedProperty(name));
+				for (int i = 0; i < names.Length; i++)
+					if (values[i] != "")
+						copy.SetNamedProperty(names[i], values[i]);
 				copy.SetNamedProperty("NNTPServer", server.ServerName);
 				foreach (Outlook.Attachment attachment in post.Attachments)
 				{
