@@ -54,7 +54,7 @@ static class Program
 			{
 				case "help":
 					Console.WriteLine("folders | folder <path> | newfolder <path> | items | select <n> | open <n> | buttons | click <caption> | choose <entry>"
-						+ " | action <name> | subject <text> | body <text> | send | dialog | press <button> | quit");
+						+ " | action <name> | subject <text> | body <text> | send | dialog | pick <list entry> | press <button> | quit");
 					break;
 				case "folders":
 					Folders(outlook.GetNamespace("MAPI").GetDefaultFolder(Outlook.OlDefaultFolders.olFolderInbox).Parent as Outlook.MAPIFolder);
@@ -120,6 +120,11 @@ static class Program
 					foreach (Form form in Application.OpenForms)
 						if (form.Visible)
 							Console.WriteLine(form.GetType().Name + ": " + form.Text + " | " + string.Join(" | ", Texts(form)));
+					break;
+				case "pick":
+					Form window = Application.OpenForms.Cast<Form>().Last(f => f.Visible);
+					ListBox box = Descendants(window).OfType<ListBox>().First();
+					box.SelectedItem = box.Items.Cast<object>().First(i => i.ToString() == rest);
 					break;
 				case "press":
 					Form top = Application.OpenForms.Cast<Form>().Last(f => f.Visible);

@@ -184,7 +184,7 @@ namespace evveno.NewsLook.Worker
 				currentProfile = value == null ? "" : value;
 				bool disabled = false;
 				foreach (DisabledProfile dp in NewsLookSystem().DisabledProfiles)
-					if (dp.ProfileName == currentProfile)
+					if (string.Compare(dp.ProfileName, currentProfile, true) == 0)
 						disabled = true;
 				profileIsDisabled = disabled;
 			}

@@ -113,8 +113,6 @@ namespace Microsoft.Office.Interop.Outlook
 	{
 		private _Application application;
 		private string profileName;
-		/// <summary>What the folder picker answers next (the stand-in has no picker window); null cancels</summary>
-		public MAPIFolder PickedFolder;
 
 		internal _NameSpace(_Application application, string profileName)
 		{
@@ -134,9 +132,40 @@ namespace Microsoft.Office.Interop.Outlook
 			return new MAPIFolder(application, MapiStore.Stores[0].Root.Child(name));
 		}
 
+		/// <summary>The stand-in's folder picker: a window listing the store's folders; Cancel answers null</summary>
 		public MAPIFolder PickFolder()
 		{
-			return PickedFolder;
+			using (System.Windows.Forms.Form picker = new System.Windows.Forms.Form())
+			{
+				System.Windows.Forms.ListBox list = new System.Windows.Forms.ListBox();
+				System.Windows.Forms.Button ok = new System.Windows.Forms.Button();
+				System.Windows.Forms.Button cancel = new System.Windows.Forms.Button();
+				list.SetBounds(8, 8, 360, 200);
+				lock (MapiStore.Lock)
+					foreach (StoreRoot store in MapiStore.Stores)
+						AddFolders(list, store.Root);
+				ok.Text = "OK";
+				ok.DialogResult = System.Windows.Forms.DialogResult.OK;
+				ok.SetBounds(292, 216, 76, 23);
+				cancel.Text = "Cancel";
+				cancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+				cancel.SetBounds(8, 216, 76, 23);
+				picker.Text = "Select Folder";
+				picker.ClientSize = new System.Drawing.Size(376, 248);
+				picker.Controls.AddRange(new System.Windows.Forms.Control[] { list, ok, cancel });
+				picker.AcceptButton = ok;
+				picker.CancelButton = cancel;
+				if (picker.ShowDialog() != System.Windows.Forms.DialogResult.OK || list.SelectedItem == null)
+					return null;
+				return new MAPIFolder(application, MapiStore.FindFolder((string)list.SelectedItem));
+			}
+		}
+
+		private static void AddFolders(System.Windows.Forms.ListBox list, StoreFolder folder)
+		{
+			list.Items.Add(folder.Path);
+			foreach (StoreFolder sub in folder.Folders)
+				AddFolders(list, sub);
 		}
 
 	}

@@ -21,7 +21,7 @@ namespace NewsLook.Tests
 				Assert.Contains("This is a trial version of NewsLook", host.Messages);
 				Assert.True(Bootstrap.NewsLookSystem().FormIsInstalled);
 				Office.CommandBarComboBox sets = host.Control<Office.CommandBarComboBox>("Set");
-				Assert.Equal(new[] { "Select", "All", "default" }, Enumerable.Range(1, sets.ListCount).Select(i => sets.get_List(i)));
+				Assert.Equal(new[] { "Select", "All" }.Concat(Bootstrap.NewsLookSystem().CollectionSets.Groups().Keys.Cast<string>()), Enumerable.Range(1, sets.ListCount).Select(i => sets.get_List(i)));
 
 				Assert.False(host.Control<Office.CommandBarButton>("New Post").Enabled);
 				NNTPServer server = host.Server("barserver", News.Port, "test.alpha");

@@ -496,7 +496,7 @@ namespace NewsLook
 		{
 			this.txtTZName.Text = tz.tzName;
 			this.udTZHours.Value = (decimal) (tz.tzOffset/100);
-			this.udTZMins.Value = (decimal) (tz.tzOffset % 100);
+			this.udTZMins.Value = (decimal) Math.Abs(tz.tzOffset % 100);
 		}
 
 		private void cmdTZDelete_Click(object sender, System.EventArgs e)
