@@ -6,7 +6,11 @@ dotnet build NewsLook.slnx -c Release -nr:false -p:UseSharedCompilation=false -v
 bash tests/inn.sh install >/dev/null
 bash tests/inn.sh configure
 bash tests/inn.sh reset
-trap 'bash tests/inn.sh stop' EXIT
+dotnet stubs/SoapServer/bin/Release/net10.0/SoapServer.dll --urls http://127.0.0.1:11180 --NntpHost 127.0.0.1 --NntpPort 11119 --LatestVersion 9.9.9.9 >/dev/null &
+soap=$!
+trap 'kill $soap; bash tests/inn.sh stop' EXIT
+for _ in $(seq 100); do curl -sf -o /dev/null http://127.0.0.1:11180/NewsLookNews.asmx?wsdl && break; sleep 0.1; done
+export http_proxy=http://127.0.0.1:11180   # the evveno relay's fixed address (relay.example) reaches the stand-in through the proxy
 scratch=$(mktemp -d)
 export XDG_CONFIG_HOME=$scratch/config XDG_DATA_HOME=$scratch/data XDG_CACHE_HOME=$scratch/cache
 mkdir -p "$XDG_CONFIG_HOME" "$XDG_DATA_HOME" "$XDG_CACHE_HOME"
