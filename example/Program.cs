@@ -40,8 +40,8 @@ static class Program
 		string line;
 		while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
 			if (line.Trim() != "")
-				ui.Invoke(new Action<string>(Run), line.Trim());
-		ui.Invoke(new Action<string>(Run), "quit");
+				ui.BeginInvoke(new Action<string>(Run), line.Trim());
+		ui.BeginInvoke(new Action<string>(Run), "quit");
 	}
 
 	static void Run(string line)
@@ -54,7 +54,7 @@ static class Program
 			{
 				case "help":
 					Console.WriteLine("folders | folder <path> | newfolder <path> | items | select <n> | open <n> | buttons | click <caption> | choose <entry>"
-						+ " | action <name> | subject <text> | body <text> | send | dialog | pick <list entry> | press <button> | quit");
+						+ " | action <name> | subject <text> | body <text> | send | dialog | fill <field> <value> | tick <row> | pick <list entry> | press <button> | quit");
 					break;
 				case "folders":
 					Folders(outlook.GetNamespace("MAPI").GetDefaultFolder(Outlook.OlDefaultFolders.olFolderInbox).Parent as Outlook.MAPIFolder);
@@ -125,6 +125,30 @@ static class Program
 					Form window = Application.OpenForms.Cast<Form>().Last(f => f.Visible);
 					ListBox box = Descendants(window).OfType<ListBox>().First();
 					box.SelectedItem = box.Items.Cast<object>().First(i => i.ToString() == rest);
+					break;
+				case "fill":
+					string name = rest.Split(' ')[0];
+					string value = rest.Substring(name.Length).Trim();
+					Control field = Descendants(Application.OpenForms.Cast<Form>().Last(f => f.Visible)).First(c => c.Name == name);
+					if (field is CheckBox)
+						((CheckBox)field).Checked = bool.Parse(value);
+					else if (field is RadioButton)
+						((RadioButton)field).Checked = bool.Parse(value);
+					else if (field is NumericUpDown)
+						((NumericUpDown)field).Value = decimal.Parse(value);
+					else if (field is TabControl)
+						((TabControl)field).SelectedIndex = int.Parse(value);
+					else if (field is ComboBox && ((ComboBox)field).DropDownStyle == ComboBoxStyle.DropDownList)
+						((ComboBox)field).SelectedIndex = ((ComboBox)field).FindStringExact(value);
+					else
+						field.Text = value.Replace("\\n", "\r\n");
+					field.Focus();
+					break;
+				case "tick":
+					ListViewItem row = Descendants(Application.OpenForms.Cast<Form>().Last(f => f.Visible)).OfType<ListView>()
+						.SelectMany(l => l.Items.Cast<ListViewItem>()).First(i => i.Text == rest);
+					row.Checked = !row.Checked;
+					Console.WriteLine(rest + (row.Checked ? " ticked" : " unticked"));
 					break;
 				case "press":
 					Form top = Application.OpenForms.Cast<Form>().Last(f => f.Visible);
