@@ -58,26 +58,7 @@ namespace evveno.NewsLook.Worker
 				{
 					if (system == null)
 					{
-						NewsLookSystem loaded = null;
-						string path = Path.Combine(ConfigFolder, "NewsLookSystem.xml");
-						if (File.Exists(path))
-						{
-							XmlTextReader reader = new XmlTextReader(path);
-							reader.DtdProcessing = DtdProcessing.Prohibit;
-							reader.XmlResolver = null;
-							try
-							{
-								loaded = (NewsLookSystem)new XmlSerializer(typeof(NewsLookSystem)).Deserialize(reader);
-							}
-							catch (Exception exc)
-							{
-								Console.WriteLine("NewsLookSystem.xml: " + exc.Message);
-							}
-							finally
-							{
-								reader.Close();
-							}
-						}
+						NewsLookSystem loaded = (NewsLookSystem)Load("NewsLookSystem.xml", typeof(NewsLookSystem));
 						system = loaded != null ? loaded : new NewsLookSystem();
 					}
 				}
@@ -105,6 +86,32 @@ namespace evveno.NewsLook.Worker
 		}
 		#endregion
 
+		/// <summary>
+		/// An object deserialised from a file of the configuration folder, or null when there is none or it cannot be read
+		/// </summary>
+		private static object Load(string fileName, Type type)
+		{
+			string path = Path.Combine(ConfigFolder, fileName);
+			if (!File.Exists(path))
+				return null;
+			XmlTextReader reader = new XmlTextReader(path);
+			reader.DtdProcessing = DtdProcessing.Prohibit;
+			reader.XmlResolver = null;
+			try
+			{
+				return new XmlSerializer(type).Deserialize(reader);
+			}
+			catch (Exception exc)
+			{
+				Console.WriteLine(fileName + ": " + exc.Message);
+				return null;
+			}
+			finally
+			{
+				reader.Close();
+			}
+		}
+
 		#region Servers
 		public static SortedList Servers
 		{
@@ -117,29 +124,13 @@ namespace evveno.NewsLook.Worker
 						if (servers == null)
 						{
 							SortedList loaded = new SortedList();
-							string path = Path.Combine(ConfigFolder, "Servers.xml");
-							if (File.Exists(path))
-							{
-								XmlTextReader reader = new XmlTextReader(path);
-								reader.DtdProcessing = DtdProcessing.Prohibit;
-								reader.XmlResolver = null;
-								try
+							NNTPServer[] saved = (NNTPServer[])Load("Servers.xml", typeof(NNTPServer[]));
+							if (saved != null)
+								foreach (NNTPServer server in saved)
 								{
-									foreach (NNTPServer server in (NNTPServer[])new XmlSerializer(typeof(NNTPServer[])).Deserialize(reader))
-									{
-										server.LoadGroupsFromConfig();
-										loaded[server.ServerName] = server;
-									}
+									server.LoadGroupsFromConfig();
+									loaded[server.ServerName] = server;
 								}
-								catch (Exception exc)
-								{
-									Logger.Log("Bootstrap loading servers", exc, LoggerType.Exceptions);
-								}
-								finally
-								{
-									reader.Close();
-								}
-							}
 							servers = loaded;
 						}
 					}
