@@ -83,7 +83,7 @@ namespace NewsLook.Tests
 			{
 				Bootstrap.NewsLookSystem().EvvenoUrl = Soap + "/NewsLookVersion.asmx";
 				VersionChecker checker = new VersionChecker();
-				checker.Check();
+				Assert.True(checker.Check());
 				Assert.Equal("9.9.9.9", checker.LatestVersion());
 				Assert.Contains("There is a new version available.", checker.VersionMessage);
 

@@ -145,7 +145,7 @@ namespace NewsLook.Tests
 				host.Explorer.Select(post);
 
 				post.Actions["Rot13"].Execute();
-				Assert.Contains("Secret spoiler", host.OpenForm<Rot13Tool>().DecodedText);
+				Assert.Contains("Secret spoiler", Host.Field<TextBox>(host.OpenForm<Rot13Tool>(), "txtText").Text);
 
 				post.Actions["Add Contact"].Execute();
 				Outlook.ContactItem contact = (Outlook.ContactItem)host.Outlook.Displayed;
@@ -157,7 +157,8 @@ namespace NewsLook.Tests
 					AddToKillFile kill = f as AddToKillFile;
 					if (kill == null)
 						return false;
-					kill.Choose(KillType.Conversation, true, KillAction.SetImportanceLow);
+					Host.Field<RadioButton>(kill, "rdoConversation").Checked = true;
+					Host.Field<ComboBox>(kill, "cboAction").SelectedItem = KillAction.SetImportanceLow;
 					Host.Field<Button>(kill, "cmdAdd").PerformClick();
 					return true;
 				};

@@ -101,7 +101,7 @@ namespace evveno.NewsLook.Worker
 							 "There is a new version available.\r\n";
 							 else versionMessage +=
 							 "Your version is up to date.";
-			return false;
+			return !nHigher;
 		}
 
 		public string VersionMessage{get {return versionMessage;}}

@@ -113,18 +113,6 @@ namespace NewsLook
 			chkThisGroup.Text = "Only on " + (serverName != "" ? serverName + " in " + groupName : "this server");
 		}
 
-		/// <summary>
-		/// Chooses what to kill (poster, conversation or replies), where and how, as the user does in the window
-		/// </summary>
-		public void Choose(KillType type, bool thisGroupOnly, KillAction action)
-		{
-			rdoPoster.Checked = type == KillType.Poster;
-			rdoConversation.Checked = type == KillType.Conversation;
-			rdoReplies.Checked = type == KillType.RepliesToMessage;
-			chkThisGroup.Checked = thisGroupOnly;
-			cboAction.SelectedItem = action;
-		}
-
 		private void cmdAdd_Click(object sender, System.EventArgs e)
 		{
 			string server = chkThisGroup.Checked ? serverName : "";

@@ -49,11 +49,6 @@ namespace NewsLook
 			set { reallyClosing = value; }
 		}
 
-		public string DecodedText
-		{
-			get { return txtText.Text; }
-		}
-
 		public void SetText(string text)
 		{
 			txtText.Text = Rot13.Apply(text == null ? "" : text);
