@@ -60,6 +60,8 @@ namespace evveno.NewsLook.Worker
 		public static Encoding EncodingForCharset(string charset)
 		{
 			XmlNode node = Node(charset);
+			if (node == null && (charset == null || charset.Trim() == ""))
+				return null;
 			try
 			{
 				if (node != null)

@@ -19,6 +19,10 @@ namespace NewsLook.Tests
 		{
 			string root = News.Post("test.alpha", "Threaded topic", "The first line\nof the root");
 			News.Post("test.alpha", "Re: Threaded topic", "A reply", "References: " + root + "\r\n");
+			string b = "----=_NextPart_000_0002";
+			News.Post("test.alpha", "With attachment", "--" + b + "\nContent-Type: text/plain;\n\tcharset=\"us-ascii\"\n\nSee attached\n\n--" + b
+				+ "\nContent-Type: application/octet-stream;\n\tname=\"notes.txt\"\nContent-Transfer-Encoding: base64\n\nTm90ZXMh\n\n--" + b + "--\n",
+				"MIME-Version: 1.0\r\nContent-Type: multipart/mixed;\r\n\tboundary=\"" + b + "\"\r\n");
 			using (Host host = Host.Start())
 			{
 				NNTPServer server = host.Server("collectall", News.Port, "test.alpha");
@@ -30,6 +34,9 @@ namespace NewsLook.Tests
 				Assert.Contains("of the root", first.Body);
 				Assert.Equal(root, first.UserProperties["ReferenceId"].Value);
 				Assert.Equal("Threaded topic", second.ConversationTopic);
+				Outlook.PostItem attached = posts.Single(p => p.Subject == "With attachment");
+				Assert.Contains("See attached", attached.Body);
+				Assert.Equal("notes.txt", attached.Attachments[1].FileName);
 				Assert.StartsWith(BitConverter.ToString(first.ConversationIndexBytes), BitConverter.ToString(second.ConversationIndexBytes));
 				Assert.Contains("Started CollectionSet \"All\"", progress);
 				Assert.Contains("test.alpha Posted", progress);

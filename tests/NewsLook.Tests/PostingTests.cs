@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using evveno.NewsLook.Worker;
@@ -40,6 +41,9 @@ namespace NewsLook.Tests
 				Assert.Equal("test.post", post.UserProperties["Newsgroups"].Value);
 				Assert.Equal("posting", post.UserProperties["NNTPServer"].Value);
 				Assert.Contains("Tester's sig", post.Body);
+				string file = Path.Combine(Path.GetTempPath(), "posted.txt");
+				File.WriteAllText(file, "Attached notes");
+				post.Attachments.Add(file);
 				Assert.False(post.RaiseWrite());
 
 				NewsMessage sent = News.Find("test.post", subject);
@@ -52,6 +56,9 @@ namespace NewsLook.Tests
 				Assert.Contains("Hello newsgroup, this is a long line that NewsLook wraps before it reaches\r\nthe server's readers", sent.Text);
 				Assert.Contains("Tester's sig", sent.Text);
 				Assert.Contains("Posted by NewsLook (Trial Licence)", sent.Text);
+				Assert.Contains("Content-Type: multipart/mixed;", sent.Header);
+				Assert.Contains("name=\"posted.txt\"", News.Article(sent.MessageId));
+				Assert.Contains(Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("Attached notes")), News.Article(sent.MessageId));
 				Assert.True(Host.Pump(() => host.Folder(@"\\Personal Folders\Sent Items").Items.Cast<Outlook.PostItem>().Any(p => p.Subject == subject)));
 				Assert.DoesNotContain(host.Folder(@"\\Personal Folders\Outbox\NewsLookOutbox").Items.Cast<Outlook.PostItem>(), p => p.Subject == subject);
 			}

@@ -667,7 +667,8 @@ namespace NewsLook
 					atrVals[1] = new MAPI33.MapiTypes.MapiString(MAPI33.Tags.PR_DISPLAY_NAME_IW, filePath);
 					atrVals[2] = new MAPI33.MapiTypes.MapiInt32(MAPI33.Tags.PR_ATTACH_METHOD_IL, 1);
 					StringBuilder sb = new System.Text.StringBuilder(80);
-					int result = evveno.NewsLook.Worker.Externs.GetShortPathName(filePath, sb, sb.Capacity);
+					int result = 0;
+					try { result = evveno.NewsLook.Worker.Externs.GetShortPathName(filePath, sb, sb.Capacity); } catch (TypeLoadException) { sb.Append(Path.GetFileName(filePath)); } // no kernel32 off Windows
 					string shortPath = sb.ToString();
 
 					atrVals[3] = new MAPI33.MapiTypes.MapiString(MAPI33.Tags.PR_ATTACH_FILENAME_IW, shortPath);
