@@ -158,6 +158,7 @@ static class Program
 					Array custom = new object[0];
 					connect.OnBeginShutdown(ref custom);
 					connect.OnDisconnection(Extensibility.ext_DisconnectMode.ext_dm_HostShutdown, ref custom);
+					outlook.Quit();
 					Console.WriteLine("Bye");
 					Environment.Exit(0);
 					break;

@@ -1,12 +1,16 @@
 // Stand-in for the Outlook host's MAPI message store: not Outlook, not MAPI.
 // ONE in-memory store behind the MAPI33 stand-in and the Outlook object model stand-in: stores, folders,
 // messages and attachments are property bags keyed by MAPI property id, so a value written through one is read through the other.
+// Outlook's data file of a profile holds the store between runs (Open, Save).
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 
 namespace MAPI33
 {
+	[Serializable]
 	internal class PropBag
 	{
 		internal Dictionary<int, object> Values = new Dictionary<int, object>();
@@ -49,10 +53,12 @@ namespace MAPI33
 		}
 	}
 
+	[Serializable]
 	internal class StoreAttachment : PropBag
 	{
 	}
 
+	[Serializable]
 	internal class StoreMessage : PropBag
 	{
 		internal StoreFolder Folder;
@@ -74,6 +80,7 @@ namespace MAPI33
 		}
 	}
 
+	[Serializable]
 	internal class StoreFolder : PropBag
 	{
 		internal string Name;
@@ -107,6 +114,7 @@ namespace MAPI33
 		}
 	}
 
+	[Serializable]
 	internal class StoreRoot : PropBag
 	{
 		internal string Name;
@@ -176,6 +184,52 @@ namespace MAPI33
 					names[name.ToLower()] = id;
 				}
 				return id;
+			}
+		}
+
+		/// <summary>Starts the store from a profile's data file when there is one, else new; answers the forms the file holds (null when new)</summary>
+		internal static object Open(string path)
+		{
+			lock (Lock)
+			{
+				entries.Clear();
+				names.Clear();
+				stores = null;
+				if (!File.Exists(path))
+					return null;
+				object[] data;
+				using (FileStream file = File.OpenRead(path))
+					data = (object[])new BinaryFormatter().Deserialize(file);
+				stores = (List<StoreRoot>)data[0];
+				names = (Dictionary<string, int>)data[1];
+				foreach (StoreRoot store in stores)
+				{
+					Register(store);
+					RegisterTree(store.Root);
+				}
+				return data[2];
+			}
+		}
+
+		private static void RegisterTree(StoreFolder folder)
+		{
+			Register(folder);
+			foreach (StoreMessage message in folder.Messages)
+			{
+				Register(message);
+				message.Attachments.ForEach(Register);
+			}
+			folder.Folders.ForEach(RegisterTree);
+		}
+
+		/// <summary>Writes the stores, the named property ids and the forms to a profile's data file</summary>
+		internal static void Save(string path, object forms)
+		{
+			lock (Lock)
+			{
+				Directory.CreateDirectory(Path.GetDirectoryName(path));
+				using (FileStream file = File.Create(path))
+					new BinaryFormatter().Serialize(file, new object[] { Stores, names, forms });
 			}
 		}
 

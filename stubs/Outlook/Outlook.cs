@@ -34,14 +34,18 @@ namespace Microsoft.Office.Interop.Outlook
 	public class _Application
 	{
 		/// <summary>The personal forms registry of the store: published message classes and their actions</summary>
-		internal static Dictionary<string, FormDescription> Forms = new Dictionary<string, FormDescription>(StringComparer.OrdinalIgnoreCase);
+		internal static Dictionary<string, FormDescription> Forms;
 		internal NameSpace Session;
+		private string dataFile;
 		private Explorers explorers;
 		/// <summary>The item last displayed (Display), as the open inspector shows it</summary>
 		public object Displayed;
 
+		/// <summary>Outlook starts on the profile's data file (LocalApplicationData\Microsoft\Outlook\profile.store) when there is one, else on a new store</summary>
 		public _Application(string profileName)
 		{
+			dataFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Microsoft", "Outlook", profileName + ".store");
+			Forms = (Dictionary<string, FormDescription>)MapiStore.Open(dataFile) ?? new Dictionary<string, FormDescription>(StringComparer.OrdinalIgnoreCase);
 			Session = new NameSpace(this, profileName);
 			explorers = new Explorers(this);
 		}
@@ -49,6 +53,12 @@ namespace Microsoft.Office.Interop.Outlook
 		public string Version
 		{
 			get { return "11.0.0.0"; }
+		}
+
+		/// <summary>Outlook closes: the store and its published forms are written to the profile's data file</summary>
+		public void Quit()
+		{
+			MapiStore.Save(dataFile, Forms);
 		}
 
 		public NameSpace GetNamespace(string type)
@@ -833,6 +843,7 @@ namespace Microsoft.Office.Interop.Outlook
 		}
 	}
 
+	[Serializable]
 	public class FormDescription
 	{
 		private string messageClass;

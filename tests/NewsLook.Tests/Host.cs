@@ -151,6 +151,7 @@ namespace NewsLook.Tests
 			Array custom = new object[0];
 			Connect.OnBeginShutdown(ref custom);
 			Connect.OnDisconnection(Extensibility.ext_DisconnectMode.ext_dm_HostShutdown, ref custom);
+			Outlook.Quit();
 			watcher.Dispose();
 			foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
 				form.Dispose();

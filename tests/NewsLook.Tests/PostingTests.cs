@@ -118,10 +118,11 @@ namespace NewsLook.Tests
 		{
 			string subject = "Reply root " + Guid.NewGuid();
 			string root = News.Post("test.post", subject, "First line of the original\nSecond line", "Followup-To: test.alpha\r\n");
-			using (Host host = Start(out NNTPServer server))
+			using (Host first = Start(out NNTPServer collecting))
+				first.Collect("All");
+			using (Host host = Start(out NNTPServer server))   // Outlook started again on the same profile and its data file
 			{
 				server.TopPost = false;
-				host.Collect("All");
 				Outlook.PostItem original = host.Posts(server, "test.post").Single(p => p.Subject == subject);
 				host.Explorer.Select(original);
 				host.Answer = DialogResult.Yes;
@@ -135,6 +136,7 @@ namespace NewsLook.Tests
 
 				NewsMessage sent = News.Find("test.post", "RE: " + subject);
 				Assert.NotNull(sent);
+				Assert.Equal("test.post", sent.Newsgroups);
 				Assert.Equal(new[] { root }, sent.References);
 				Assert.Contains(">First line of the original", sent.Text);
 			}
