@@ -64,7 +64,7 @@ namespace evveno.NewsLook.Worker
 			}
 			try 
 			{
-				startTime = startTime.AddHours(-(numericOffset/100));
+				startTime = startTime.AddHours(-(numericOffset/100)).AddMinutes(-(numericOffset%100));
 			}
 			catch{}
 			localTime = LocalTime(startTime);

@@ -18,12 +18,13 @@ namespace NewsLook.Tests
 		[Fact]
 		public void HeadersAndEncodedWordsAreRead()
 		{
-			NewsMessage m = Parse("Path: a!b\r\nFrom: =?iso-8859-1?Q?Ren=E9_Dupont?= <rene@example.com>\r\nNewsgroups: test.alpha,test.beta\r\n"
-				+ "Subject: Re: =?iso-8859-1?B?Q2Fm6Q==?=\r\nMessage-ID: <m1@x>\r\nReferences: <a@x> <b@x>\r\nFollowup-To: test.beta\r\n"
+			NewsMessage m = Parse("Path: a!b\r\nFrom: =?UTF-8?Q?J=C3=BCrgen?= <j@example.org>\r\nNewsgroups: test.alpha,test.beta\r\n"
+				+ "Subject: Re: =?UTF-8?Q?Gr=C3=BC=C3=9Fe_aus?= =?UTF-8?Q?_M=C3=BCnchen?=\r\nMessage-ID: <m1@x>\r\nReferences: <a@x> <b@x>\r\nFollowup-To: test.beta\r\n"
 				+ "Date: Thu, 10 Dec 2026 14:08:48 +0000\r\n", "Body line\r\n");
-			Assert.Equal("René Dupont <rene@example.com>", m.From);
-			Assert.Equal("Re: Café", m.Subject);
-			Assert.Equal("Café", m.ConversationTitle);
+			Assert.Equal("J\u00fcrgen <j@example.org>", m.From);
+			Assert.Equal("Re: Gr\u00fc\u00dfe aus M\u00fcnchen", m.Subject);
+			Assert.Equal("Gr\u00fc\u00dfe aus M\u00fcnchen", m.ConversationTitle);
+			Assert.Equal("Caf\u00e9", Parse("From: a@b\r\nSubject: =?iso-8859-1?B?Q2Fm6Q==?=\r\nMessage-ID: <m2@x>\r\n", "x\r\n").Subject);
 			Assert.Equal("test.alpha,test.beta", m.Newsgroups);
 			Assert.Equal("<m1@x>", m.MessageId);
 			Assert.Equal(new[] { "<a@x>", "<b@x>" }, m.References);
@@ -35,6 +36,7 @@ namespace NewsLook.Tests
 		[InlineData("Thu, 10 Dec 2026 14:08:48 +0100", 13)]
 		[InlineData("Thu, 10 Dec 2026 14:08:48 EST", 19)]
 		[InlineData("Thu, 10 Dec 2026 14:08:48 -0500 (EST)", 19)]
+		[InlineData("Thu, 10 Dec 2026 14:38:48 +0530", 9)]
 		public void DatesAreConvertedFromTheirZoneToLocalTime(string date, int utcHour)
 		{
 			NewsMessage m = Parse("From: a@b\r\nSubject: s\r\nMessage-ID: <d@x>\r\nDate: " + date + "\r\n", "x\r\n");
@@ -42,16 +44,16 @@ namespace NewsLook.Tests
 		}
 
 		[Fact]
-		public void MimePartsGiveTextHtmlAndBase64Attachments()
+		public void NestedMimePartsGiveTextHtmlAndBase64Attachments()
 		{
-			string b = "----=_NextPart_000_0001";
+			string b = "----=_NextPart_000_0001", alt = "----=_NextPart_001_0002";   // as Outlook Express nests them
 			NewsMessage m = Parse("From: a@b\r\nSubject: mime\r\nMessage-ID: <mime@x>\r\nContent-Type: multipart/mixed;\r\n\tboundary=\"" + b + "\"\r\n",
-				"This is a multi-part message in MIME format.\r\n\r\n--" + b + "\r\nContent-Type: text/plain;\r\n\tcharset=\"iso-8859-1\"\r\n"
-				+ "Content-Transfer-Encoding: quoted-printable\r\n\r\nHello =3D world\r\n\r\n--" + b + "\r\nContent-Type: text/html;\r\n\tcharset=\"iso-8859-1\"\r\n\r\n"
-				+ "<p>Hello</p>\r\n\r\n--" + b + "\r\nContent-Type: application/octet-stream;\r\n\tname=\"data.bin\"\r\nContent-Transfer-Encoding: base64\r\n\r\n"
+				"This is a multi-part message in MIME format.\r\n\r\n--" + b + "\r\nContent-Type: multipart/alternative;\r\n\tboundary=\"" + alt + "\"\r\n\r\n\r\n--" + alt
+				+ "\r\nContent-Type: text/plain;\r\n\tcharset=\"iso-8859-1\"\r\nContent-Transfer-Encoding: quoted-printable\r\n\r\nHello =3D world\r\n\r\n--" + alt
+				+ "\r\nContent-Type: text/html;\r\n\tcharset=\"iso-8859-1\"\r\n\r\n<p>Hello</p>\r\n\r\n--" + alt + "--\r\n\r\n--" + b + "\r\nContent-Type: application/octet-stream;\r\n\tname=\"data.bin\"\r\nContent-Transfer-Encoding: base64\r\n\r\n"
 				+ "AAECAwQ=\r\n\r\n--" + b + "--\r\n");
 			Assert.Contains("Hello = world", m.Text);
-			MimeSection html = m.MimeSection.MimeSections().Cast<MimeSection>().Single(s => s.MimeType == MimeSection.SectionType.Html);
+			MimeSection html = m.MimeSection.MimeSections().Cast<MimeSection>().SelectMany(s => s.MimeSections().Cast<MimeSection>()).Single(s => s.MimeType == MimeSection.SectionType.Html);
 			Assert.Contains("<p>Hello</p>", html.SectionText);
 			string file = m.Attachments.TrimEnd(';');
 			Assert.Equal("data.bin", Path.GetFileName(file).Replace("{1}", "").Replace("{2}", ""));
@@ -62,9 +64,9 @@ namespace NewsLook.Tests
 		public void UuencodedBodyBecomesAnAttachmentAndLeavesTheText()
 		{
 			NewsMessage m = Parse("From: a@b\r\nSubject: uu\r\nMessage-ID: <uu@x>\r\n",
-				"See the file\r\n\r\nbegin 644 hello.txt\r\n82&5L;&\\@=75E;F-O9&5D('=O<FQD(2$*\r\n`\r\nend\r\n");
+				"See the file\r\n\r\nbegin 644 hello.txt\r\nE2&5L;&\\@=75E;F-O9&5D('=O<FQD+\"!N;W0@,VX@8GET97,A\"@``\r\n`\r\nend\r\n");
 			string file = m.Attachments.TrimEnd(';');
-			Assert.Equal("Hello uuencoded world!!\n", File.ReadAllText(file));
+			Assert.Equal("Hello uuencoded world, not 3n bytes!\n", File.ReadAllText(file));
 			Assert.Contains("See the file", m.Text);
 			Assert.DoesNotContain("begin 644", m.Text);
 		}

@@ -44,6 +44,7 @@ namespace evveno.NewsLook.Worker
 			foreach (string encodedLine in lines)
 				if (encodedLine.Length >= 2) //otherwise whoah nelly
 			{
+				int lineEnd = binaryI + ((encodedLine[0] - 32) & 0x3F); //the length character: the bytes this line holds
 				//we can do four bytes at a time...
 				for ( int i=1; i<encodedLine.Length; i+=4)
 				{
@@ -89,6 +90,7 @@ namespace evveno.NewsLook.Worker
 					binaryI++;
 
 				}
+				binaryI = Math.Min(binaryI, lineEnd);
 			}
 			//take the section of the byte representation of the string that contains the
 			//encoded file

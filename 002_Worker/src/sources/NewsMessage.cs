@@ -457,8 +457,11 @@ namespace evveno.NewsLook.Worker
 			try
 			{
 				int pos = line.IndexOf("=?");
-				int epos = line.LastIndexOf("?=");
 				int cpos = line.IndexOf("?", pos + 2);
+				int epos = line.IndexOf("?=", cpos + 3);
+				string rest = line.Substring(epos + 2);
+				if (rest.IndexOf("=?") >= 0) // the next encoded word; the space between two of them is dropped
+					rest = UnEncode(rest.TrimStart().StartsWith("=?") ? rest.TrimStart() : rest);
 				string charSet = line.Substring(pos + 2, cpos - pos - 2);
 				string code = line.Substring(cpos + 1, epos - cpos - 1);
 				string encode = code.Substring(0,2);
@@ -470,7 +473,7 @@ namespace evveno.NewsLook.Worker
 						char[] text = code.Substring(2).ToCharArray();
 						byte[] data = Convert.FromBase64CharArray(text, 0, text.Length);
 						string decodedText = enc.GetString(data, 0, data.Length);
-						decoded = line.Substring(0, pos) + decodedText + line.Substring(epos + 2);
+						decoded = line.Substring(0, pos) + decodedText + rest;
 						break;
 					}
 					case "Q?" : case "q?" :
@@ -478,7 +481,7 @@ namespace evveno.NewsLook.Worker
 						string hexText = "0123456789ABCDEF";
 						string text = code.Substring(2);
 						int num =0;
-						string next = "";
+						MemoryStream next = new MemoryStream();
 						for (int n = 0; n < text.Length; n++)
 						{
 							if (num <= 0)
@@ -489,16 +492,15 @@ namespace evveno.NewsLook.Worker
 									string c1 = hexed.Substring(1, 1);
 									string c2 = hexed.Substring(2, 1);
 									int t1 = hexText.IndexOf(c1) * 16 + hexText.IndexOf(c2);
-									string unHex = enc.GetString(new byte[] {Convert.ToByte(t1)}, 0, 1);
-									next = next + unHex;
+									next.WriteByte(Convert.ToByte(t1));
 									num = 3;
 								}
 								else
-									next = next + text.Substring(n, 1).Replace("_", " ");
+									next.WriteByte((byte)(text[n] == '_' ? ' ' : text[n]));
 							}
 							num--;
 						}
-						decoded = line.Substring(0, pos) + next + line.Substring(epos + 2);
+						decoded = line.Substring(0, pos) + enc.GetString(next.ToArray()) + rest;
 						break;
 					}
 					default : break;

@@ -25,7 +25,7 @@ namespace evveno.NewsLook.Worker
 			if (IsMime >=0) 
 			{
 				// Get index of Content-Type
-				int start = text.LastIndexOf("\r\n", IsMime, IsMime - 1);
+				int start = text.LastIndexOf("\r\n", IsMime, IsMime + 1);
 				if (start < 0) start = -2; // the boundary is the first line
 				int end = text.IndexOf("\r\n", start + 2);
 				string SubHeader = text.Substring(start + 2, end - start - 2);
