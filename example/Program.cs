@@ -152,7 +152,7 @@ static class Program
 					break;
 				case "press":
 					Form top = Application.OpenForms.Cast<Form>().Last(f => f.Visible);
-					Descendants(top).OfType<Button>().First(b => b.Text.Replace("&", "") == rest).PerformClick();
+					Descendants(top).OfType<Button>().OrderByDescending(b => b.Visible).First(b => b.Text.Replace("&", "") == rest).PerformClick();
 					break;
 				case "quit":
 					Array custom = new object[0];

@@ -214,6 +214,8 @@ namespace evveno.NewsLook.Worker
 		{
 			if(groups.ContainsKey(setToRemove.Name.ToLower()))
 			{
+				if(groups[setToRemove.Name.ToLower()] == defaultgroup)
+					defaultgroup = null;
 				groups.Remove(setToRemove.Name.ToLower());
 				//the server will have to recreate
 				foreach(NNTPServer server in Bootstrap.Servers.Values)

@@ -21,7 +21,7 @@ namespace evveno.NewsLook.Worker
 			authdata = Convert.ToBase64String(crypt);
 		}
 		private string authdata;
-		private string url = "http://relay.example/NewsLook/External/ExternalNews.asmx";
+		private string url = "https://relay.example/NewsLook/External/ExternalNews.asmx";
 		public string TestConnection(NNTPServer server)
 		{			
 			ExternalNews nln = new ExternalNews();

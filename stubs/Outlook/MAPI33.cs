@@ -339,7 +339,7 @@ namespace MAPI33
 			return result;
 		}
 
-		/// <summary>A property as a stream (string properties as the UTF-7 bytes MAPIWrapper.BigBody decodes), or the hierarchy table of a folder</summary>
+		/// <summary>A property as a stream (a Unicode string property as UTF-16 bytes, a string kept under a binary tag as UTF-8), or the hierarchy table of a folder</summary>
 		public Error OpenProperty(Tags tag, Guid iid, int interfaceOptions, FLAGS flags, out IUnknown result)
 		{
 			result = null;
@@ -353,7 +353,7 @@ namespace MAPI33
 				value = Bag.Get(tag);
 			if (value == null)
 				return Error.NotFound;
-			result = new IStream(value is byte[] ? (byte[])value : Encoding.UTF7.GetBytes(value.ToString()));
+			result = new IStream(value is byte[] ? (byte[])value : (((uint)tag & 0xFFFF) == 0x001F ? Encoding.Unicode : Encoding.UTF8).GetBytes(value.ToString()));
 			return Error.SUCCESS;
 		}
 

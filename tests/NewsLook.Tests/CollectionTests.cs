@@ -26,7 +26,9 @@ namespace NewsLook.Tests
 			using (Host host = Host.Start())
 			{
 				NNTPServer server = host.Server("collectall", News.Port, "test.alpha");
+				Control.CheckForIllegalCrossThreadCalls = true;   // as under a debugger: a window touched off its thread throws
 				string progress = host.Collect("All");
+				Control.CheckForIllegalCrossThreadCalls = false;
 				Outlook.PostItem[] posts = host.Posts(server, "test.alpha");
 				Outlook.PostItem first = posts.Single(p => p.Subject == "Threaded topic");
 				Outlook.PostItem second = posts.Single(p => p.Subject == "Re: Threaded topic");
@@ -65,17 +67,20 @@ namespace NewsLook.Tests
 		}
 
 		[Theory]
-		[InlineData(1, 1)]
-		[InlineData(0, 2)]
-		public void CrosspostsAreKeptOnceWhenDetected(int detection, int copies)
+		[InlineData(1, 1, false)]
+		[InlineData(0, 2, false)]
+		[InlineData(1, 1, true)]
+		public void CrosspostsAreKeptOnceWhenDetected(int detection, int copies, bool threadPerGroup)
 		{
 			string subject = "Crossposted " + Guid.NewGuid();
 			News.Post("test.gamma,test.delta", subject, "in two groups");
 			using (Host host = Host.Start())
 			{
 				Bootstrap.NewsLookSystem().Crosspost = detection;
-				NNTPServer server = host.Server("crosspost" + detection, News.Port, "test.gamma", "test.delta");
+				Bootstrap.NewsLookSystem().ThreadPerGroup = threadPerGroup;
+				NNTPServer server = host.Server("crosspost" + detection + threadPerGroup, News.Port, "test.gamma", "test.delta");
 				host.Collect("All");
+				Bootstrap.NewsLookSystem().ThreadPerGroup = false;
 				Assert.Equal(copies, host.Posts(server, "test.gamma").Concat(host.Posts(server, "test.delta")).Count(p => p.Subject == subject));
 			}
 		}
@@ -97,9 +102,12 @@ namespace NewsLook.Tests
 				Assert.False(Host.Field<ImageHolder>(host.Connect, "imageHolder").Working);
 				Assert.Equal(0, host.Folder(server.FolderName).Folders.Count);
 
+				server.FolderName = @"\\Personal Folders\Sets " + Guid.NewGuid().ToString("N") + @"\sets";   // its folders are made
 				string progress = host.Collect("Evening");
 				Assert.Contains("For the set", host.Posts(server, "test.gamma").Select(p => p.Subject));
 				Assert.DoesNotContain("test.delta", progress);
+				Assert.ThrowsAny<Exception>(() => new MAPIWrapper(@"\\Personal Folders\No such folder"));
+				Assert.True(MAPIWrapper.FolderExists(server.FolderName));
 				Bootstrap.NewsLookSystem().CollectionSets.Remove(evening);
 			}
 		}
@@ -144,10 +152,13 @@ namespace NewsLook.Tests
 			string tag = Guid.NewGuid().ToString("N").Substring(0, 8);
 			string root = News.Post("test.alpha", "Kill root " + tag, "root");
 			News.Post("test.alpha", "Spam " + tag, "spam", "From: Friend <friend@example.com>\r\n");
+			string unsaved = News.Post("test.alpha", "Unsaved root " + tag, "root", "From: Killer <killer@example.com>\r\n");
+			News.Post("test.alpha", "Re: Unsaved root " + tag, "kept reply", "From: Friend <friend@example.com>\r\nReferences: " + unsaved + "\r\n");
 			using (Host host = Host.Start())
 			{
 				NNTPServer server = host.Server("killing", News.Port, "test.alpha");
 				NLEntry.KillFile.Add("Poster", "killing", "test.alpha", KillAction.MarkAsRead);
+				NLEntry.KillFile.Add("killer@example.com", "killing", "test.alpha", KillAction.DoNotSave);
 				NLEntry.KillFile.AddConversation("Spam " + tag, "killing", "test.alpha", KillAction.DoNotSave);
 				NLEntry.KillFile.AddReplies(root, "killing", "test.alpha", KillAction.SetImportanceHigh);
 				News.Post("test.alpha", "Re: Kill root " + tag, "reply", "From: Friend <friend@example.com>\r\nReferences: " + root + "\r\n");
@@ -155,14 +166,16 @@ namespace NewsLook.Tests
 				{
 					host.Collect("All");
 					Outlook.PostItem[] posts = host.Posts(server, "test.alpha").Where(p => p.Subject.Contains(tag)).ToArray();
-					Assert.DoesNotContain(posts, p => p.Subject.StartsWith("Spam"));
+					Assert.DoesNotContain(posts, p => p.Subject.StartsWith("Spam") || p.Subject.StartsWith("Unsaved"));
+					Assert.Contains(posts, p => p.Subject == "Re: Unsaved root " + tag);
 					Outlook.PostItem rootPost = posts.Single(p => p.Subject == "Kill root " + tag);
 					Assert.False(rootPost.UnRead);
-					Assert.Equal(Outlook.OlImportance.olImportanceHigh, posts.Single(p => p.Subject.StartsWith("Re:")).Importance);
+					Assert.Equal(Outlook.OlImportance.olImportanceHigh, posts.Single(p => p.Subject == "Re: Kill root " + tag).Importance);
 				}
 				finally
 				{
 					NLEntry.KillFile.Remove("Poster", "killing", "test.alpha");
+					NLEntry.KillFile.Remove("killer@example.com", "killing", "test.alpha");
 					NLEntry.KillFile.OtherActions = new KilledPoster[0];
 				}
 			}

@@ -102,6 +102,7 @@ namespace NewsLook.Tests
 				Assert.Equal(News.AuthPort, saved.Port);
 				Assert.Equal("testuser", saved.UserName);
 				Assert.Equal(Rot13.Apply("secret123"), saved.PassWord);
+				Assert.Equal(host.Folder(@"\\Personal Folders\News\optserver").EntryID, saved.FolderId);
 
 				Run(form, "cmdTestConnection_Click");
 				Assert.Contains(host.Messages, m => m.Contains("Set Password returned:\r\n281"));
@@ -271,7 +272,10 @@ namespace NewsLook.Tests
 				Type(form, "txtGroupDefinition", "Mornings");
 				Run(form, "cmdAddTiming_Click");
 				Assert.NotNull(Bootstrap.NewsLookSystem().CollectionSets["Mornings"]);
-				Bootstrap.NewsLookSystem().CollectionSets.Remove(Bootstrap.NewsLookSystem().CollectionSets["Mornings"]);
+				Get<ComboBox>(form, "cboCollectionGroup").SelectedItem = Bootstrap.NewsLookSystem().CollectionSets["Mornings"];
+				Run(form, "cmdDeleteSet_Click");
+				News.Restart();
+				Assert.Null(Bootstrap.NewsLookSystem().CollectionSets["Mornings"]);
 
 				Get<TabControl>(form, "tabControl1").SelectedIndex = 8;
 				Type(form, "txtTZName", "NST");

@@ -97,13 +97,13 @@ namespace NewsLook.Tests
 				{
 					Outlook.PostItem post = NewPost(host, subject, "");
 					Assert.Equal(Outlook.OlBodyFormat.olFormatHTML, post.BodyFormat);
-					post.HTMLBody = post.HTMLBody.Replace("<p><br><br></p>", "<p>Bold <b>words</b></p>");
+					post.HTMLBody = post.HTMLBody.Replace("<p><br><br></p>", "<p>Bold <b>words</b> Gr\u00fc\u00dfe</p>");
 					post.RaiseWrite();
 					NewsMessage sent = News.Find("test.post", subject);
 					string article = News.Article(sent.MessageId);
 					Assert.Contains("Content-Type: multipart/mixed;", article);
 					Assert.Contains("Content-Type: text/html;", article);
-					Assert.Contains("Bold <b>words</b>", article.Replace("=\r\n", ""));
+					Assert.Contains("Bold <b>words</b> Gr=FC=DFe", article.Replace("=\r\n", ""));
 				Assert.DoesNotContain("References:", article);
 				}
 				finally
@@ -117,7 +117,8 @@ namespace NewsLook.Tests
 		public void ReplyQuotesTheOriginalAndThreadsUnderIt()
 		{
 			string subject = "Reply root " + Guid.NewGuid();
-			string root = News.Post("test.post", subject, "First line of the original\nSecond line", "Followup-To: test.alpha\r\n");
+			string[] thread = Enumerable.Range(10, 21).Select(n => "<reference-" + n + "-" + Guid.NewGuid().ToString("N").Substring(0, 12) + "@example.invalid>").ToArray();
+			string root = News.Post("test.post", subject, "First line of the original\nSecond line", "Followup-To: test.alpha\r\nReferences: " + string.Join(" ", thread) + "\r\n");
 			using (Host first = Start(out NNTPServer collecting))
 				first.Collect("All");
 			using (Host host = Start(out NNTPServer server))   // Outlook started again on the same profile and its data file
@@ -137,7 +138,9 @@ namespace NewsLook.Tests
 				NewsMessage sent = News.Find("test.post", "RE: " + subject);
 				Assert.NotNull(sent);
 				Assert.Equal("test.post", sent.Newsgroups);
-				Assert.Equal(new[] { root }, sent.References);
+				Assert.Equal(thread[0], sent.References.First());   // a long thread keeps its first and latest references
+				Assert.Equal(root, sent.References.Last());
+				Assert.InRange(sent.References.Count(r => r != ""), 17, 21);
 				Assert.Contains(">First line of the original", sent.Text);
 			}
 		}

@@ -49,10 +49,10 @@ namespace NewsLook.Tests
 			string b = "----=_NextPart_000_0001", alt = "----=_NextPart_001_0002";   // as Outlook Express nests them
 			NewsMessage m = Parse("From: a@b\r\nSubject: mime\r\nMessage-ID: <mime@x>\r\nContent-Type: multipart/mixed;\r\n\tboundary=\"" + b + "\"\r\n",
 				"This is a multi-part message in MIME format.\r\n\r\n--" + b + "\r\nContent-Type: multipart/alternative;\r\n\tboundary=\"" + alt + "\"\r\n\r\n\r\n--" + alt
-				+ "\r\nContent-Type: text/plain;\r\n\tcharset=\"iso-8859-1\"\r\nContent-Transfer-Encoding: quoted-printable\r\n\r\nHello =3D world\r\n\r\n--" + alt
+				+ "\r\nContent-Type: text/plain; charset=\"iso-8859-1\"\r\nContent-Transfer-Encoding: quoted-printable\r\n\r\nHello =3D world=2C again=2E\r\n\r\n--" + alt
 				+ "\r\nContent-Type: text/html;\r\n\tcharset=\"iso-8859-1\"\r\n\r\n<p>Hello</p>\r\n\r\n--" + alt + "--\r\n\r\n--" + b + "\r\nContent-Type: application/octet-stream;\r\n\tname=\"data.bin\"\r\nContent-Transfer-Encoding: base64\r\n\r\n"
 				+ "AAECAwQ=\r\n\r\n--" + b + "--\r\n");
-			Assert.Contains("Hello = world", m.Text);
+			Assert.Contains("Hello = world, again.", m.Text);
 			MimeSection html = m.MimeSection.MimeSections().Cast<MimeSection>().SelectMany(s => s.MimeSections().Cast<MimeSection>()).Single(s => s.MimeType == MimeSection.SectionType.Html);
 			Assert.Contains("<p>Hello</p>", html.SectionText);
 			string file = m.Attachments.TrimEnd(';');
@@ -78,6 +78,19 @@ namespace NewsLook.Tests
 			NewsMessage m = (NewsMessage)new NNTPWorker(News.Server("charset")).CollectLastXMessages(new NewsGroup("test.beta"), 0)[id];
 			Assert.Equal("iso-8859-1", m.CharsetName);
 			Assert.Contains("Caf\u00e9 cr\u00e8me", m.Text);
+		}
+
+		[Fact]
+		public void WrittenFormsKeepTheirCharactersAndHours()
+		{
+			NewsMessage m = Parse("From: a@b\r\nSubject: s\r\nMessage-ID: <w@x>\r\n", "a\\b {c}\r\n");
+			Assert.Contains("a\\\\b \\{c\\}", m.RTFBody);
+
+			NewsGroup group = new NewsGroup("test.alpha") { LastCollected = new DateTime(2026, 12, 10, 15, 4, 5, DateTimeKind.Utc).ToLocalTime() };
+			Assert.Equal("20261210 150405 UTC", group.FormatLastCollection);
+
+			string html = "<p>" + new string('x', 71) + " words after the wrap</p>";
+			Assert.Equal(html, MimeSection.HtmlToQuotedPrintableHtml(html).Replace("=\r\n", ""));
 		}
 
 		[Fact]
@@ -147,6 +160,9 @@ namespace NewsLook.Tests
 
 			sets.Remove(server);
 			Assert.Empty(sets["default"].MemberList);
+
+			sets.Remove(sets["default"]);   // the unassigned groups go to a new default set
+			Assert.Contains(sets["default"].MemberList, cm => cm.ServerName == "setserver" && cm.GroupName == "g2");
 			Bootstrap.Servers.Remove("setserver");
 		}
 

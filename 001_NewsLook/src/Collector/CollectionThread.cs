@@ -255,6 +255,11 @@ namespace NewsLook
         /// </summary>
        private void RaiseGroupCollectionComplete(GroupCollectionEventArgs e)
 	   {
+		   int cntCrosspost = 0;
+		   int cntOK = 0;
+		   Hashtable retVals = new Hashtable();
+		   lock(existingMessageStore) // the sub-threads of one server (thread per group) share the store
+		   {
 			thisGroupStore = null;
 		   if(existingMessageStore.Contains(e.ServerName))
 		   {
@@ -314,9 +319,6 @@ namespace NewsLook
 			   }
 		   }
 
-		   int cntCrosspost = 0;
-		   int cntOK = 0;
-		   Hashtable retVals = new Hashtable();
 		   foreach(NewsMessage newsMessage in e.Messages.Values)
 		   {
 			   bool found = false;
@@ -345,6 +347,7 @@ namespace NewsLook
 					   cntOK++;
 					   retVals.Add(node.messageId,node);
 				   }
+		   }
 		   }
 		   
 		   //... finally inform about what our situation is

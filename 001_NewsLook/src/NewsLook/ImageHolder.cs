@@ -269,6 +269,7 @@ namespace NewsLook
 							if(timer == null)
 							{
 								timer = new System.Timers.Timer();
+								timer.SynchronizingObject = tvProgress;
 								timer.Elapsed += new System.Timers.ElapsedEventHandler(timer_Elapsed);
 							}
 							timer.Interval = 1500;

@@ -64,9 +64,6 @@ namespace NewsLook
 			}
 			if (mapiFolder == null)
 			{
-				session.Logoff(IntPtr.Zero, 0);
-				session.Dispose();
-				session = null;
 				throw new Exception("MAPIWrapper Folder doesn't exist: " + folderName);
 			}
 			MAPI33.ENTRYID entryID = new MAPI33.ENTRYID(entryId);
@@ -94,9 +91,6 @@ namespace NewsLook
 			}
 			if (mapiFolder == null)
 			{
-				session.Logoff(IntPtr.Zero, 0);
-				session.Dispose();
-				session = null;
 				throw new Exception("MAPIWrapper Folder doesn't exist: " + folderName);
 			}
 		}
@@ -202,8 +196,8 @@ namespace NewsLook
 		{
 			string toFind = folderName.Substring(2);
 			string[] parts = toFind.Split(new char[] { '\\' });
-			MAPI33.IUnknown lastFolder = null;
 			string soFar = "\\\\" + parts[0];
+			MAPI33.IUnknown lastFolder = FindFolder(soFar, staticSession);
 			for (int i = 1; i < parts.Length; i++)
 			{
 				soFar += "\\" + parts[i];
@@ -265,6 +259,13 @@ namespace NewsLook
 						MAPI33.IUnknown inboxIUnknown = null;
 						hErr = store.OpenEntry(queryAbleID, Guid.Empty, MAPI33.IMsgStore.FLAGS.MODIFY | MAPI33.IMsgStore.FLAGS.BEST_ACCESS, out typeObj, out inboxIUnknown);
 						MAPI33.IMAPIFolder inboxObj = (MAPI33.IMAPIFolder)inboxIUnknown;
+						if (parts.Length == 1)
+						{
+							// the store alone: its top folder
+							inboxObj.Dispose();
+							store.Dispose();
+							return inboxIUnknown;
+						}
 						MAPI33.IUnknown subFolders = null;
 						hErr = inboxObj.OpenProperty(MAPI33.Tags.PR_CONTAINER_HIERARCHY_IOBJECT, MAPI33.IMAPITable.IID, 0, MAPI33.IMAPIProp.FLAGS.DEFAULT, out subFolders);
 						MAPI33.IMAPITable iSubFolders = (MAPI33.IMAPITable)subFolders;
@@ -526,7 +527,7 @@ namespace NewsLook
 						if (err != MAPI33.Error.SUCCESS)
 							Logger.Log("MapiWrapper BigBody.Read returned " + err.ToString(), LoggerType.Error);
 						else
-							value = Encoding.UTF7.GetString(Html);
+							value = (((uint)tag & 0xFFFF) == 0x001F ? Encoding.Unicode : Encoding.UTF8).GetString(Html);
 					}
 				}
 			}

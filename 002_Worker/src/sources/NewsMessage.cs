@@ -287,15 +287,15 @@ namespace evveno.NewsLook.Worker
 			if (referenceLine.Length > 900)
 			{
 				string[] refs = referenceLine.Split(' ');
-				int max = 900 - shortLine.Length - 1;
+				int max = 900 - refs[0].Length - 1;
 				StringBuilder builder = new StringBuilder();
-				for (int n = refs.Length - 1; n > 1; n--)
+				for (int n = refs.Length - 1; n > 0; n--)
 				{
-					builder.Insert(0, refs[n] + " ");
-					if (builder.Length > max)
+					if (builder.Length + refs[n].Length + 1 > max)
 						break;
+					builder.Insert(0, refs[n] + " ");
 				}
-				shortLine = refs[1] + " " + builder.ToString();
+				shortLine = refs[0] + " " + builder.ToString();
 			}
 			return shortLine;
 		}
@@ -406,7 +406,7 @@ namespace evveno.NewsLook.Worker
 		{
 			get 
 			{
-				string text = messageText.Replace("\n", "");
+				string text = messageText.Replace("\\", "\\\\").Replace("{", "\\{").Replace("}", "\\}").Replace("\n", "");
 				string[] lines = text.Split('\r');
 				string rawText = string.Join("\\par\r\n", lines);
 				int codepage = CodePage.CodePageForCharset(charsetName);

@@ -590,7 +590,7 @@ namespace NewsLook
                             status
                                 = "Calc CI";
                             byte[] conversationIndex = null;
-                            if (node.inReplyTo == null)
+                            if (node.inReplyTo == null || node.inReplyTo.conversationIndex == null)
                             {
                                 status
                                     = "New CI";

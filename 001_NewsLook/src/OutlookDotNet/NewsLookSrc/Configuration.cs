@@ -453,6 +453,7 @@ namespace NewsLook
 			if (theGroup != null)
 			{
 				Bootstrap.NewsLookSystem().CollectionSets.Remove(theGroup);
+				Bootstrap.NewsLookSystem().SaveCollectionSets();
 				LoadTimings(null);
 			}
 		}

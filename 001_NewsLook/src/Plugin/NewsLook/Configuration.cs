@@ -410,8 +410,6 @@ namespace NewsLook {
 			if(server.FolderName != txtFolderName.Text.Trim()) {
 				server.FolderId = "";
 				server.StoreId = "";
-				folderIdForServer = "";
-				storeIdForServer = "";
 			}
 			server.IsSsl = chkSsl.Checked;
 			server.TopPost = rdoTopPost.Checked;

@@ -131,7 +131,7 @@ namespace evveno.NewsLook.Worker
                     }
                     // Get the mime type
                     start = thisLine.ToLower().IndexOf("content-type: ");
-                    if (start >= 0) contentTyp = thisLine.Substring(14).Replace(";", "");
+                    if (start >= 0) contentTyp = thisLine.Substring(14).Split(';')[0].Trim();
                     start = thisLine.ToLower().IndexOf("charset=");
                     if (start >= 0) charSet = thisLine.Substring(8).Replace("\"", "").Replace("=", "");
                     start = thisLine.ToLower().IndexOf("content-transfer-encoding: ");
@@ -332,7 +332,7 @@ namespace evveno.NewsLook.Worker
 				int lowerPart = hex.IndexOf(triplet.Substring(2,1));
 				int ascii = (upperPart * 16) + lowerPart;
 				char theChar = Convert.ToChar(ascii);
-				if (Char.IsLetterOrDigit(theChar)) result = Convert.ToString(theChar);
+				result = Convert.ToString(theChar);
 			}
 			catch{ result = triplet;}
 
@@ -438,7 +438,7 @@ namespace evveno.NewsLook.Worker
 				{
 					if ( c == " " || c == ">")
 					{
-						destination.Append(singleLine.ToString() + "=");
+						destination.Append(singleLine.ToString() + c + "=");
 						singleLine = new System.Text.StringBuilder();
 						lastWhiteSpace = 0;
 						c = "";

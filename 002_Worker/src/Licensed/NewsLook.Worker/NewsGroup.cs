@@ -131,7 +131,7 @@ namespace evveno.NewsLook.Worker
 			get
 			{
 				if (lastCollected == DateTime.MinValue) lastCollected = Convert.ToDateTime("01 Jan 2000");
-				return lastCollected.ToUniversalTime().ToString("yyyyMMdd hhmmss") + " UTC"; 
+				return lastCollected.ToUniversalTime().ToString("yyyyMMdd HHmmss") + " UTC"; 
 			}
 		}
 
