@@ -25,6 +25,8 @@ namespace NewsLook.Tests
 		public Func<Form, bool> OnForm;
 		private List<Form> handled = new List<Form>();
 		private System.Windows.Forms.Timer watcher = new System.Windows.Forms.Timer();
+		private string profile;
+		private bool formWasInstalled;
 
 		/// <summary>Starts NewsLook with no servers, collecting every article, crossposts detected on the same server</summary>
 		public static Host Start(string profile = "Outlook")
@@ -35,6 +37,8 @@ namespace NewsLook.Tests
 			Bootstrap.NewsLookSystem().MaxMessagesEver = 0;
 			Bootstrap.NewsLookSystem().Crosspost = 1;
 			Host host = new Host();
+			host.profile = profile;
+			host.formWasInstalled = Bootstrap.NewsLookSystem().FormIsInstalled;
 			host.Outlook = new Microsoft.Office.Interop.Outlook.Application(profile);
 			host.Explorer = host.Outlook.Explorers.Add(host.Outlook.GetNamespace("MAPI").GetDefaultFolder(Microsoft.Office.Interop.Outlook.OlDefaultFolders.olFolderInbox), null);
 			host.watcher.Interval = 50;
@@ -152,6 +156,11 @@ namespace NewsLook.Tests
 			Connect.OnBeginShutdown(ref custom);
 			Connect.OnDisconnection(Extensibility.ext_DisconnectMode.ext_dm_HostShutdown, ref custom);
 			Outlook.Quit();
+			if (profile != "Outlook")   // the flag is NewsLook's, the form is the profile's store's: the tests' own profile still gets it
+			{
+				Bootstrap.NewsLookSystem().FormIsInstalled = formWasInstalled;
+				Bootstrap.SaveSystem();
+			}
 			watcher.Dispose();
 			foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
 				form.Dispose();
