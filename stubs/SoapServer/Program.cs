@@ -8,7 +8,9 @@ using SoapCore;
 using SoapServer;
 
 WebApplicationBuilder builder = WebApplication.CreateBuilder(args);
-builder.WebHost.ConfigureKestrel(kestrel => kestrel.ConfigureEndpointDefaults(listen => listen.Use(next => context => Tunnel.Run(context, next, builder.Configuration["RelayEndpoint"]))));
+string relayEndpoint = builder.Configuration["RelayEndpoint"];
+if (!string.IsNullOrEmpty(relayEndpoint))
+	builder.WebHost.ConfigureKestrel(kestrel => kestrel.ConfigureEndpointDefaults(listen => listen.Use(next => context => Tunnel.Run(context, next, relayEndpoint))));
 builder.Services.AddSoapCore();
 builder.Services.AddSingleton<NewsLookNews>();
 builder.Services.AddSingleton<ExternalNews>();

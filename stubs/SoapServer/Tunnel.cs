@@ -20,7 +20,7 @@ namespace SoapServer
 				input.AdvanceTo(read.Buffer.Start, read.Buffer.End);
 				read = await input.ReadAsync();
 			}
-			if (string.IsNullOrEmpty(relayEndpoint) || Encoding.ASCII.GetString(read.Buffer.Slice(0, Math.Min(read.Buffer.Length, 8)).ToArray()) != "CONNECT ")
+			if (Encoding.ASCII.GetString(read.Buffer.Slice(0, Math.Min(read.Buffer.Length, 8)).ToArray()) != "CONNECT ")
 			{
 				input.AdvanceTo(read.Buffer.Start);
 				await next(context);
