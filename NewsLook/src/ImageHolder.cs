@@ -561,7 +561,7 @@ namespace NewsLook
 		{
 			if(InvokeRequired)
 			{
-				AddNodeToParentEventHolder d = new AddNodeToParentEventHolder(this.AddNodeToHistoryChild);
+				AddNodeToParentEventHandler d = new AddNodeToParentEventHandler(this.AddNodeToHistoryChild);
 				Invoke(d, new Object[]{parent,newNode});
 			}
 			else

@@ -117,7 +117,7 @@ namespace evveno.NewsLook.Worker
 				int count = 0;
 				foreach(CollectMember cm in this.Members.Values)
 				{
-					list[count] = cm;;
+					list[count] = cm;
 					count++;
 				}
 				return list;

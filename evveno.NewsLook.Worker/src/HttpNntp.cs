@@ -44,12 +44,12 @@ namespace evveno.NewsLook.Worker
 			{
 				string currentString = groups[i];
 				string[] props = currentString.Split(' ');
-				NewsGroup workg = new NewsGroup();
-				workg.Name = props[0];
-				try{workg.Last = Convert.ToInt64(props[1]);}catch{}
-				try{workg.First = Convert.ToInt64(props[2]);}catch{}
-				try{workg.Flag = props[3] == "y" ? true : false;}catch{}
-				gl.Add(workg.Name, workg);
+				NewsGroup group = new NewsGroup();
+				group.Name = props[0];
+				try{group.Last = Convert.ToInt64(props[1]);}catch{}
+				try{group.First = Convert.ToInt64(props[2]);}catch{}
+				try{group.Flag = props[3] == "y" ? true : false;}catch{}
+				gl.Add(group.Name, group);
 			}
 			return gl;
 		}

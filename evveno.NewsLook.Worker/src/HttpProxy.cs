@@ -52,12 +52,12 @@ namespace evveno.NewsLook.Worker
 			{
 				string currentString = groups[i];
 				string[] props = currentString.Split('\t');
-				NewsGroup workg = new NewsGroup();
-				workg.Name = props[0];
-				try{workg.Last = Convert.ToInt64(props[1]);}catch{}
-				try{workg.First = Convert.ToInt64(props[2]);}catch{}
-				try{workg.Flag = props[3] == "y" ? true : false;}catch{}
-				gl.Add(workg.Name, workg);
+				NewsGroup group = new NewsGroup();
+				group.Name = props[0];
+				try{group.Last = Convert.ToInt64(props[1]);}catch{}
+				try{group.First = Convert.ToInt64(props[2]);}catch{}
+				try{group.Flag = props[3] == "y" ? true : false;}catch{}
+				gl.Add(group.Name, group);
 			}
 			return gl;
 		}
@@ -98,12 +98,12 @@ namespace evveno.NewsLook.Worker
 				for(long msg = firstMessage; msg <= lastMessage; msg++)
 				{
 					Logger.Log("getting msg " + msg.ToString() , LoggerType.DebugFocus); 
-					byte[] novalue = nln.Article(authdata, server.ServerUrl, server.Port, group.Name, (int)msg);
+					byte[] articleBytes = nln.Article(authdata, server.ServerUrl, server.Port, group.Name, (int)msg);
 					
-					if(novalue != null)
+					if(articleBytes != null)
 					{
-						Logger.Log("getting msg " + msg.ToString() + " bytes " + novalue.Length.ToString(), LoggerType.DebugFocus);
-						string acMessage = System.Text.Encoding.UTF8.GetString(novalue);
+						Logger.Log("getting msg " + msg.ToString() + " bytes " + articleBytes.Length.ToString(), LoggerType.DebugFocus);
+						string acMessage = System.Text.Encoding.UTF8.GetString(articleBytes);
 						acMessage = acMessage.Trim('\0', ' ');
 						try
 						{

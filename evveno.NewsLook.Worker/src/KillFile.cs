@@ -31,8 +31,8 @@ namespace evveno.NewsLook.Worker
 			set
 			{
 				posterActions = new Hashtable();
-				foreach(KilledPoster residing in value)
-					posterActions.Add(residing.SearchKey(), residing);
+				foreach(KilledPoster poster in value)
+					posterActions.Add(poster.SearchKey(), poster);
 			}
 		}
 
@@ -52,8 +52,8 @@ namespace evveno.NewsLook.Worker
 			set
 			{
 				otherActions = new Hashtable();
-				foreach(KilledPoster residing in value)
-					otherActions.Add(residing.SearchKey(), residing);
+				foreach(KilledPoster poster in value)
+					otherActions.Add(poster.SearchKey(), poster);
 			}
 		}
 		public KillAction ActionFor(string posterName, string serverName, string groupName)
@@ -118,10 +118,10 @@ namespace evveno.NewsLook.Worker
 		}
 		private KilledPoster FindPoster(string key)
 		{
-			KilledPoster residing = null;
+			KilledPoster poster = null;
 			if(posterActions.Contains(key.ToLower()))
-				residing = posterActions[key.ToLower()] as KilledPoster;
-			return residing;
+				poster = posterActions[key.ToLower()] as KilledPoster;
+			return poster;
 		}
 		public void Remove(KilledPoster poster)
 		{
@@ -129,9 +129,9 @@ namespace evveno.NewsLook.Worker
 		}
 		public void Remove(string posterName, string serverName, string groupName)
 		{
-			KilledPoster killall = FindPoster(posterName + serverName + groupName);			
-			if(killall != null)
-				posterActions.Remove(killall.SearchKey());
+			KilledPoster poster = FindPoster(posterName + serverName + groupName);			
+			if(poster != null)
+				posterActions.Remove(poster.SearchKey());
 		}
 		public void Add(KilledPoster poster)
 		{
@@ -139,48 +139,48 @@ namespace evveno.NewsLook.Worker
 		}
 		public void Add(string posterName, string serverName, string groupName, KillAction action)
 		{
-			KilledPoster kuContinue = FindPoster(posterName.ToLower() + serverName.ToLower() + groupName.ToLower());
-			if(kuContinue == null)
+			KilledPoster killed = FindPoster(posterName.ToLower() + serverName.ToLower() + groupName.ToLower());
+			if(killed == null)
 			{
-				kuContinue = new KilledPoster();
-				kuContinue.PosterName = posterName;
-				kuContinue.ServerName = serverName;
-				kuContinue.GroupName = groupName;
-				posterActions.Add(kuContinue.SearchKey(), kuContinue);
+				killed = new KilledPoster();
+				killed.PosterName = posterName;
+				killed.ServerName = serverName;
+				killed.GroupName = groupName;
+				posterActions.Add(killed.SearchKey(), killed);
 			}
-			kuContinue.Action = action;
+			killed.Action = action;
 		}
 		public void AddConversation(string topic, string serverName, string groupName, KillAction action)
 		{
 			string search = KillType.Conversation.ToString().ToLower() + "::" + topic.ToLower() + serverName.ToLower() + groupName.ToLower();
-			KilledPoster kuContinue = null;
+			KilledPoster killed = null;
 			if(otherActions.Contains(search))
-				kuContinue = otherActions[search] as KilledPoster;
-			if(kuContinue == null)
+				killed = otherActions[search] as KilledPoster;
+			if(killed == null)
 			{
-				kuContinue = new KilledPoster();
-				kuContinue.PosterName = KillType.Conversation.ToString() + "::" + topic;
-				kuContinue.ServerName = serverName;
-				kuContinue.GroupName = groupName;
-				otherActions.Add(kuContinue.SearchKey(), kuContinue);
+				killed = new KilledPoster();
+				killed.PosterName = KillType.Conversation.ToString() + "::" + topic;
+				killed.ServerName = serverName;
+				killed.GroupName = groupName;
+				otherActions.Add(killed.SearchKey(), killed);
 			}
-			kuContinue.Action = action;
+			killed.Action = action;
 		}	
 		public void AddReplies(string messageId, string serverName, string groupName, KillAction action)
 		{
 			string search = KillType.RepliesToMessage.ToString().ToLower() + "::" + messageId.ToLower() + serverName.ToLower() + groupName.ToLower();
-			KilledPoster kuContinue = null;
+			KilledPoster killed = null;
 			if(otherActions.Contains(search))
-				kuContinue = otherActions[search] as KilledPoster;
-			if(kuContinue == null)
+				killed = otherActions[search] as KilledPoster;
+			if(killed == null)
 			{
-				kuContinue = new KilledPoster();
-				kuContinue.PosterName = KillType.RepliesToMessage.ToString() + "::" + messageId;
-				kuContinue.ServerName = serverName;
-				kuContinue.GroupName = groupName;
-				otherActions.Add(kuContinue.SearchKey(), kuContinue);
+				killed = new KilledPoster();
+				killed.PosterName = KillType.RepliesToMessage.ToString() + "::" + messageId;
+				killed.ServerName = serverName;
+				killed.GroupName = groupName;
+				otherActions.Add(killed.SearchKey(), killed);
 			}
-			kuContinue.Action = action;
+			killed.Action = action;
 		}	
 		public KillAction ActionFor(KillType killType, string[] references, string serverName, string groupName)
 		{

@@ -8,7 +8,7 @@ namespace evveno.NewsLook.Worker {
     public class Logger {
         private Logger() { }
 
-        private static object lockableDEBUGthing = new object();
+        private static object lockableThing = new object();
 
         public static void Log(string messageA, string messageB, LoggerType type) {
             Log(messageA + "\t" + messageB, type);
@@ -30,7 +30,7 @@ namespace evveno.NewsLook.Worker {
 	                string LogFile = Path.Combine(Bootstrap.ConfigFolder, "NewsLookLogging.txt");
 	                byte[] encodedText = Encoding.UTF8.GetBytes(LogMessage);
 	                FileStream LogStream = null;
-	                lock(lockableDEBUGthing) {
+	                lock(lockableThing) {
 		                try {
 			                LogStream = new FileStream(LogFile, FileMode.Append, FileAccess.Write);
 			                LogStream.Write(encodedText, 0, encodedText.Length);
@@ -45,8 +45,8 @@ namespace evveno.NewsLook.Worker {
         } // Log
 
         private static bool CorrectType(LoggerType type) {
-            LoggerType logTpe = Bootstrap.NewsLookSystem().LoggerType;
-            if ((type & logTpe) != 0)
+            LoggerType logType = Bootstrap.NewsLookSystem().LoggerType;
+            if ((type & logType) != 0)
                 return true;
             else
                 return false;

@@ -21,19 +21,19 @@ namespace evveno.NewsLook.Worker
 		public MimeSection(string text)
 		{
 			// Is it a mime multipart		
-			int IsMime = text.ToLower().IndexOf("=_nextpart");
-			if (IsMime >=0) 
+			int nextPart = text.ToLower().IndexOf("=_nextpart");
+			if (nextPart >=0) 
 			{
 				// Get index of Content-Type
-				int start = text.LastIndexOf("\r\n", IsMime, IsMime + 1);
+				int start = text.LastIndexOf("\r\n", nextPart, nextPart + 1);
 				if (start < 0) start = -2; // the boundary is the first line
 				int end = text.IndexOf("\r\n", start + 2);
-				string SubHeader = text.Substring(start + 2, end - start - 2);
+				string subHeader = text.Substring(start + 2, end - start - 2);
 
-				int hasBoundary = SubHeader.IndexOf("boundary=");
-				if(hasBoundary >=0) SubHeader = SubHeader.Substring(hasBoundary + "boundary=".Length);
+				int hasBoundary = subHeader.IndexOf("boundary=");
+				if(hasBoundary >=0) subHeader = subHeader.Substring(hasBoundary + "boundary=".Length);
 
-                string boundary = SubHeader.Replace("\"","");
+                string boundary = subHeader.Replace("\"","");
                 boundary = boundary.Trim(new char[] { '\r', '\n' });
 
                 start = text.IndexOf(boundary);
@@ -89,17 +89,17 @@ namespace evveno.NewsLook.Worker
 		/// <param name="mainText">Text to be split into blocks</param>
 		/// <param name="delimiter">Block separator</param>
         public void SplitIntoDelimitedBlocks(string mainText, string delimiter) {
-            int dlmt = delimiter.Length;
+            int delimiterLength = delimiter.Length;
             int start = mainText.IndexOf(delimiter);
             int blockcount = 0;
             Hashtable blocks = new Hashtable();
             while (start >= 0) {
-                int finish = mainText.IndexOf(delimiter, start + dlmt);
+                int finish = mainText.IndexOf(delimiter, start + delimiterLength);
                 string block = null;
                 if (finish < 0)
-                    block = mainText.Substring(start + dlmt);
+                    block = mainText.Substring(start + delimiterLength);
                 else
-                    block = mainText.Substring(start + dlmt, finish - start - dlmt);
+                    block = mainText.Substring(start + delimiterLength, finish - start - delimiterLength);
                 start = finish;
                 // Can we process this block
                 if (block != null && block != "") {
@@ -119,10 +119,10 @@ namespace evveno.NewsLook.Worker
                 string filename = "";
                 string boundary = "";
                 // Process the header, just in case display it
-                int lineTots = lines.Length > 8 ? 8 : lines.Length;
+                int headerLineCount = lines.Length > 8 ? 8 : lines.Length;
                 int charCount = 0;
                 int headerlen = 0;
-                for (int k = 0; k < lineTots; k++) {
+                for (int k = 0; k < headerLineCount; k++) {
                     string thisLine = lines[k];
                     charCount += thisLine.Length + 2;
                     if (thisLine == "") {
@@ -202,19 +202,19 @@ namespace evveno.NewsLook.Worker
                     bool isUUEncoded = false;
                     int firstEnd = SectionText.IndexOf("\r\n", start + 2);
                     string firstLine = SectionText.Substring(start + 2, firstEnd - start - 2);
-                    string[] fLs = firstLine.Split(' ');
-                    if (fLs.Length >= 2 && fLs.Length <= 3) {
+                    string[] firstLineParts = firstLine.Split(' ');
+                    if (firstLineParts.Length >= 2 && firstLineParts.Length <= 3) {
                         try {
-                            int mode = Convert.ToInt32(fLs[1]);
-                            if (fLs.Length == 3) {
-                                if (fLs[2].IndexOf(".") > 0) isUUEncoded = true;
+                            int mode = Convert.ToInt32(firstLineParts[1]);
+                            if (firstLineParts.Length == 3) {
+                                if (firstLineParts[2].IndexOf(".") > 0) isUUEncoded = true;
                             } else isUUEncoded = true;
                         } catch { isUUEncoded = false; }
                     }
                     if (isUUEncoded) {
                         start += 2;
-						string start_body = "";
-						if (start > 0) start_body = SectionText.Substring(0, start);
+						string startBody = "";
+						if (start > 0) startBody = SectionText.Substring(0, start);
                         string body = SectionText.Substring(start);
 						
 						int firstCR = body.IndexOf("\r\n");
@@ -231,9 +231,9 @@ namespace evveno.NewsLook.Worker
 						}
 						if (filename != "")
 						{
-							int Stop = body.IndexOf("\r\nend\r\n");
-							if (Stop <= 0) Stop = body.Length;
-							body = body.Substring(firstCR + 2, Stop - firstCR - 2);
+							int stop = body.IndexOf("\r\nend\r\n");
+							if (stop <= 0) stop = body.Length;
+							body = body.Substring(firstCR + 2, stop - firstCR - 2);
 							Console.WriteLine(body);
                             string saveFile = AttachmentPath(Environment.GetFolderPath(
                                 Environment.SpecialFolder.InternetCache), filename);
@@ -258,7 +258,7 @@ namespace evveno.NewsLook.Worker
                             fileCreator.Close();
                             fileCreator = null;
                             sections.Add(new MimeSection(saveFile, "Inline UUEncoded"));
-							sectionText = start_body;
+							sectionText = startBody;
 						} // if (filename != "")
 					} // isUUEncoded
 				} // Mainn try

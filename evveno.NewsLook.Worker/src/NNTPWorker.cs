@@ -162,8 +162,8 @@ namespace evveno.NewsLook.Worker
 				stream.Position = 0;
 				stream.Read(bigBuffer,0,bigBuffer.Length);
 				string replyText = encoding.GetString(bigBuffer, 0,bigBuffer.Length);
-				string cleanUp = replyText.Replace("\x000d","");
-				string[] groups = cleanUp.Split(new char[]{'\x000a'});
+				string cleanUp = replyText.Replace("\r","");
+				string[] groups = cleanUp.Split('\n');
 				for (int i = 1; i < groups.GetUpperBound(0) - 1; i++)
 				{
 					string groupDetail = groups[i];
@@ -216,7 +216,6 @@ namespace evveno.NewsLook.Worker
 			{
 				if (!loggedIn) Login();
 				DateTime start = DateTime.Now;
-				ArrayList messageList = new ArrayList();
 				Logger.Log("NNTPWorker","group " + group.Name,LoggerType.CollectionDetails);
 				SendCommand("group " + group.Name);
 				System.Threading.Thread.Sleep(10);
@@ -283,11 +282,11 @@ namespace evveno.NewsLook.Worker
 						System.Threading.Thread.Sleep(10);
 						if (m.CharsetName != "")
 						{
-							Encoding cencode = CodePage.EncodingForCharset(m.CharsetName);
-							if (cencode != null && cencode != encoding)
+							Encoding charsetEncoding = CodePage.EncodingForCharset(m.CharsetName);
+							if (charsetEncoding != null && charsetEncoding != encoding)
 							{
 								System.Threading.Thread.Sleep(10);
-								message = cencode.GetString(bigBuffer, 0,bigBuffer.Length);
+								message = charsetEncoding.GetString(bigBuffer, 0,bigBuffer.Length);
 								m = new NewsMessage(message.Substring(0,message.Length-3),server, group);
 							}
 						}
@@ -350,13 +349,11 @@ namespace evveno.NewsLook.Worker
 			if (rep == OKResponse)
 			{
 				bool isDone = false;
-				string restReply = restOfReply;
 				if (restOfReply.Length >= 5)
 				{
 					if (restOfReply.LastIndexOf("\r\n.\r\n") == restOfReply.Length - 5)
 						isDone = true;
 				}
-				ArrayList readMessages = new ArrayList();
 				while (true)
 				{
 					Logger.Log("NNTPWorker.ReadMessageRaw","Main Loop",LoggerType.NNTPComms);
@@ -485,7 +482,7 @@ namespace evveno.NewsLook.Worker
 				IPEndPoint endPoint = new IPEndPoint(remoteAddress, remotePort);
 				if (isSsl)
 				{
-					secureSocket = secureSocket = OpenSecureSocket();
+					secureSocket = OpenSecureSocket();
 					secureSocket.Connect( endPoint );
 				}
 				else
@@ -609,7 +606,7 @@ namespace evveno.NewsLook.Worker
 			byte[] cmdBytes = null;
 			try
 			{
-				cmdBytes = Encoding.UTF8.GetBytes((command + "\r\n").ToCharArray());
+				cmdBytes = Encoding.UTF8.GetBytes(command + "\r\n");
 				if (isSsl)
 					secureSocket.Send(cmdBytes, cmdBytes.Length, SocketFlags.None);
 				else

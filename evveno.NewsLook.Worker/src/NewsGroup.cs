@@ -69,7 +69,7 @@ namespace evveno.NewsLook.Worker
 		}
 
         public string CollectionSet {
-            get { return collectionGroup; ; }
+            get { return collectionGroup; }
             set { collectionGroup = value; }
         }
 

@@ -657,15 +657,15 @@ namespace evveno.NewsLook.Worker
 		{
 			if (group.PostHtml != allow)
 			{
-				string nameCompound = Path.Combine(Bootstrap.ConfigFolder, ServerName) + "." + group.Name + ".Html";
+				string htmlFlagPath = Path.Combine(Bootstrap.ConfigFolder, ServerName) + "." + group.Name + ".Html";
 				if (allow)
 				{
-					if (! File.Exists(nameCompound))
-						File.Create(nameCompound).Close();
+					if (! File.Exists(htmlFlagPath))
+						File.Create(htmlFlagPath).Close();
 				}
 				else
-					if (File.Exists(nameCompound))
-						File.Delete(nameCompound);
+					if (File.Exists(htmlFlagPath))
+						File.Delete(htmlFlagPath);
 				group.SetPostHtml(allow);
 			}
 		}
@@ -682,15 +682,15 @@ namespace evveno.NewsLook.Worker
 				XmlSerializer serialiser = new XmlSerializer(typeof(NewsGroup[]));
 				try
 				{
-					NewsGroup[] grouper = (NewsGroup[]) serialiser.Deserialize(xmlReader);
+					NewsGroup[] saved = (NewsGroup[]) serialiser.Deserialize(xmlReader);
 					try
 					{
-						for (int n = 0; n < grouper.Length; n++)
+						for (int n = 0; n < saved.Length; n++)
 						{
-							groups.Add(grouper[n]);
-							names.Add(grouper[n].Name);
-							string nameCompound = Path.Combine(Bootstrap.ConfigFolder, ServerName) + "." + grouper[n].Name + ".Html";
-							grouper[n].SetPostHtml(File.Exists(nameCompound));
+							groups.Add(saved[n]);
+							names.Add(saved[n].Name);
+							string htmlFlagPath = Path.Combine(Bootstrap.ConfigFolder, ServerName) + "." + saved[n].Name + ".Html";
+							saved[n].SetPostHtml(File.Exists(htmlFlagPath));
 						}
 					}
 					catch

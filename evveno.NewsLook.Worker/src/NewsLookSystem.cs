@@ -8,7 +8,7 @@ namespace evveno.NewsLook.Worker {
     /// </summary>
     public class NewsLookSystem {
         public NewsLookSystem() {
-            logging = 64;
+            logging = (int)LoggerType.Exceptions;
             collectionPriority = 0;
             licence = "";
             showCollector = false;

@@ -13,7 +13,7 @@ namespace evveno.NewsLook.Worker
 		private string msgHeader;
 		private string msgSubject;
 		private string msgFrom;
-		private string mdgMessageId;
+		private string msgMessageId;
 		private string msgDate;
 		private string[] msgReferences;
 		private string referenceLine;
@@ -81,7 +81,7 @@ namespace evveno.NewsLook.Worker
 		public void CheckMultipart()
 		{
             DebugSaveMessage();
-            Logger.Log("CheckMultipart: " + mdgMessageId, LoggerType.DebugFocus);
+            Logger.Log("CheckMultipart: " + msgMessageId, LoggerType.DebugFocus);
 			mimeSection = new MimeSection(messageText);
 			messageText = mimeSection.ToString();
 			attachments = mimeSection.AttachmentNames();
@@ -98,7 +98,7 @@ namespace evveno.NewsLook.Worker
 		{
 				try
 				{
-					string fileName = @"c:\Temp\" + mdgMessageId.Replace("<", "").Replace(">", "") + ".txt";
+					string fileName = @"c:\Temp\" + msgMessageId.Replace("<", "").Replace(">", "") + ".txt";
 					FileStream fs = new FileStream(fileName, FileMode.OpenOrCreate, FileAccess.Write);
 					byte[]  msg = System.Text.Encoding.UTF8.GetBytes(messageText);
 					fs.Write(msg, 0, msg.Length);
@@ -180,7 +180,7 @@ namespace evveno.NewsLook.Worker
 			if (pos >= 0)
 			{
 				int epos = msgHeader.IndexOf("\r\n", pos + skipped);
-				mdgMessageId = msgHeader.Substring(pos + skipped, epos - pos - skipped).Trim();
+				msgMessageId = msgHeader.Substring(pos + skipped, epos - pos - skipped).Trim();
 			}
 		}
 
@@ -317,8 +317,8 @@ namespace evveno.NewsLook.Worker
 
 		public string MessageId
 		{
-			get {return mdgMessageId;}
-			set	{mdgMessageId = value;}
+			get {return msgMessageId;}
+			set	{msgMessageId = value;}
 		}
 
 		public string Text

@@ -16,7 +16,7 @@ namespace evveno.NewsLook.Worker
 
 	public delegate void AddNodeToTreeViewEventHandler(TreeNode newNode);
 
-	public delegate void AddNodeToParentEventHolder(TreeNode parent ,
+	public delegate void AddNodeToParentEventHandler(TreeNode parent ,
 													TreeNode newNode);
 
 	public delegate void CollectionProgressEventHandler(object sender ,

@@ -185,18 +185,18 @@ namespace evveno.NewsLook.Worker
 			if (cnt > 0)
 			{
 				overrides = new System.Collections.ArrayList();
-				foreach (XmlNode override1 in node.ChildNodes)
+				foreach (XmlNode exceptFor in node.ChildNodes)
 				{
 					try
 					{
-						x = override1.Attributes["server"];
+						x = exceptFor.Attributes["server"];
 						string server = x.Value;
-						x = override1.Attributes["group"];
+						x = exceptFor.Attributes["group"];
 						string group = x.Value;
-						x = override1.Attributes["offset"];
+						x = exceptFor.Attributes["offset"];
 						int offset = Convert.ToInt32(x.Value);
-						TimeZoneOffset tmp1 = new TimeZoneOffset(server,group,offset);
-						overrides.Add(tmp1);
+						TimeZoneOffset serverOverride = new TimeZoneOffset(server,group,offset);
+						overrides.Add(serverOverride);
 					}
 					catch (Exception e)
 					{
@@ -235,7 +235,8 @@ namespace evveno.NewsLook.Worker
 		public override string ToString() 
 		{
             if (Server != null && Server != "")
-                return Server + " " + ((Group != null && Group != "") ? Group : "*") + ": " + tzOffset.ToString();            return tzName + ": " + tzOffset.ToString(); 
+                return Server + " " + ((Group != null && Group != "") ? Group : "*") + ": " + tzOffset.ToString();
+            return tzName + ": " + tzOffset.ToString(); 
         }
 
 		public string ToXml()

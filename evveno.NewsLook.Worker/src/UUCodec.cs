@@ -94,7 +94,7 @@ namespace evveno.NewsLook.Worker
 			}
 			//take the section of the byte representation of the string that contains the
 			//encoded file
-			byte[] result = new byte [binaryI];;
+			byte[] result = new byte [binaryI];
 			for (int i=0; i<binaryI; i++)
 				result[i] = binary[i];
 			return result;
