@@ -43,8 +43,8 @@ namespace NewsLook
 		{   
 			try
 			{
-				bool tpg = Bootstrap.NewsLookSystem().ThreadPerGroup;
-				if(tpg && server.Groups.Count > 1)
+				bool threadPerGroup = Bootstrap.NewsLookSystem().ThreadPerGroup;
+				if(threadPerGroup && server.Groups.Count > 1)
 				{
 					Logger.Log("Thread per group",LoggerType.Debug);
 					SubThreadGroups();
@@ -70,7 +70,7 @@ namespace NewsLook
 		{
 			CollectionThread[] groupThreads = new CollectionThread[server.Groups.Count];
 			Thread[] threads                = new Thread[server.Groups.Count];
-			int cnt     = 0;
+			int started = 0;
 
 			foreach(NewsGroup group in server.Groups)
 			{
@@ -87,19 +87,18 @@ namespace NewsLook
 				thread.Name                        = "SubThreadGroups."+ns.ServerName+"."+group.Name;
 				thread.IsBackground                = true;
 				thread.Priority                    = ThreadPriority.Lowest;
-				groupThreads[cnt]                  = collectionThread;
-				threads[cnt]                       = thread;
+				groupThreads[started]              = collectionThread;
+				threads[started]                   = thread;
 				thread.Start();
-				cnt++;
+				started++;
 				System.Threading.Thread.Sleep(10);
 			}
 
 			try
 			{
-				int size = groupThreads.Length;
 				while(true)
 				{
-					int cnt2 = 0;
+					int running = 0;
 					Thread.Sleep(100);
 					for(int i=0;i<groupThreads.Length;i++)
 					{
@@ -118,10 +117,10 @@ namespace NewsLook
 								}
 							}
 							else
-								cnt2++;
+								running++;
 						}
 					}
-					if(cnt2 == 0) break;
+					if(running == 0) break;
 				}
 			}
 			catch(ThreadInterruptedException)
@@ -131,7 +130,7 @@ namespace NewsLook
 				{
 					for(int i=0;i<threads.Length;i++)
 					{
-						Thread thread = threads[i] as Thread;
+						Thread thread = threads[i];
 						if(thread != null)
 						{
 							try
@@ -427,13 +426,13 @@ namespace NewsLook
 
        private void MakeHomePage(NNTPServer baseServer)
        {
-		   string patha = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), "evveno", "NewsLook")
+		   string configFolder = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), "evveno", "NewsLook")
 			   + Path.DirectorySeparatorChar ;
 
 		   StringBuilder sb = new StringBuilder();
-		   sb.Append("<html><head><LINK href=\""+patha+"StyleSheet1.css\" type=\"text/css\" rel=\"stylesheet\"></head><body><table width=\"100%\"><tr><td align=\"left\"><h1>"+
+		   sb.Append("<html><head><LINK href=\""+configFolder+"StyleSheet1.css\" type=\"text/css\" rel=\"stylesheet\"></head><body><table width=\"100%\"><tr><td align=\"left\"><h1>"+
 			   baseServer.ServerName+"</h1></td><td align=\"right\"><img src=\""
-			   +patha+"stripered1.bmp\" /></td></tr></table><p>Username <b>"+
+			   +configFolder+"stripered1.bmp\" /></td></tr></table><p>Username <b>"+
 			   baseServer.FullName+"</b> with email <b>"+baseServer.EMail+
 			   "</b></p><p>"+
 			   baseServer.Groups.Count.ToString()+" groups subscribed to.</p>");
@@ -449,12 +448,12 @@ namespace NewsLook
 		   }
 		   sb.Append("</body></html>");
 
-		   FileStream fstreamhtm = null;
+		   FileStream homePage = null;
 		   try
 		   {
-				fstreamhtm = new FileStream(patha+baseServer.ServerName+".html",FileMode.Create);
+				homePage = new FileStream(configFolder+baseServer.ServerName+".html",FileMode.Create);
 				byte[] buffer = System.Text.Encoding.UTF8.GetBytes(sb.ToString());
-				fstreamhtm.Write(buffer,0,buffer.Length);
+				homePage.Write(buffer,0,buffer.Length);
 		   }
 		   catch(Exception e)
 		   {
@@ -462,11 +461,11 @@ namespace NewsLook
 		   }
 		   finally
 		   {
-			   if(fstreamhtm != null)
+			   if(homePage != null)
 			   {
-				   fstreamhtm.Flush();
-				   fstreamhtm.Close();
-				   fstreamhtm = null;
+				   homePage.Flush();
+				   homePage.Close();
+				   homePage = null;
 			   }
 		   }
        }

@@ -26,8 +26,8 @@ namespace NewsLook
                 if(o!=null)
 					while(true) 
 					{
-						 int xx = Marshal.ReleaseComObject(o);
-						 if(xx <= 0) {break;}
+						 int count = Marshal.ReleaseComObject(o);
+						 if(count <= 0) {break;}
 					}
 			}
 			catch(System.Exception){}
@@ -44,13 +44,13 @@ namespace NewsLook
 				if(newsLookOutboxName == null || newsLookOutboxName == "") 
 				{
 					NameSpace nSpace          = null;
-					MAPIFolder inbox          = null;
+					MAPIFolder outbox         = null;
 
 					try
 					{
 						nSpace                = outlookApplication.GetNamespace("MAPI");
-						inbox                 = nSpace.GetDefaultFolder(OlDefaultFolders.olFolderOutbox);
-                        newsLookOutboxName    = inbox.FullFolderPath+"\\NewsLookOutbox";
+						outbox                = nSpace.GetDefaultFolder(OlDefaultFolders.olFolderOutbox);
+                        newsLookOutboxName    = outbox.FullFolderPath+"\\NewsLookOutbox";
 					    //Create folder if not exists
 						MAPIWrapper.FolderExists(newsLookOutboxName,true);
 					}
@@ -61,7 +61,7 @@ namespace NewsLook
 					finally
 					{
 						ReleaseComObject(nSpace);
-						ReleaseComObject(inbox);
+						ReleaseComObject(outbox);
 					}
 				}
 				return newsLookOutboxName;
@@ -72,14 +72,14 @@ namespace NewsLook
 		{
 			string foldPath             = NewsLookOutboxName;
 			NameSpace nSpace          = null;
-			MAPIFolder inbox          = null;
+			MAPIFolder outbox         = null;
 			MAPIFolder newsLookOutbox = null;
 
 			try
 			{
 				nSpace             = outlookApplication.GetNamespace("MAPI");
-				inbox              = nSpace.GetDefaultFolder(OlDefaultFolders.olFolderOutbox);
-				newsLookOutbox     = inbox.Folders["NewsLookOutbox"] as MAPIFolder;
+				outbox             = nSpace.GetDefaultFolder(OlDefaultFolders.olFolderOutbox);
+				newsLookOutbox     = outbox.Folders["NewsLookOutbox"] as MAPIFolder;
 			}
 			catch(System.Exception e)
 			{
@@ -88,7 +88,7 @@ namespace NewsLook
 			finally
 			{
 				ReleaseComObject(nSpace);
-				ReleaseComObject(inbox);
+				ReleaseComObject(outbox);
 			}
 			return newsLookOutbox;
 		}
@@ -187,33 +187,33 @@ namespace NewsLook
 		    {
                 foreach(CollectMember collectionMember in collectionGroup.Members.Values)
 				{
-				   NNTPServer xrServer = null;
+				   NNTPServer serverCopy = null;
 
 					if(hServers.Contains(collectionMember.ServerName))
-						xrServer = hServers[collectionMember.ServerName] as NNTPServer;
+						serverCopy = hServers[collectionMember.ServerName] as NNTPServer;
 					else
 					{
 						NNTPServer rawServer = Bootstrap.Server(collectionMember.ServerName);
 						if(rawServer != null && MAPIWrapper.FolderExists(rawServer.FolderName,true))
 						{
 							/* copy */
-							xrServer = new NNTPServer();
-							xrServer.ServerName = rawServer.ServerName;
-							xrServer.FolderId   = rawServer.FolderId;
-							xrServer.FolderName = rawServer.FolderName;
-							xrServer.PassWord   = rawServer.PassWord;
-							xrServer.Port   = rawServer.Port;
-							xrServer.IsSsl   = rawServer.IsSsl;
-							xrServer.ServerType   = rawServer.ServerType;
-							xrServer.ServerUrl   = rawServer.ServerUrl;
-							xrServer.StoreId   = rawServer.StoreId;
-							xrServer.UserName   = rawServer.UserName;
+							serverCopy = new NNTPServer();
+							serverCopy.ServerName = rawServer.ServerName;
+							serverCopy.FolderId   = rawServer.FolderId;
+							serverCopy.FolderName = rawServer.FolderName;
+							serverCopy.PassWord   = rawServer.PassWord;
+							serverCopy.Port   = rawServer.Port;
+							serverCopy.IsSsl   = rawServer.IsSsl;
+							serverCopy.ServerType   = rawServer.ServerType;
+							serverCopy.ServerUrl   = rawServer.ServerUrl;
+							serverCopy.StoreId   = rawServer.StoreId;
+							serverCopy.UserName   = rawServer.UserName;
 							
-							hServers.Add(collectionMember.ServerName,xrServer);
+							hServers.Add(collectionMember.ServerName,serverCopy);
 						}
 					}
 
-				    if(xrServer != null)
+				    if(serverCopy != null)
 				    {
 					   NNTPServer rawServer = Bootstrap.Server(collectionMember.ServerName);
 					   if(rawServer != null)
@@ -223,12 +223,12 @@ namespace NewsLook
 						       if(MAPIWrapper.FolderExists(rawServer.FolderName+"\\"+rawGroup.Name,true))
 						       {
 							       /* copy */
-							       NewsGroup cpGroup = new NewsGroup();
-							       cpGroup.IsSubscribed        = true; 
-                                   cpGroup.Name                = collectionMember.GroupName;
-							       cpGroup.LastMessageSequence = rawGroup.LastMessageSequence;
-							       cpGroup.FolderName          = rawGroup.FolderName;
-							       xrServer.Groups.Add(cpGroup);
+							       NewsGroup groupCopy = new NewsGroup();
+							       groupCopy.IsSubscribed        = true; 
+                                   groupCopy.Name                = collectionMember.GroupName;
+							       groupCopy.LastMessageSequence = rawGroup.LastMessageSequence;
+							       groupCopy.FolderName          = rawGroup.FolderName;
+							       serverCopy.Groups.Add(groupCopy);
 						       }
 					   }
 				    }
@@ -236,9 +236,9 @@ namespace NewsLook
                 }
                 foreach(string key in hServers.Keys)
                 {
-                    NNTPServer rl = hServers[key] as NNTPServer;
-                    if(rl != null)
-                        serversTried.Add(rl.ServerName,rl);
+                    NNTPServer copied = hServers[key] as NNTPServer;
+                    if(copied != null)
+                        serversTried.Add(copied.ServerName,copied);
                 }
 		    }
             else /* All servers */
@@ -249,7 +249,7 @@ namespace NewsLook
             //Now check to see if the folders really exist, this can easily happen
             //Any servers without valid folders are not eligible for collection
             //Any groups without valid folders are not eligible for collection
-            ArrayList sret = new ArrayList();
+            ArrayList capable = new ArrayList();
 			Logger.Log("ServersCapableOfCollecting",LoggerType.Detailed);
 			foreach(NNTPServer serv in serversTried.Values)
 			{
@@ -260,13 +260,13 @@ namespace NewsLook
 						if(MAPIWrapper.FolderExists(serv.FolderName+"\\"+grp.Name,true))
 							goodGroups++;
 					if(goodGroups > 0) 
-						sret.Add(serv);
+						capable.Add(serv);
 				}
 			}
 			
-			Logger.Log("ServersCapableOfCollecting found: "+sret.Count.ToString(),LoggerType.Detailed);
-			if(sret.Count > 0)
-				servers = (NNTPServer[])sret.ToArray(typeof(NNTPServer));
+			Logger.Log("ServersCapableOfCollecting found: "+capable.Count.ToString(),LoggerType.Detailed);
+			if(capable.Count > 0)
+				servers = (NNTPServer[])capable.ToArray(typeof(NNTPServer));
 			return servers;	
 		}
 

@@ -130,15 +130,15 @@ namespace NewsLook {
 				}
 			}
 		}
-		private void SetServerNodeChildren(NNTPServer svr) {
+		private void SetServerNodeChildren(NNTPServer server) {
 			try {
-				bool flag = false;
+				bool found = false;
 				foreach(TreeNode tvServer in tvMenu.Nodes[1].Nodes) {
-					if(tvServer.Text == svr.ServerName) {
-						flag = true;
+					if(tvServer.Text == server.ServerName) {
+						found = true;
 						dontSetMenu = true;
 						tvServer.Nodes.Clear();
-						foreach(NewsGroup grp in svr.Groups) {
+						foreach(NewsGroup grp in server.Groups) {
 							TreeNode tvGroup = new TreeNode(grp.Name);
 							tvGroup.Tag = grp;
 							tvServer.Nodes.Add(tvGroup);
@@ -147,9 +147,9 @@ namespace NewsLook {
 						break;
 					}
 				}
-				if(!flag) {
-					TreeNode tvServer = new TreeNode(svr.ServerName, 0,0);
-					tvServer.Tag = svr;
+				if(!found) {
+					TreeNode tvServer = new TreeNode(server.ServerName, 0,0);
+					tvServer.Tag = server;
 					tvMenu.Nodes[1].Nodes.Add(tvServer);
 				}
 			}
@@ -436,14 +436,14 @@ namespace NewsLook {
 
 		private void chkLogonRequired_CheckedChanged(object sender, System.EventArgs e) {
 			bool assumeLogin = true ;
-			bool anon = chkLogonRequired.Checked ;
-			if(anon == false) {
+			bool logonRequired = chkLogonRequired.Checked ;
+			if(logonRequired == false) {
 				groupBox1.Enabled = false;
 				txtUserName.Text = "";
 				txtPassword.Text = "";
 			}
 			else {
-				if(anon == assumeLogin)
+				if(logonRequired == assumeLogin)
 					groupBox1.Enabled = true;
 			}
 		}

@@ -19,18 +19,18 @@ namespace NewsLook
 			if (sPath.IndexOf("file:///") == 0) sPath = new Uri(sPath).LocalPath;
 
 			System.IO.FileInfo fi = new System.IO.FileInfo(sPath);
-			string FormPath = System.IO.Path.Combine(fi.Directory.FullName, "evveno.Usenet.oft");
+			string formPath = System.IO.Path.Combine(fi.Directory.FullName, "evveno.Usenet.oft");
 
-			if (!System.IO.File.Exists(FormPath))
+			if (!System.IO.File.Exists(formPath))
 			{
-				if (System.Windows.Forms.DialogResult.Yes == System.Windows.Forms.MessageBox.Show("NewsLook expected to find the form at\r\n" + FormPath + "\r\nUnfortunately, it wasn't there. Do you want to search for it?","NewsLook", System.Windows.Forms.MessageBoxButtons.YesNo))
+				if (System.Windows.Forms.DialogResult.Yes == System.Windows.Forms.MessageBox.Show("NewsLook expected to find the form at\r\n" + formPath + "\r\nUnfortunately, it wasn't there. Do you want to search for it?","NewsLook", System.Windows.Forms.MessageBoxButtons.YesNo))
 				{
-					FormPath = "";
+					formPath = "";
 					this.openFileDialog1.InitialDirectory = fi.Directory.FullName;
 					this.openFileDialog1.Filter = "Form Files (*.oft)|*.oft|All Files (*.*)|*.*";
 					this.openFileDialog1.ShowDialog(this);
-					FormPath = openFileDialog1.FileName;
-					if (FormPath == "") return;
+					formPath = openFileDialog1.FileName;
+					if (formPath == "") return;
 				}
 				else return;
 			}
@@ -39,15 +39,15 @@ namespace NewsLook
 			//import the form
 			try
 			{
-				MAPIFolder fInbox = ComUtil.outlookApplication.GetNamespace("MAPI").GetDefaultFolder(OlDefaultFolders.olFolderInbox);
-				object dummy = ComUtil.outlookApplication.CreateItemFromTemplate(FormPath,fInbox);
-				PostItem PI = dummy as PostItem;
+				MAPIFolder inbox = ComUtil.outlookApplication.GetNamespace("MAPI").GetDefaultFolder(OlDefaultFolders.olFolderInbox);
+				object item = ComUtil.outlookApplication.CreateItemFromTemplate(formPath,inbox);
+				PostItem post = item as PostItem;
 
-				if (PI != null)
+				if (post != null)
 				{
 					FormDescription fd = null;
 
-					fd = PI.FormDescription;
+					fd = post.FormDescription;
 					fd.PublishForm(OlFormRegistry.olPersonalRegistry,System.Reflection.Missing.Value);
 					System.Windows.Forms.MessageBox.Show("Form sucessfully published!","NewsLook");
 				}
@@ -385,14 +385,13 @@ namespace NewsLook
 				if (node.Parent != null)
 					if (node.Parent.Parent != null)
 					{
-						string mName = node.Text;
-						string sName = node.Parent.Text;
-						string gNAme = node.Parent.Parent.Text;
+						string groupName = node.Text;
+						string setName = node.Parent.Parent.Text;
 						evveno.NewsLook.Worker.CollectionSet theGroup = CurrentGroup();
 						if (theGroup != null)
-							if (theGroup.Name != gNAme)
+							if (theGroup.Name != setName)
 							{
-								this.cmdAddTimingToGroup.Text = "Add " + mName +  " to " + theGroup.Name;
+								this.cmdAddTimingToGroup.Text = "Add " + groupName +  " to " + theGroup.Name;
 								this.cmdAddTimingToGroup.Visible = true;
 								this.cmdAddTimingToGroup.Tag = node;
 							}
@@ -406,19 +405,19 @@ namespace NewsLook
 				if (theNode.Parent != null)
 					if (theNode.Parent.Parent != null)
 					{
-						string mName = theNode.Text;
-						string sName = theNode.Parent.Text;
-						string gNAme = theNode.Parent.Parent.Text;
+						string groupName = theNode.Text;
+						string serverName = theNode.Parent.Text;
+						string setName = theNode.Parent.Parent.Text;
 						evveno.NewsLook.Worker.CollectionSet theGroup = CurrentGroup();
 
 						if (theGroup != null)
-							if (theGroup.Name != gNAme)
+							if (theGroup.Name != setName)
 							{
 								evveno.NewsLook.Worker.CollectMember member = new CollectMember();
-								member.GroupName = mName;
-								member.ServerName = sName;
+								member.GroupName = groupName;
+								member.ServerName = serverName;
 								theGroup.Add(member);
-								evveno.NewsLook.Worker.CollectionSet oldSet = Bootstrap.NewsLookSystem().CollectionSets[gNAme];
+								evveno.NewsLook.Worker.CollectionSet oldSet = Bootstrap.NewsLookSystem().CollectionSets[setName];
 								if (oldSet != null)
 									oldSet.Remove(member);
 								Bootstrap.NewsLookSystem().SaveCollectionSets();
@@ -429,17 +428,17 @@ namespace NewsLook
 									{
 										TreeNode tnServer = null;
 										foreach (TreeNode tn1 in tnSet.Nodes)
-											if (tn1.Text == sName)
+											if (tn1.Text == serverName)
 											{
 												tnServer = tn1;
 												break;
 											}
 										if (tnServer == null)
 										{
-											tnServer = new TreeNode(sName,1,1);
+											tnServer = new TreeNode(serverName,1,1);
 											tnSet.Nodes.Add(tnServer);
 										}
-										TreeNode tnMember = new TreeNode(mName,0,0);
+										TreeNode tnMember = new TreeNode(groupName,0,0);
 										tnServer.Nodes.Add(tnMember);
 									}
 							}
@@ -458,7 +457,7 @@ namespace NewsLook
 			}
 		}
 
-		private void LoadTZ(string placeHolder)
+		private void LoadTZ(string toSelect)
 		{
 			ListViewItem selItem = null;
 
@@ -469,13 +468,13 @@ namespace NewsLook
 				lvTZ.Items.Add(li);
 				li.Tag = tz;
 				if (selItem == null)
-					if ((placeHolder == null) || (placeHolder == ""))
+					if ((toSelect == null) || (toSelect == ""))
 					{
 						selItem = li;
 						continue;
 					}
 
-				if (tz.tzName == placeHolder) 
+				if (tz.tzName == toSelect) 
 					selItem = li;
 			}
 			if (selItem != null)

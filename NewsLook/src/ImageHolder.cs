@@ -32,7 +32,7 @@ namespace NewsLook
 		private bool working;
 		private System.Threading.Thread thread;
 		private evveno.NewsLook.Worker.GroupCollectionEventArgs signal;
-		private evveno.NewsLook.Worker.CollectionSet groupToCollect;
+		private evveno.NewsLook.Worker.CollectionSet setToCollect;
 		private System.Collections.Hashtable loadedMessages;
 		private System.Timers.Timer timer;
 		private bool dontSave;
@@ -216,7 +216,6 @@ namespace NewsLook
 		private void SetMenu()
 		{
 			contextMenu = new ContextMenu();
-			MenuItem show = new MenuItem("Show", new EventHandler(MakeVisible));
 			notifyIcon1.ContextMenu = contextMenu;
 		}
 
@@ -250,11 +249,11 @@ namespace NewsLook
 		{
 			try
 			{
-				string groupName = (groupToCollect == null ? "All" : groupToCollect.Name);
-				Logger.Log("ImageHolder", (groupToCollect == null ? "All" : groupToCollect.List), LoggerType.Trace);
+				string setName = (setToCollect == null ? "All" : setToCollect.Name);
+				Logger.Log("ImageHolder", (setToCollect == null ? "All" : setToCollect.List), LoggerType.Trace);
 				if(!working)
 				{
-					evveno.NewsLook.Worker.NNTPServer[] nntpServers = ComUtil.ServersCapableOfCollection(groupToCollect);
+					evveno.NewsLook.Worker.NNTPServer[] nntpServers = ComUtil.ServersCapableOfCollection(setToCollect);
 					if(nntpServers != null)
 					{
 						working = true;
@@ -262,7 +261,7 @@ namespace NewsLook
 						try
 						{
 							Logger.Log("ImageHolder", "ShowIcon SetVisible calling", LoggerType.Trace);
-							SetVisibleBits(groupName);
+							SetVisibleBits(setName);
 							notifyIcon1.Icon = icons[0];
 							imageIndex = 0;
 							notifyIcon1.Visible = true;
@@ -281,7 +280,7 @@ namespace NewsLook
 							ServerCollector sc = new ServerCollector(signal, nntpServers, loadedMessages,tvProgress);
 							Logger.Log("ImageHolder.ShowIcon starting", LoggerType.Trace);
 							thread = new System.Threading.Thread(new System.Threading.ThreadStart(sc.Collect));
-							thread.Name = "ShowIcon." + groupName;
+							thread.Name = "ShowIcon." + setName;
 							thread.IsBackground = true;
 							thread.Priority = System.Threading.ThreadPriority.Lowest;
 							Logger.Log("ImageHolder.ShowIcon Thread ready", LoggerType.Trace);
@@ -421,9 +420,9 @@ namespace NewsLook
 			}
 		}
 
-		public void Start(CollectionSet g)
+		public void Start(CollectionSet collectionSet)
 		{
-			groupToCollect = g;
+			setToCollect = collectionSet;
 			ShowIcon();
 		}
 
@@ -466,8 +465,8 @@ namespace NewsLook
 			{
 				if(tvProgress.InvokeRequired)
 				{
-					AddProgressEventHandler apeh = new AddProgressEventHandler(tvProgress.AddNodeToProgress);
-					tvProgress.Invoke(apeh, new object[]{text,topLevel});
+					AddProgressEventHandler handler = new AddProgressEventHandler(tvProgress.AddNodeToProgress);
+					tvProgress.Invoke(handler, new object[]{text,topLevel});
 				}
 				else
 				{

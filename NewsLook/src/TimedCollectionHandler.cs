@@ -3,5 +3,5 @@ using System.Windows.Forms;
 
 namespace NewsLook
 {
-	public delegate bool TimedCollectionHandler(bool start, CollectionSet g);
+	public delegate bool TimedCollectionHandler(bool start, CollectionSet collectionSet);
 }

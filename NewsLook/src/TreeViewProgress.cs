@@ -16,12 +16,12 @@ namespace NewsLook
 
 		public void AddNodeToProgress(string text, bool topLevel)
 		{
-			TreeNode NewNode = new TreeNode(text,-1,-1);
+			TreeNode newNode = new TreeNode(text,-1,-1);
 			if (topLevel) {
-				this.Nodes.Add(NewNode);
+				this.Nodes.Add(newNode);
 			}
 			else {
-				this.Nodes[0].Nodes.Add(NewNode);
+				this.Nodes[0].Nodes.Add(newNode);
 			} 
 		}
 
@@ -51,9 +51,9 @@ namespace NewsLook
 							string message = e.server.ServerName
 								+ ": " + e.State.ToString()
 								+ ": Error: " + e.exc.Message;
-							TreeNode ExceptionNode =  
+							TreeNode exceptionNode =  
 								new TreeNode(message, 4,4);
-							node.Nodes.Add(ExceptionNode);
+							node.Nodes.Add(exceptionNode);
 						}
 						break;
 					}
@@ -99,12 +99,12 @@ namespace NewsLook
 						if (!found) {
 							// group was not in top-level TreeView (update form was not open when collection started)
 							// add new node
-							TreeNode wzNode = new TreeNode(e.group.Name + ": " + e.State.ToString() + " "
+							TreeNode newGroupNode = new TreeNode(e.group.Name + ": " + e.State.ToString() + " "
 								+ e.TimeStamp.ToString("HH:mm:ss"));
-							wzNode.ImageIndex = 1;
-							wzNode.SelectedImageIndex = 1;
-							node.Nodes.Add(wzNode);
-							scroller = wzNode;
+							newGroupNode.ImageIndex = 1;
+							newGroupNode.SelectedImageIndex = 1;
+							node.Nodes.Add(newGroupNode);
+							scroller = newGroupNode;
 						}
 					}
 					break;
@@ -121,9 +121,9 @@ namespace NewsLook
 					string message = e.server.ServerName
 						+ ": " + e.State.ToString()
 						+ ": Error: " + e.exc.Message;
-					TreeNode ExceptionNode =  
+					TreeNode exceptionNode =  
 						new TreeNode(message, 4,4);
-					parentNode.Nodes.Add(ExceptionNode);
+					parentNode.Nodes.Add(exceptionNode);
 				}
 				scroller = parentNode;
 

@@ -42,12 +42,12 @@ namespace NewsLook
 					if (parentPost != null) {
 						post.InternetCodepage = parentPost.InternetCodepage;
 						post.BodyFormat = parentPost.BodyFormat;
-						System.Text.Encoding lcodepage = CodePage.EncodingForCodepage(parentPost.InternetCodepage);
-						if (lcodepage == System.Text.Encoding.UTF8) {
-							lcodepage = null;
+						System.Text.Encoding encoding = CodePage.EncodingForCodepage(parentPost.InternetCodepage);
+						if (encoding == System.Text.Encoding.UTF8) {
+							encoding = null;
 						}
 						Outlook.MAPIFolder parentFolder = parentPost.Parent as Outlook.MAPIFolder;
-						string reply = MessagePoster.FormatReplyBody(parentPost, parentFolder, lcodepage);
+						string reply = MessagePoster.FormatReplyBody(parentPost, parentFolder, encoding);
 
 						if (reply != "") {
 							post.Body = reply;
@@ -77,8 +77,8 @@ namespace NewsLook
 		{
 			get	{ return name; }
 		}
-		private Outlook.ItemEvents_10_WriteEventHandler myHandler;
-		private Outlook.ItemEvents_10_CustomActionEventHandler myCustomAction;
+		private Outlook.ItemEvents_10_WriteEventHandler writeHandler;
+		private Outlook.ItemEvents_10_CustomActionEventHandler customActionHandler;
 		Outlook.PostItem post;
 
 		private WiredPost reply;
@@ -90,7 +90,7 @@ namespace NewsLook
 			if (prop == null) {
 				prop = post.UserProperties.Add(headerName, Outlook.OlUserPropertyType.olText,true, 1);
 			}
-			prop.Value = (object)headerValue;
+			prop.Value = headerValue;
 		}
 
 		private string GetProperty(Outlook.PostItem post, string headerName)
@@ -124,9 +124,9 @@ namespace NewsLook
 								response.InternetCodepage = original.InternetCodepage;
 								response.BodyFormat = Outlook.OlBodyFormat.olFormatPlain;
 
-								System.Text.Encoding lcodepage = CodePage.EncodingForCodepage(original.InternetCodepage);
-								if (lcodepage == System.Text.Encoding.UTF8) {
-									lcodepage = null;
+								System.Text.Encoding encoding = CodePage.EncodingForCodepage(original.InternetCodepage);
+								if (encoding == System.Text.Encoding.UTF8) {
+									encoding = null;
 								}
 								// try and find out if you should use HTML for this post:
 								Outlook.MAPIFolder parent = folder.Parent as Outlook.MAPIFolder;
@@ -153,7 +153,7 @@ namespace NewsLook
 											}
 
 											if (response.BodyFormat == Outlook.OlBodyFormat.olFormatPlain) {
-												string replyBody = MessagePoster.FormatReplyBody(original, folder, lcodepage);
+												string replyBody = MessagePoster.FormatReplyBody(original, folder, encoding);
 												if (replyBody != "") {
 													response.Body = replyBody;
 												}
@@ -377,18 +377,18 @@ namespace NewsLook
 				Logger.Log("PostMessage starting  "+name, LoggerType.TRACE);
 				try {
 
-					NNTPServer Server = ComUtil.ServerForItem(post);
+					NNTPServer server = ComUtil.ServerForItem(post);
 					post.Post();
 					post.Close(Outlook.OlInspectorClose.olSave);
-					string Id = post.EntryID;
+					string entryId = post.EntryID;
 					string folderName = ComUtil.FolderNameForPost(post);
 					
 					MAPIWrapper w = null;
 					try {
 						ThreadedMessagePoster poster = new ThreadedMessagePoster(false, "","");
 
-						poster.Post(post, Server);
-						w = new MAPIWrapper(folderName, Id);
+						poster.Post(post, server);
+						w = new MAPIWrapper(folderName, entryId);
 						w.SetField(MAPI33.Tags.PR_CLIENT_SUBMIT_TIME, DateTime.Now);
 						poster = null;
  						
@@ -416,13 +416,13 @@ namespace NewsLook
 		{
 			try {
 				if (post != null) {
-					if (myHandler != null) {
-						post.Write -= myHandler;
-						myHandler = null;
+					if (writeHandler != null) {
+						post.Write -= writeHandler;
+						writeHandler = null;
 					}
-					if (myCustomAction != null) {
-						post.CustomAction -= myCustomAction;
-						myCustomAction = null;
+					if (customActionHandler != null) {
+						post.CustomAction -= customActionHandler;
+						customActionHandler = null;
 					}
 					ComUtil.ReleaseComObject(post);
 					post = null;

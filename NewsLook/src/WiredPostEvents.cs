@@ -23,10 +23,10 @@ namespace NewsLook
 			alreadyPosted = !isNew;
 			name = isNew || post.EntryID == "" ? Guid.NewGuid().ToString() : post.EntryID;
 			senderName = post.SenderName;
-			myHandler = new Outlook.ItemEvents_10_WriteEventHandler(post_Write);
-			post.Write += myHandler;
-			myCustomAction = new Outlook.ItemEvents_10_CustomActionEventHandler(post_CustomAction);
-			post.CustomAction += myCustomAction;
+			writeHandler = new Outlook.ItemEvents_10_WriteEventHandler(post_Write);
+			post.Write += writeHandler;
+			customActionHandler = new Outlook.ItemEvents_10_CustomActionEventHandler(post_CustomAction);
+			post.CustomAction += customActionHandler;
 			Logger.Log("WiredPost " + GetHashCode() + " wired " + name + (isNew ? " (new)" : ""), LoggerType.SYSMEM);
 		}
 	}
