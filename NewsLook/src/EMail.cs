@@ -29,7 +29,7 @@ namespace NewsLook
                     exc.Message + "\r\n" + exc.StackTrace + "\r\n" +
                     evveno.NewsLook.Worker.Bootstrap.XmlSystem;
                 Uri uri = new Uri(url, false);
-                System.Diagnostics.Process p = System.Diagnostics.Process.Start(uri.AbsoluteUri);
+                System.Diagnostics.Process.Start(uri.AbsoluteUri);
             }
             catch (Exception ex)
             {

@@ -181,35 +181,6 @@ namespace NewsLook
             {
                 Thread.Sleep(10);
 
-                string 
-                    folderId = group.FolderId,
-                    storeId = group.StoreId;
-
-
-                int countRefs = 0;
-                if (msg.References != null)
-                    countRefs = msg.References.Length;
-
-                int
-                    countRefsOrDummy = countRefs;
-                // ignored... but we have to have something in there. Or we can't
-                // make it multi dimentional at runtime.
-                if (countRefsOrDummy == 0)
-                    countRefsOrDummy = 1;
-
-
-                Array refs = System.Array.CreateInstance(typeof(string), countRefsOrDummy);
-                int i;
-                if (countRefs == 0)
-                {
-                    refs.SetValue("", 0);
-                }
-                else
-                {
-                    for (i = countRefs - 1; i >= 0; i--)
-                        refs.SetValue(msg.References[i], i);
-                }
-
 				// Find poster details
 				//
 				string multiPoster 
@@ -261,15 +232,6 @@ namespace NewsLook
 					}
 
 				}
-				// Note:
-				//		Format //email// is used otherwise a poster written as
-				//		Name <address> resolves to a mangled SMTP address as the 
-				//		EmailAddress which stuffs us up.
-				//
-				string myEntryId
-					= myPosterName + "//email//" + myEMailAddress;
-                int codePage
-                    = CodePage.CodePageForCharset(msg.CharsetName);
 				System.DateTime
 					recTime
 						= System.DateTime.Now;

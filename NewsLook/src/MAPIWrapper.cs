@@ -211,10 +211,10 @@ namespace NewsLook
 				else
 				{
 					MAPI33.IMAPIFolder folderObj = null;
-					var thIMAPIFolder = (MAPI33.IMAPIFolder)lastFolder;
-					thIMAPIFolder.CreateFolder(MAPI33.IMAPIFolder.FOLDERTYPE.GENERIC, parts[i], "Created by NewsLook", MAPI33.IMAPIFolder.IID, MAPI33.IMAPIFolder.FLAGS.DEFAULT, out folderObj);
+					var parentFolder = (MAPI33.IMAPIFolder)lastFolder;
+					parentFolder.CreateFolder(MAPI33.IMAPIFolder.FOLDERTYPE.GENERIC, parts[i], "Created by NewsLook", MAPI33.IMAPIFolder.IID, MAPI33.IMAPIFolder.FLAGS.DEFAULT, out folderObj);
 					folderObj.Dispose();
-					thIMAPIFolder.Dispose();
+					parentFolder.Dispose();
 					if (lastFolder != null)
 						lastFolder.Dispose();
 					lastFolder = FindFolder(soFar, staticSession);
@@ -256,18 +256,18 @@ namespace NewsLook
 						queryAbleID = new MAPI33.ENTRYID(((MAPI33.MapiTypes.MapiBinary)props[0]).Value);
 
 						MAPI33.MAPI.TYPE typeObj;
-						MAPI33.IUnknown inboxIUnknown = null;
-						hErr = store.OpenEntry(queryAbleID, Guid.Empty, MAPI33.IMsgStore.FLAGS.MODIFY | MAPI33.IMsgStore.FLAGS.BEST_ACCESS, out typeObj, out inboxIUnknown);
-						MAPI33.IMAPIFolder inboxObj = (MAPI33.IMAPIFolder)inboxIUnknown;
+						MAPI33.IUnknown topIUnknown = null;
+						hErr = store.OpenEntry(queryAbleID, Guid.Empty, MAPI33.IMsgStore.FLAGS.MODIFY | MAPI33.IMsgStore.FLAGS.BEST_ACCESS, out typeObj, out topIUnknown);
+						MAPI33.IMAPIFolder topFolder = (MAPI33.IMAPIFolder)topIUnknown;
 						if (parts.Length == 1)
 						{
 							// the store alone: its top folder
-							inboxObj.Dispose();
+							topFolder.Dispose();
 							store.Dispose();
-							return inboxIUnknown;
+							return topIUnknown;
 						}
 						MAPI33.IUnknown subFolders = null;
-						hErr = inboxObj.OpenProperty(MAPI33.Tags.PR_CONTAINER_HIERARCHY_IOBJECT, MAPI33.IMAPITable.IID, 0, MAPI33.IMAPIProp.FLAGS.DEFAULT, out subFolders);
+						hErr = topFolder.OpenProperty(MAPI33.Tags.PR_CONTAINER_HIERARCHY_IOBJECT, MAPI33.IMAPITable.IID, 0, MAPI33.IMAPIProp.FLAGS.DEFAULT, out subFolders);
 						MAPI33.IMAPITable iSubFolders = (MAPI33.IMAPITable)subFolders;
 						MAPI33.Tags[] subStoreTags = new MAPI33.Tags[] { MAPI33.Tags.PR_ENTRYID_IBINARY, MAPI33.Tags.PR_DISPLAY_NAME_IW, MAPI33.Tags.PR_SUBFOLDERS_IB };
 						columns = subStoreTags;
@@ -276,8 +276,8 @@ namespace NewsLook
 						MAPI33.MapiTypes.Value[,] adpSubRows;
 						hErr = iSubFolders.QueryRows(rowCount, MAPI33.IMAPITable.FLAGS.LIST_CURRENT, out adpSubRows);
 
-						inboxIUnknown.Dispose();
-						inboxObj.Dispose();
+						topIUnknown.Dispose();
+						topFolder.Dispose();
 						subFolders.Dispose();
 						iSubFolders.Dispose();
 
@@ -460,7 +460,6 @@ namespace NewsLook
 				iunknownMessageFolder = FindFolder(sourceFolderName, session);
 				messagefolder = (MAPI33.IMAPIFolder)iunknownMessageFolder;
 				iunknown = FindFolder(destinationFolderName, session);
-				FakeProgress fake = new FakeProgress();
 #pragma warning disable
 				MAPI33.Error err = MAPI33.Error.SUCCESS;
 				err = messagefolder.CopyMessages(new MAPI33.ENTRYID[] { entryId }, MAPI33.IMessage.IID, iunknown, MAPI33.IMAPIFolder.FLAGS.MOVE);
@@ -489,16 +488,12 @@ namespace NewsLook
 
 		public string HtmlBody()
 		{
-			string value = "";
-			value = BigBody(MAPI33.Tags.PR_HTML_IBINARY);
-			return value;
+			return BigBody(MAPI33.Tags.PR_HTML_IBINARY);
 		}
 
 		public string Body()
 		{
-			string value = "";
-			value = BigBody(MAPI33.Tags.PR_BODY_W);
-			return value;
+			return BigBody(MAPI33.Tags.PR_BODY_W);
 		}
 
 		public string BigBody(MAPI33.Tags tag)
@@ -522,12 +517,12 @@ namespace NewsLook
 					else
 					{
 						int offset = 0;
-						byte[] Html = new byte[statStg.Size];
-						err = iStream.Read(Html, Convert.ToUInt32(Html.Length), out offset);
+						byte[] bytes = new byte[statStg.Size];
+						err = iStream.Read(bytes, Convert.ToUInt32(bytes.Length), out offset);
 						if (err != MAPI33.Error.SUCCESS)
 							Logger.Log("MapiWrapper BigBody.Read returned " + err.ToString(), LoggerType.Error);
 						else
-							value = (((uint)tag & 0xFFFF) == 0x001F ? Encoding.Unicode : Encoding.UTF8).GetString(Html);
+							value = (((uint)tag & 0xFFFF) == 0x001F ? Encoding.Unicode : Encoding.UTF8).GetString(bytes);
 					}
 				}
 			}
@@ -563,8 +558,7 @@ namespace NewsLook
 			if (propValue != null)
 				if (!propValue.Equals(null))
 				{
-					MAPI33.MapiTypes.MapiBinary binProp = propValue as MAPI33.MapiTypes.MapiBinary;
-					entryId = BitConverter.ToString(binProp.Value, 4).Replace("-", "");
+					entryId = BitConverter.ToString(propValue.Value, 4).Replace("-", "");
 
 				}
 			return entryId;
@@ -845,7 +839,7 @@ namespace NewsLook
 				if (timestamp.Length > 8)
 					timestamp = timestamp.Substring(0, 8);
 				conversationId += timestamp;
-			};
+			}
 			if (conversationId != "")
 			{
 				byte[] conversationIdBin = System.Text.Encoding.ASCII.GetBytes(conversationId);
@@ -914,10 +908,10 @@ namespace NewsLook
 		MAPI33.Tags GetTagForNamedProperty(string name)
 		{
 			MAPI33.Tags retval = 0;
-			Guid NewsLook = new Guid(0x00020329, 0x0000, 0x0000, 0xC0, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x46);
+			Guid publicStrings = new Guid(0x00020329, 0x0000, 0x0000, 0xC0, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x46);
 			MAPI33.MAPINAMEID[] nameId = new MAPI33.MAPINAMEIDString[1];
 			nameId[0] = new MAPI33.MAPINAMEIDString();
-			nameId[0].guid = NewsLook;
+			nameId[0].guid = publicStrings;
 			((MAPI33.MAPINAMEIDString)nameId[0]).name = name;
 			MAPI33.Tags[] tags = null;
 			MAPI33.Error err = mapiMessage.GetIDsFromNames(nameId, 0, out tags);
