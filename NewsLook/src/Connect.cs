@@ -94,7 +94,7 @@ namespace NewsLook
                 {
                     if (!IsFormInstalled())
                         InstallForm();
-                    foreach (Microsoft.Office.Interop.Outlook.Explorer startupExplorer in ((Microsoft.Office.Interop.Outlook._Application)ComUtil.outlookApplication).Explorers)
+                    foreach (Microsoft.Office.Interop.Outlook.Explorer startupExplorer in ComUtil.outlookApplication.Explorers)
                     {
                         outlookIsFullyAlive = true;
                         Explorers_NewExplorer(startupExplorer);
@@ -218,7 +218,7 @@ namespace NewsLook
                 {
                     StartTimer();   
 
-                    MakeCommandBars(((Microsoft.Office.Interop.Outlook._Application)ComUtil.outlookApplication).ActiveExplorer());    
+                    MakeCommandBars(ComUtil.outlookApplication.ActiveExplorer());    
                 }
             }
             catch (Exception exc)
@@ -249,9 +249,9 @@ namespace NewsLook
             {
                 if (commandBarButtonCollect == null)
                 {
-                    MakeCommandBars(((Microsoft.Office.Interop.Outlook._Application)ComUtil.outlookApplication).ActiveExplorer());
+                    MakeCommandBars(ComUtil.outlookApplication.ActiveExplorer());
                 }
-                Microsoft.Office.Interop.Outlook.MAPIFolder mapiFolder = ((Microsoft.Office.Interop.Outlook._Explorer)((Microsoft.Office.Interop.Outlook._Application)ComUtil.outlookApplication).ActiveExplorer()).CurrentFolder;
+                Microsoft.Office.Interop.Outlook.MAPIFolder mapiFolder = ComUtil.outlookApplication.ActiveExplorer().CurrentFolder;
                 Logger.Log("FolderSwitch " + mapiFolder.FullFolderPath, LoggerType.Trace);
                 if (!Bootstrap.ProfileIsDisabled && ComUtil.FolderIsGroupFolder(mapiFolder))
                     commandBarButtonNewPost.Enabled = true;
@@ -266,19 +266,18 @@ namespace NewsLook
 
         private void explorer_SelectionChange()
         {
-            Microsoft.Office.Interop.Outlook.Explorer mm_explorer = null;
+            Microsoft.Office.Interop.Outlook.Explorer activeExplorer = null;
             try
             {
                 Logger.Log("SelectionChange", LoggerType.Trace);
-                mm_explorer = ((Microsoft.Office.Interop.Outlook._Application)ComUtil.outlookApplication).ActiveExplorer();
-                if (mm_explorer != null)
+                activeExplorer = ComUtil.outlookApplication.ActiveExplorer();
+                if (activeExplorer != null)
                 {
-                    Microsoft.Office.Interop.Outlook.Selection selection = ((Microsoft.Office.Interop.Outlook._Explorer)mm_explorer).Selection;
+                    Microsoft.Office.Interop.Outlook.Selection selection = activeExplorer.Selection;
                     if (selection != null)
                     {
-                        if (ComUtil.FolderIsGroupFolder(((Microsoft.Office.Interop.Outlook._Explorer)mm_explorer).CurrentFolder))
+                        if (ComUtil.FolderIsGroupFolder(activeExplorer.CurrentFolder))
                         {
-                            string txt = selection.Count.ToString();
                             for (int i = 1; i <= selection.Count; i++)
                             {
                                 Microsoft.Office.Interop.Outlook.PostItem post = selection[i] as Microsoft.Office.Interop.Outlook.PostItem;
@@ -302,8 +301,8 @@ namespace NewsLook
             }
             finally
             {
-                if (mm_explorer != null)
-                    ComUtil.ReleaseComObject(mm_explorer);
+                if (activeExplorer != null)
+                    ComUtil.ReleaseComObject(activeExplorer);
             }
         }
 
@@ -347,10 +346,10 @@ namespace NewsLook
 
         private void SetProperty(Microsoft.Office.Interop.Outlook.PostItem post,string headerName,string headerValue)
         {
-            Microsoft.Office.Interop.Outlook.UserProperty pitem = ((Microsoft.Office.Interop.Outlook._PostItem)post).UserProperties[headerName];
+            Microsoft.Office.Interop.Outlook.UserProperty pitem = post.UserProperties[headerName];
             if (pitem == null)
             {
-                pitem = ((Microsoft.Office.Interop.Outlook._PostItem)post).UserProperties.Add(headerName,
+                pitem = post.UserProperties.Add(headerName,
                     Microsoft.Office.Interop.Outlook.OlUserPropertyType.olText, true, 1);
 
             }
@@ -359,36 +358,35 @@ namespace NewsLook
 
         private void commandNewClicked(Microsoft.Office.Core.CommandBarButton clicked, ref bool cancel)
         {
-            string plmaker = "starting";
+            string placeHolder = "starting";
             try
             {
-                Microsoft.Office.Interop.Outlook.MAPIFolder mapiFolder = ((Microsoft.Office.Interop.Outlook._Explorer)((Microsoft.Office.Interop.Outlook._Application)ComUtil.outlookApplication).ActiveExplorer()).CurrentFolder;
-                plmaker = "Folder " + mapiFolder.FullFolderPath;
+                Microsoft.Office.Interop.Outlook.MAPIFolder mapiFolder = ComUtil.outlookApplication.ActiveExplorer().CurrentFolder;
+                placeHolder = "Folder " + mapiFolder.FullFolderPath;
                 Logger.Log("commandNew in " + mapiFolder.FullFolderPath, LoggerType.Trace | LoggerType.Verbose);
                 // create a new PostItem in the Folder
-                Microsoft.Office.Interop.Outlook.PostItem post = ((Microsoft.Office.Interop.Outlook._Items)mapiFolder.Items).Add(Bootstrap.NewsLookSystem().PostingForm) as Microsoft.Office.Interop.Outlook.PostItem;
-                plmaker = "post = " + (post == null ? "null" : ((Microsoft.Office.Interop.Outlook._PostItem)post).MessageClass);
+                Microsoft.Office.Interop.Outlook.PostItem post = mapiFolder.Items.Add(Bootstrap.NewsLookSystem().PostingForm) as Microsoft.Office.Interop.Outlook.PostItem;
+                placeHolder = "post = " + (post == null ? "null" : post.MessageClass);
                 if (post != null)//Create a PostItem, add our own Custom UserProperty, then Display it to the user
                 {
-                    string msgClassToReset = ((Microsoft.Office.Interop.Outlook._PostItem)post).MessageClass;
-                    plmaker = "SetProps";
+                    placeHolder = "SetProps";
                     SetProperty(post, "Newsgroups", mapiFolder.Name);
                     SetProperty(post, "Poster", "");
                     SetProperty(post, "PostersDate", "");
                     SetProperty(post, "AddedHeaders", "");
                     SetProperty(post, "ReferenceId", "");
                     SetProperty(post, "Headers", "");
-                    plmaker = "props Set";
+                    placeHolder = "props Set";
 
                     // set the code page to something sensible. Irrelevant if posting plain text, essential
                     // if HTML. Cannot set SetProperty for internetcharset as it causes error - not settable.
-                    ((Microsoft.Office.Interop.Outlook._PostItem)post).InternetCodepage = 1252;  // western alphabet Windows
+                    post.InternetCodepage = 1252;  // western alphabet Windows
 
                     Microsoft.Office.Interop.Outlook.MAPIFolder parentFolder = mapiFolder.Parent as Microsoft.Office.Interop.Outlook.MAPIFolder;
                     NewsGroup newsgroup = null;
                     if (parentFolder != null)
                     {
-                        plmaker = "parent " + parentFolder.FullFolderPath;
+                        placeHolder = "parent " + parentFolder.FullFolderPath;
                         foreach (NNTPServer nnserver in Bootstrap.Servers.Values)
                         {
                             if (nnserver.FolderName == parentFolder.FullFolderPath)
@@ -398,23 +396,23 @@ namespace NewsLook
                                 if (newsgroup != null)
                                 {
                                     if (newsgroup.PostHtml)
-                                        ((Microsoft.Office.Interop.Outlook._PostItem)post).BodyFormat = Microsoft.Office.Interop.Outlook.OlBodyFormat.olFormatHTML;
+                                        post.BodyFormat = Microsoft.Office.Interop.Outlook.OlBodyFormat.olFormatHTML;
                                     else
-                                        ((Microsoft.Office.Interop.Outlook._PostItem)post).BodyFormat = Microsoft.Office.Interop.Outlook.OlBodyFormat.olFormatPlain;
+                                        post.BodyFormat = Microsoft.Office.Interop.Outlook.OlBodyFormat.olFormatPlain;
                                 }
                                 else
-                                    ((Microsoft.Office.Interop.Outlook._PostItem)post).BodyFormat = Microsoft.Office.Interop.Outlook.OlBodyFormat.olFormatPlain;
-                                plmaker = "Server = " + nnserver.ServerName;
+                                    post.BodyFormat = Microsoft.Office.Interop.Outlook.OlBodyFormat.olFormatPlain;
+                                placeHolder = "Server = " + nnserver.ServerName;
                                 // Put the sig on
                                 string fix = "";
                                 if (nnserver.Sig.IndexOf("-- \r") != 0)
                                     fix = "-- \r\n";
-                                if (((Microsoft.Office.Interop.Outlook._PostItem)post).BodyFormat == Microsoft.Office.Interop.Outlook.OlBodyFormat.olFormatPlain)
-                                    ((Microsoft.Office.Interop.Outlook._PostItem)post).Body = "\r\n\r\n\r\n" + fix + nnserver.Sig;
+                                if (post.BodyFormat == Microsoft.Office.Interop.Outlook.OlBodyFormat.olFormatPlain)
+                                    post.Body = "\r\n\r\n\r\n" + fix + nnserver.Sig;
                                 else
                                 {
                                     SetProperty(post, "IsHtml", "Yes");
-                                    ((Microsoft.Office.Interop.Outlook._PostItem)post).HTMLBody = "<!DOCTYPE HTML PUBLIC \"-//W3C//DTD HTML 4.0 Transitional//EN\">" +
+                                    post.HTMLBody = "<!DOCTYPE HTML PUBLIC \"-//W3C//DTD HTML 4.0 Transitional//EN\">" +
                                             "<HTML><HEAD><META http-equiv=Content-Type content=\"text/html; charset=iso-8859-1\"><META content=\"MSHTML 6.00.2900.2802\" name=GENERATOR><STYLE></STYLE>" +
                                             "</HEAD><BODY bgColor=#ffffff>" +
                                             "<p><br><br></p><p>" + (fix + nnserver.Sig).Replace("\r\n", "<br>") + "</p-></BODY></HTML>";
@@ -422,14 +420,14 @@ namespace NewsLook
                                 break;// no more servers to look at
                             }
                         }
-                        plmaker = "Ready to display";
+                        placeHolder = "Ready to display";
                         ComUtil.ReleaseComObject(parentFolder);
                     }
 
-                    plmaker = "About to display";
+                    placeHolder = "About to display";
                     //Display the PostItem as a Modeless Inspector 
-                    ((Microsoft.Office.Interop.Outlook._PostItem)post).Display(false);
-                    plmaker = "Displayed";
+                    post.Display(false);
+                    placeHolder = "Displayed";
 
                     if (wiredPosts == null)
                         wiredPosts = new WiredPostCollection();
@@ -442,7 +440,7 @@ namespace NewsLook
             {
                 Logger.Log("commandNewPostClicked", exc, LoggerType.Fatal);
                 MessageBox.Show("Error creating the form for you to post:\r\n " + exc.Message +
-                    "\r\n(Place Holder = " + plmaker +
+                    "\r\n(Place Holder = " + placeHolder +
                     ")\r\n\r\nThis could be because the form supplied with NewsLook\r\nhas been changed or become unavailable, for some reason.\r\n\r\n" +
                     "The form name is " + Bootstrap.NewsLookSystem().PostingForm, "NewsLook");
             }
@@ -452,24 +450,24 @@ namespace NewsLook
         {
             try
             {
-                Microsoft.Office.Interop.Outlook.Explorer explorer = ((Microsoft.Office.Interop.Outlook._Application)ComUtil.outlookApplication).ActiveWindow() as Microsoft.Office.Interop.Outlook.Explorer;
+                Microsoft.Office.Interop.Outlook.Explorer explorer = ComUtil.outlookApplication.ActiveWindow() as Microsoft.Office.Interop.Outlook.Explorer;
                 if (explorer != null)
                 {
                     ComUtil.ReleaseComObject(explorer);
-                    Microsoft.Office.Interop.Outlook.Selection selection = ((Microsoft.Office.Interop.Outlook._Explorer)((Microsoft.Office.Interop.Outlook._Application)ComUtil.outlookApplication).ActiveExplorer()).Selection;
-                    if (ComUtil.FolderIsGroupFolder(((Microsoft.Office.Interop.Outlook._Explorer)((Microsoft.Office.Interop.Outlook._Application)ComUtil.outlookApplication).ActiveExplorer()).CurrentFolder))
+                    Microsoft.Office.Interop.Outlook.Selection selection = ComUtil.outlookApplication.ActiveExplorer().Selection;
+                    if (ComUtil.FolderIsGroupFolder(ComUtil.outlookApplication.ActiveExplorer().CurrentFolder))
                     {
                         Logger.Log("Connect.MainReply click", LoggerType.Trace);
                         if (selection.Count == 1)
                         {
-                            Microsoft.Office.Interop.Outlook.PostItem mailItem = selection[1] as Microsoft.Office.Interop.Outlook.PostItem;
-                            if (mailItem != null)
+                            Microsoft.Office.Interop.Outlook.PostItem selectedPost = selection[1] as Microsoft.Office.Interop.Outlook.PostItem;
+                            if (selectedPost != null)
                             {
-                                object nMailItem = ((Microsoft.Office.Interop.Outlook._PostItem)mailItem).Actions["Post Reply"].Execute();
-                                Microsoft.Office.Interop.Outlook.PostItem responsePostItem = nMailItem as Microsoft.Office.Interop.Outlook.PostItem;
+                                object response = selectedPost.Actions["Post Reply"].Execute();
+                                Microsoft.Office.Interop.Outlook.PostItem responsePostItem = response as Microsoft.Office.Interop.Outlook.PostItem;
                                 Logger.Log("Connect.MainReply click for a response which is " , responsePostItem == null ? " null" : " not null" , LoggerType.Trace);
                                 if (responsePostItem != null)
-                                    ((Microsoft.Office.Interop.Outlook._PostItem)responsePostItem).Display(false);
+                                    responsePostItem.Display(false);
                             }
                         }
                         CancelDefault = true;
@@ -480,7 +478,6 @@ namespace NewsLook
             {
                 Logger.Log("MainReply", exc, LoggerType.Fatal);
             }
-            return;
         }
 
         public void ShowConfiguration(Microsoft.Office.Core.CommandBarButton clicked, ref bool cancel)
@@ -555,17 +552,17 @@ namespace NewsLook
                         try
                         {
 
-                            ns = ((Microsoft.Office.Interop.Outlook._Application)ComUtil.outlookApplication).GetNamespace("MAPI");
-                            inbox = ((Microsoft.Office.Interop.Outlook._NameSpace)ns).GetDefaultFolder(Microsoft.Office.Interop.Outlook.OlDefaultFolders.olFolderInbox); //Default Inbox Folder
-                            object formsObj = ((Microsoft.Office.Interop.Outlook._Application)ComUtil.outlookApplication).CreateItemFromTemplate(formPath, inbox);
+                            ns = ComUtil.outlookApplication.GetNamespace("MAPI");
+                            inbox = ns.GetDefaultFolder(Microsoft.Office.Interop.Outlook.OlDefaultFolders.olFolderInbox); //Default Inbox Folder
+                            object formsObj = ComUtil.outlookApplication.CreateItemFromTemplate(formPath, inbox);
                             Microsoft.Office.Interop.Outlook.PostItem form = formsObj as Microsoft.Office.Interop.Outlook.PostItem;
                             if (form != null)
                             {
-                                ((Microsoft.Office.Interop.Outlook._PostItem)form).Subject = "";
+                                form.Subject = "";
                                 Microsoft.Office.Interop.Outlook.FormDescription fd = null;
                                 try
                                 {
-                                    fd = ((Microsoft.Office.Interop.Outlook._PostItem)form).FormDescription;
+                                    fd = form.FormDescription;
                                     fd.PublishForm(Microsoft.Office.Interop.Outlook.OlFormRegistry.olPersonalRegistry, Missing.Value); //Publish to Personal folder
                                     formInstalled = true;
                                     Bootstrap.NewsLookSystem().FormIsInstalled = true;
@@ -681,13 +678,13 @@ namespace NewsLook
                     int index = commandBarSelect.ListIndex;
                     if (index == 1)
                     {
-                        SelectCollectionSet cc = new SelectCollectionSet();
-                        CollectionSetHolder csh = new CollectionSetHolder();
-                        cc.CollectionSetToCollect(csh);
-                        cc.ShowDialog();
-                        selectedSet = csh.SetHeld;
-                        cc.Dispose();
-                        cc = null;
+                        SelectCollectionSet selectDialog = new SelectCollectionSet();
+                        CollectionSetHolder holder = new CollectionSetHolder();
+                        selectDialog.CollectionSetToCollect(holder);
+                        selectDialog.ShowDialog();
+                        selectedSet = holder.SetHeld;
+                        selectDialog.Dispose();
+                        selectDialog = null;
                         if (selectedSet == null)
                             collect = false;
                     }
@@ -723,7 +720,7 @@ namespace NewsLook
             }
         }
 
-        private bool TimedStart(bool timerStart,CollectionSet g)
+        private bool TimedStart(bool timerStart,CollectionSet collectionSet)
         {
             Logger.Log("Timed Start", LoggerType.Outlook);
             bool taken = false;
@@ -740,7 +737,7 @@ namespace NewsLook
                                 start = false;
                             if (start)
                             {    
-                                Collect(g);
+                                Collect(collectionSet);
                                 taken = true;                                
                             }                            
                         }
@@ -754,7 +751,7 @@ namespace NewsLook
             return taken;
         }
 
-        private void Collect(CollectionSet g)
+        private void Collect(CollectionSet collectionSet)
         {
             try
             {
@@ -784,9 +781,9 @@ namespace NewsLook
                             // get folder name for each collectmember. Have to assume that server name is unique
                             // I've been generousin assigning a 'not found' status for the fo9lder, but it is in 
                             // fact an error
-                            if (g != null)
+                            if (collectionSet != null)
                             {
-                                foreach (CollectMember cm in g.MemberList)
+                                foreach (CollectMember cm in collectionSet.MemberList)
                                 {
                                     try
                                     {
@@ -802,8 +799,7 @@ namespace NewsLook
                             }
                             // Start to collect after ImageHolder has drawn - so that a slow collect doesn't impede
                             // drawing
-                            StartImageHolderEventHandler del = new StartImageHolderEventHandler(imageHolder.Start);
-                            imageHolder.Start(g);                                 
+                            imageHolder.Start(collectionSet);                                 
                             imageHolder.Visible = Bootstrap.NewsLookSystem().ShowCollector;                   
                         }
                     }
@@ -817,11 +813,6 @@ namespace NewsLook
             {
                 Logger.Log("Collect", exc, LoggerType.Fatal);
             }
-            finally
-            {
-                
-            }
-            
         }
 
         private void LogCollection(string folderName,string subject,string messageId)

@@ -15,7 +15,7 @@ namespace NewsLook
 		/// </summary>
 		private void WireNewExplorers()
 		{
-			Outlook._Application application = (Outlook._Application)ComUtil.outlookApplication;
+			Outlook.Application application = ComUtil.outlookApplication;
 			Bootstrap.CurrentProfile = application.GetNamespace("MAPI").CurrentProfileName;
 			Logger.Log("WireNewExplorers profile " + Bootstrap.CurrentProfile + (Bootstrap.ProfileIsDisabled ? " (disabled)" : ""), LoggerType.Trace);
 			if (!Bootstrap.ProfileIsDisabled)
@@ -57,7 +57,7 @@ namespace NewsLook
 		{
 			try
 			{
-				Outlook.MAPIFolder sent = ((Outlook._Application)ComUtil.outlookApplication).GetNamespace("MAPI").GetDefaultFolder(Outlook.OlDefaultFolders.olFolderSentMail);
+				Outlook.MAPIFolder sent = ComUtil.outlookApplication.GetNamespace("MAPI").GetDefaultFolder(Outlook.OlDefaultFolders.olFolderSentMail);
 				messagePoster = new ThreadedMessagePoster(true, ComUtil.NewsLookOutboxName, sent.FullFolderPath);
 				ComUtil.ReleaseComObject(sent);
 				messagePosterThread = new Thread(new ThreadStart(messagePoster.Run));
@@ -82,7 +82,7 @@ namespace NewsLook
 			{
 				if (activeExplorer == null)
 					return;
-				Office.CommandBars bars = ((Outlook._Explorer)activeExplorer).CommandBars;
+				Office.CommandBars bars = activeExplorer.CommandBars;
 				foreach (Office.CommandBar bar in bars)
 					if (bar.Name == "NewsLook")
 						bar.Delete();
@@ -104,7 +104,7 @@ namespace NewsLook
 				commandBar.Visible = true;
 
 				SetEnabledForCommandBars();
-				commandBarButtonNewPost.Enabled = !Bootstrap.ProfileIsDisabled && ComUtil.FolderIsGroupFolder(((Outlook._Explorer)activeExplorer).CurrentFolder);
+				commandBarButtonNewPost.Enabled = !Bootstrap.ProfileIsDisabled && ComUtil.FolderIsGroupFolder(activeExplorer.CurrentFolder);
 			}
 			catch (Exception exc)
 			{
