@@ -46,17 +46,17 @@ namespace NewsLook
 				bool threadPerGroup = Bootstrap.NewsLookSystem().ThreadPerGroup;
 				if(threadPerGroup && server.Groups.Count > 1)
 				{
-					Logger.Log("Thread per group",LoggerType.Debug);
+					Logger.Log("Thread per group",LoggerType.DebugFocus);
 					SubThreadGroups();
 				}
 				else
 				{
-					Logger.Log("Thread per Server",LoggerType.Debug);
+					Logger.Log("Thread per Server",LoggerType.DebugFocus);
 					crosspostDetection = Bootstrap.NewsLookSystem().Crosspost;
 					Collect();
 				}			
 				SaveBaseServer(server);
-				Logger.Log("Collector thread "+server.ServerName+" "+Thread.CurrentThread.Name+" waiting for death",LoggerType.Threading);
+				Logger.Log("Collector thread "+server.ServerName+" "+Thread.CurrentThread.Name+" waiting for death",LoggerType.CollectionDetails);
 			}
 			finally
 			{
@@ -125,7 +125,7 @@ namespace NewsLook
 			}
 			catch(ThreadInterruptedException)
 			{   /* This can be interrupted by the main threads abort */
-				Logger.Log("CollectionThread.SubThreadGroups - Interrupted, aborting threads "+Thread.CurrentThread.Name,LoggerType.Threading);
+				Logger.Log("CollectionThread.SubThreadGroups - Interrupted, aborting threads "+Thread.CurrentThread.Name,LoggerType.CollectionDetails);
 				if(threads != null)
 				{
 					for(int i=0;i<threads.Length;i++)
@@ -175,7 +175,7 @@ namespace NewsLook
 	           }
 	       	   catch(Exception e)
 			   {
-				   Logger.Log("Collection Thread "+server.ServerName+" "+Thread.CurrentThread.Name+" errored on group "+name,e,LoggerType.Status);
+				   Logger.Log("Collection Thread "+server.ServerName+" "+Thread.CurrentThread.Name+" errored on group "+name,e,LoggerType.Exceptions);
 				   TellProgress(server,group,0,CollectionState.Aborted,e);
 			   }
 		   }
@@ -197,7 +197,7 @@ namespace NewsLook
 				  }
 				  catch(Exception e)
 				  {
-						Logger.Log("HttpNntp collection "+server.ServerName+" "+Thread.CurrentThread.Name,e,LoggerType.Status);
+						Logger.Log("HttpNntp collection "+server.ServerName+" "+Thread.CurrentThread.Name,e,LoggerType.Exceptions);
 				  }
            }
            else if(server.IsViaEvveno())
@@ -220,7 +220,7 @@ namespace NewsLook
 				   }
 				   catch(ThreadInterruptedException)
 				   {
-					   Logger.Log("CollectionThread "+server.ServerName+" "+Thread.CurrentThread.Name,"StartRetrieval Thread Interrupted",LoggerType.Detailed);
+					   Logger.Log("CollectionThread "+server.ServerName+" "+Thread.CurrentThread.Name,"StartRetrieval Thread Interrupted",LoggerType.CollectionDetails);
 					   throw;
 				   }
 			   }
@@ -352,19 +352,19 @@ namespace NewsLook
 		   //... finally inform about what our situation is
 		   Logger.Log("Crosspost detection "+e.ServerName+"/"+e.GroupName+": "+e.Messages.Count.ToString()+
                       " collected of which "+cntCrosspost.ToString()+" eliminated for xposting and "+
-					  cntOK.ToString()+" to be added",LoggerType.Detailed);
+					  cntOK.ToString()+" to be added",LoggerType.CollectionDetails);
 
 		   if(e.Messages.Count > cntCrosspost)// not nothing to add
 		   {
-			   Logger.Log("ServerCollector processing "+e.GroupName+" "+Thread.CurrentThread.Name+" Messages: "+retVals.Count.ToString(),LoggerType.Detailed);
+			   Logger.Log("ServerCollector processing "+e.GroupName+" "+Thread.CurrentThread.Name+" Messages: "+retVals.Count.ToString(),LoggerType.CollectionDetails);
         	   FolderHandler fh = new FolderHandler(Bootstrap.NewsLookSystem().PostingForm);
-			   Logger.Log("ServerCollector  "+e.ServerName+"/"+e.GroupName+" "+Thread.CurrentThread.Name+" FolderHandler created",LoggerType.Detailed);
+			   Logger.Log("ServerCollector  "+e.ServerName+"/"+e.GroupName+" "+Thread.CurrentThread.Name+" FolderHandler created",LoggerType.CollectionDetails);
 
 			   fh.ProcessGroup(retVals,e.Server,e.Group,thisGroupStore);
-			   Logger.Log("ServerCollector  "+e.ServerName+"/"+e.GroupName+" "+Thread.CurrentThread.Name+" ProcessGroup returned",LoggerType.Detailed);
+			   Logger.Log("ServerCollector  "+e.ServerName+"/"+e.GroupName+" "+Thread.CurrentThread.Name+" ProcessGroup returned",LoggerType.CollectionDetails);
 
 			   Bootstrap.SaveServerGroups(e.ServerName);
-			   Logger.Log("ServerCollector  "+e.ServerName+"/"+e.GroupName+" "+Thread.CurrentThread.Name+" Group processed",LoggerType.Detailed);
+			   Logger.Log("ServerCollector  "+e.ServerName+"/"+e.GroupName+" "+Thread.CurrentThread.Name+" Group processed",LoggerType.CollectionDetails);
 		   }
 
 		   e.Group.LastCollectionCount = e.Messages.Count;
@@ -420,7 +420,7 @@ namespace NewsLook
 		   }
 		   catch(Exception e)
 		   {
-		       Logger.Log("SaveBaseServer "+server.ServerName+" "+Thread.CurrentThread.Name,e,LoggerType.Status);
+		       Logger.Log("SaveBaseServer "+server.ServerName+" "+Thread.CurrentThread.Name,e,LoggerType.Exceptions);
 		   }
        }
 
@@ -457,7 +457,7 @@ namespace NewsLook
 		   }
 		   catch(Exception e)
 		   {
-			   Logger.Log("Home page for "+baseServer.ServerName,e,LoggerType.Error);
+			   Logger.Log("Home page for "+baseServer.ServerName,e,LoggerType.Exceptions);
 		   }
 		   finally
 		   {

@@ -56,7 +56,7 @@ namespace NewsLook
 					}
 					catch(System.Exception e)
 					{
-						Logger.Log("ComUtil.OutboxName: "+e.Message,e,LoggerType.Status);
+						Logger.Log("ComUtil.OutboxName: "+e.Message,e,LoggerType.Exceptions);
 					}
 					finally
 					{
@@ -83,7 +83,7 @@ namespace NewsLook
 			}
 			catch(System.Exception e)
 			{
-				Logger.Log("ComUtil.OutboxName: "+e.Message,e,LoggerType.Status);
+				Logger.Log("ComUtil.OutboxName: "+e.Message,e,LoggerType.Exceptions);
 			}
 			finally
 			{
@@ -177,7 +177,7 @@ namespace NewsLook
 		public static NNTPServer[] ServersCapableOfCollection(CollectionSet collectionGroup)
 		{
 			NNTPServer[] servers = null;
-			Logger.Log("ServersCapableOfCollecting",collectionGroup == null ? "All" : collectionGroup.Name,LoggerType.Detailed);
+			Logger.Log("ServersCapableOfCollecting",collectionGroup == null ? "All" : collectionGroup.Name,LoggerType.CollectionDetails);
 			
 			SortedList serversTried = new SortedList();
 
@@ -250,7 +250,7 @@ namespace NewsLook
             //Any servers without valid folders are not eligible for collection
             //Any groups without valid folders are not eligible for collection
             ArrayList capable = new ArrayList();
-			Logger.Log("ServersCapableOfCollecting",LoggerType.Detailed);
+			Logger.Log("ServersCapableOfCollecting",LoggerType.CollectionDetails);
 			foreach(NNTPServer serv in serversTried.Values)
 			{
 				if(MAPIWrapper.FolderExists(serv.FolderName))
@@ -264,7 +264,7 @@ namespace NewsLook
 				}
 			}
 			
-			Logger.Log("ServersCapableOfCollecting found: "+capable.Count.ToString(),LoggerType.Detailed);
+			Logger.Log("ServersCapableOfCollecting found: "+capable.Count.ToString(),LoggerType.CollectionDetails);
 			if(capable.Count > 0)
 				servers = (NNTPServer[])capable.ToArray(typeof(NNTPServer));
 			return servers;	

@@ -177,7 +177,7 @@ namespace NewsLook
 			}
 			catch (Exception exc)
 			{
-				Logger.Log("Loading the full group list", exc, LoggerType.Error);
+				Logger.Log("Loading the full group list", exc, LoggerType.Exceptions);
 				MessageBox.Show("The group list could not be loaded:\r\n" + exc.Message, "NewsLook");
 			}
 			Cursor = Cursors.Default;

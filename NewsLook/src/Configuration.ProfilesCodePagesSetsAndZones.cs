@@ -56,7 +56,7 @@ namespace NewsLook
 			}
 			catch (System.Exception oEx)
 			{
-				Logger.Log("Publishing form",oEx,LoggerType.LogError);
+				Logger.Log("Publishing form",oEx,LoggerType.Exceptions);
 				
 				System.Windows.Forms.MessageBox.Show("The form ccould not be published!\r\nThe specific problem was in creating a Template post item from the imported form,\r\nwhich did not manage to create a PostItem in the Inbox.\r\n\r\nThe error message returned was: " + oEx.Message + "\r\n\r\nIt is possible that the form template (the oft file) has been corrupted.\r\nTry re-installation of NewsLook.","NewsLook");
 				return;

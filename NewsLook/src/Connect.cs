@@ -59,7 +59,7 @@ namespace NewsLook
 		{
             try
             {
-                Logger.Log("OnConnection, connectMode=" + connectMode.ToString(), LoggerType.Trace);
+                Logger.Log("OnConnection, connectMode=" + connectMode.ToString(), LoggerType.EventCalled);
                 ComUtil.outlookApplication = application as Microsoft.Office.Interop.Outlook.Application;
                 applicationObject = application;
                 addInInstance = addInInst;
@@ -69,7 +69,7 @@ namespace NewsLook
             }
             catch (Exception exc)
             {
-                Logger.Log("OnConnection", exc, LoggerType.Fatal);
+                Logger.Log("OnConnection", exc, LoggerType.Exceptions);
             }
 		}
 
@@ -77,12 +77,12 @@ namespace NewsLook
         {
             try
             {
-                Logger.Log("OnAddInsUpdate", LoggerType.Trace);
+                Logger.Log("OnAddInsUpdate", LoggerType.EventCalled);
                 CheckConnection();
             }
             catch (Exception exc)
             {
-                Logger.Log("OnAddinsUpdate", exc, LoggerType.Fatal);
+                Logger.Log("OnAddinsUpdate", exc, LoggerType.Exceptions);
             }
         }
 
@@ -103,7 +103,7 @@ namespace NewsLook
             }
             catch (Exception exc)
             {
-                Logger.Log("OnStartupComplete register explorers", exc, LoggerType.Fatal);
+                Logger.Log("OnStartupComplete register explorers", exc, LoggerType.Exceptions);
                 MessageBox.Show("NewsLook was unable to register itself properly with Outlook\r\n\r\n" +
                     "See the NewsLoogLogging.txt file for further details.", "NewsLook");
             }
@@ -113,7 +113,7 @@ namespace NewsLook
         {
             try
             {
-                Logger.Log("OnBeginShutdown", LoggerType.Trace);
+                Logger.Log("OnBeginShutdown", LoggerType.EventCalled);
                 if (outlookIsFullyAlive)
                 {
                     Clean();
@@ -122,7 +122,7 @@ namespace NewsLook
             }
             catch (Exception exc)
             {
-                Logger.Log("OnBeginShutdown", exc, LoggerType.Fatal);
+                Logger.Log("OnBeginShutdown", exc, LoggerType.Exceptions);
             }
         }
 
@@ -130,7 +130,7 @@ namespace NewsLook
         {
             try
             {
-                Logger.Log("OnDisconnection", LoggerType.Trace);
+                Logger.Log("OnDisconnection", LoggerType.EventCalled);
                 if (!cleaned)
                     Clean();
                 ComUtil.ReleaseComObject(ComUtil.outlookApplication);
@@ -140,7 +140,7 @@ namespace NewsLook
             }
             catch (Exception exc)
             {
-                Logger.Log("OnDisconnection", exc, LoggerType.Fatal);
+                Logger.Log("OnDisconnection", exc, LoggerType.Exceptions);
             }
         }
 
@@ -155,7 +155,7 @@ namespace NewsLook
             }
             catch (Exception exc)
             {
-                Logger.Log("CheckConnection", exc, LoggerType.Fatal);
+                Logger.Log("CheckConnection", exc, LoggerType.Exceptions);
             }
         }
 
@@ -179,7 +179,7 @@ namespace NewsLook
             {
                 cleaned = false;
                 outlookIsFullyAlive = true;
-                Logger.Log("StartUpNewsLook", LoggerType.Trace);
+                Logger.Log("StartUpNewsLook", LoggerType.EventCalled);
                 // initialisation
                 try
                 {
@@ -187,7 +187,7 @@ namespace NewsLook
                 }
                 catch (Exception exc)
                 {
-                    Logger.Log("ImageHolder init (1)", exc, LoggerType.Fatal);
+                    Logger.Log("ImageHolder init (1)", exc, LoggerType.Exceptions);
                     try
                     {
                         Externs._controlfp(Externs._CW_DEFAULT, 0xfffff);
@@ -195,7 +195,7 @@ namespace NewsLook
                     }
                     catch (Exception exc2)
                     {
-                        Logger.Log("ImageHolder init (2)", exc2, LoggerType.Fatal);
+                        Logger.Log("ImageHolder init (2)", exc2, LoggerType.Exceptions);
                         MessageBox.Show("Unable to initialise ImageHolder; please check the logging file\r\n" +
                             "Documents and Settings\\your name\\Application Data\\evveno\\NewsLook\\NewsLookLogging.txt\r\n" +
                             "for details.\r\n" +
@@ -223,7 +223,7 @@ namespace NewsLook
             }
             catch (Exception exc)
             {
-                Logger.Log("StartUpNewsLook", exc, LoggerType.Fatal);
+                Logger.Log("StartUpNewsLook", exc, LoggerType.Exceptions);
             }
         }
 
@@ -233,18 +233,18 @@ namespace NewsLook
             {
                 try
                 {
-                   Logger.Log("Cleaning WiredPosts", LoggerType.Trace);
+                   Logger.Log("Cleaning WiredPosts", LoggerType.EventCalled);
                 }
                 catch (Exception exc)
                 {
-                    Logger.Log("Cleaning WiredPosts", exc, LoggerType.Fatal);
+                    Logger.Log("Cleaning WiredPosts", exc, LoggerType.Exceptions);
                 }
             }
         }
 
         private void explorer_FolderSwitch()
         {
-            Logger.Log("FolderSwitch", LoggerType.Trace);
+            Logger.Log("FolderSwitch", LoggerType.EventCalled);
             try
             {
                 if (commandBarButtonCollect == null)
@@ -252,7 +252,7 @@ namespace NewsLook
                     MakeCommandBars(ComUtil.outlookApplication.ActiveExplorer());
                 }
                 Microsoft.Office.Interop.Outlook.MAPIFolder mapiFolder = ComUtil.outlookApplication.ActiveExplorer().CurrentFolder;
-                Logger.Log("FolderSwitch " + mapiFolder.FullFolderPath, LoggerType.Trace);
+                Logger.Log("FolderSwitch " + mapiFolder.FullFolderPath, LoggerType.EventCalled);
                 if (!Bootstrap.ProfileIsDisabled && ComUtil.FolderIsGroupFolder(mapiFolder))
                     commandBarButtonNewPost.Enabled = true;
                 else
@@ -260,7 +260,7 @@ namespace NewsLook
             }
             catch (Exception exc)
             {
-                Logger.Log("FolderSwitch", exc, LoggerType.Fatal);
+                Logger.Log("FolderSwitch", exc, LoggerType.Exceptions);
             }
         }
 
@@ -269,7 +269,7 @@ namespace NewsLook
             Microsoft.Office.Interop.Outlook.Explorer activeExplorer = null;
             try
             {
-                Logger.Log("SelectionChange", LoggerType.Trace);
+                Logger.Log("SelectionChange", LoggerType.EventCalled);
                 activeExplorer = ComUtil.outlookApplication.ActiveExplorer();
                 if (activeExplorer != null)
                 {
@@ -283,12 +283,12 @@ namespace NewsLook
                                 Microsoft.Office.Interop.Outlook.PostItem post = selection[i] as Microsoft.Office.Interop.Outlook.PostItem;
                                 if (post != null)
                                 {
-                                    Logger.Log("Adding to WiredPosts" + (wiredPosts == null ? " new collection" : wiredPosts.Count.ToString() + " already collected"), LoggerType.Outlook);
+                                    Logger.Log("Adding to WiredPosts" + (wiredPosts == null ? " new collection" : wiredPosts.Count.ToString() + " already collected"), LoggerType.MessagePosting);
                                     if (wiredPosts == null)
                                         wiredPosts = new WiredPostCollection();
                                     WiredPost wiredPost = new WiredPost(post);
                                     wiredPosts.Add(wiredPost);
-                                    Logger.Log("Added to collection", LoggerType.Outlook);
+                                    Logger.Log("Added to collection", LoggerType.MessagePosting);
                                 }
                             }
                         }
@@ -297,7 +297,7 @@ namespace NewsLook
             }
             catch (Exception exc)
             {
-                Logger.Log("SelectionChange", exc, LoggerType.Fatal);
+                Logger.Log("SelectionChange", exc, LoggerType.Exceptions);
             }
             finally
             {
@@ -327,7 +327,7 @@ namespace NewsLook
             }
             catch (Exception exc)
             {
-                Logger.Log("SetSelectmenu", exc, LoggerType.Fatal);
+                Logger.Log("SetSelectmenu", exc, LoggerType.Exceptions);
             }
         }
 
@@ -363,7 +363,7 @@ namespace NewsLook
             {
                 Microsoft.Office.Interop.Outlook.MAPIFolder mapiFolder = ComUtil.outlookApplication.ActiveExplorer().CurrentFolder;
                 placeHolder = "Folder " + mapiFolder.FullFolderPath;
-                Logger.Log("commandNew in " + mapiFolder.FullFolderPath, LoggerType.Trace | LoggerType.Verbose);
+                Logger.Log("commandNew in " + mapiFolder.FullFolderPath, LoggerType.EventCalled | LoggerType.DebugFocus);
                 // create a new PostItem in the Folder
                 Microsoft.Office.Interop.Outlook.PostItem post = mapiFolder.Items.Add(Bootstrap.NewsLookSystem().PostingForm) as Microsoft.Office.Interop.Outlook.PostItem;
                 placeHolder = "post = " + (post == null ? "null" : post.MessageClass);
@@ -438,7 +438,7 @@ namespace NewsLook
             }
             catch (Exception exc)
             {
-                Logger.Log("commandNewPostClicked", exc, LoggerType.Fatal);
+                Logger.Log("commandNewPostClicked", exc, LoggerType.Exceptions);
                 MessageBox.Show("Error creating the form for you to post:\r\n " + exc.Message +
                     "\r\n(Place Holder = " + placeHolder +
                     ")\r\n\r\nThis could be because the form supplied with NewsLook\r\nhas been changed or become unavailable, for some reason.\r\n\r\n" +
@@ -457,7 +457,7 @@ namespace NewsLook
                     Microsoft.Office.Interop.Outlook.Selection selection = ComUtil.outlookApplication.ActiveExplorer().Selection;
                     if (ComUtil.FolderIsGroupFolder(ComUtil.outlookApplication.ActiveExplorer().CurrentFolder))
                     {
-                        Logger.Log("Connect.MainReply click", LoggerType.Trace);
+                        Logger.Log("Connect.MainReply click", LoggerType.EventCalled);
                         if (selection.Count == 1)
                         {
                             Microsoft.Office.Interop.Outlook.PostItem selectedPost = selection[1] as Microsoft.Office.Interop.Outlook.PostItem;
@@ -465,7 +465,7 @@ namespace NewsLook
                             {
                                 object response = selectedPost.Actions["Post Reply"].Execute();
                                 Microsoft.Office.Interop.Outlook.PostItem responsePostItem = response as Microsoft.Office.Interop.Outlook.PostItem;
-                                Logger.Log("Connect.MainReply click for a response which is " , responsePostItem == null ? " null" : " not null" , LoggerType.Trace);
+                                Logger.Log("Connect.MainReply click for a response which is " , responsePostItem == null ? " null" : " not null" , LoggerType.EventCalled);
                                 if (responsePostItem != null)
                                     responsePostItem.Display(false);
                             }
@@ -476,7 +476,7 @@ namespace NewsLook
             }
             catch (Exception exc)
             {
-                Logger.Log("MainReply", exc, LoggerType.Fatal);
+                Logger.Log("MainReply", exc, LoggerType.Exceptions);
             }
         }
 
@@ -484,7 +484,7 @@ namespace NewsLook
         {
             try
             {
-                Logger.Log("Configuration click " + Thread.CurrentThread.GetHashCode().ToString(),LoggerType.Trace);
+                Logger.Log("Configuration click " + Thread.CurrentThread.GetHashCode().ToString(),LoggerType.EventCalled);
                 SaveCommandBarPosition();
                 CleanWiredPosts();
 
@@ -499,7 +499,7 @@ namespace NewsLook
             }
             catch (Exception exc)
             {
-                Logger.Log("ShowConfiguration", exc, LoggerType.Fatal);
+                Logger.Log("ShowConfiguration", exc, LoggerType.Exceptions);
             }
         }
 
@@ -528,7 +528,7 @@ namespace NewsLook
             }
             catch (Exception exc)
             {
-                Logger.Log("StartTimer", exc, LoggerType.Fatal);
+                Logger.Log("StartTimer", exc, LoggerType.Exceptions);
                 MessageBox.Show("Could not start collection thread.\r\n" +
                     "The message was: " + exc.Message + "\r\n\r\n" + 
                     "Messages will have to be collected manually,via the 'Collect' button on the NewsLook toolbar." +
@@ -571,7 +571,7 @@ namespace NewsLook
                                 }
                                 catch (Exception exc)
                                 {
-                                    Logger.Log("Publishing form", exc, LoggerType.Fatal);
+                                    Logger.Log("Publishing form", exc, LoggerType.Exceptions);
                                     MessageBox.Show("Initialisation failed!\r\n" +
                                     "The specific problem was in creating a Template post item from the imported form,\r\n" +
                                     "which did not manage to create a PostItem in the Inbox.\r\n\r\nThe error message returned was: " + exc.Message +
@@ -601,7 +601,7 @@ namespace NewsLook
             catch (Exception exc)
             {
                 MessageBox.Show("NewsLook initialisation failed! The error was:\r\n\r\n" + exc.Message, "NewsLook");
-                Logger.Log("Installing done", exc, LoggerType.Fatal);
+                Logger.Log("Installing done", exc, LoggerType.Exceptions);
             }
             return formInstalled;
         }
@@ -712,7 +712,7 @@ namespace NewsLook
             }
             catch (Exception exc)
             {
-                Logger.Log("cmdCollectClick", exc, LoggerType.Fatal);
+                Logger.Log("cmdCollectClick", exc, LoggerType.Exceptions);
             }
             finally
             {
@@ -722,7 +722,7 @@ namespace NewsLook
 
         private bool TimedStart(bool timerStart,CollectionSet collectionSet)
         {
-            Logger.Log("Timed Start", LoggerType.Outlook);
+            Logger.Log("Timed Start", LoggerType.MessagePosting);
             bool taken = false;
             if (commandBarButtonCollect != null)
             {
@@ -745,7 +745,7 @@ namespace NewsLook
                 }
                 catch (Exception exc)
                 {
-                    Logger.Log("Timed Start - starting", exc, LoggerType.Fatal);
+                    Logger.Log("Timed Start - starting", exc, LoggerType.Exceptions);
                 }
             }
             return taken;
@@ -793,7 +793,7 @@ namespace NewsLook
                                     }
                                     catch (Exception exc)
                                     {
-                                        Logger.Log("Error getting folder for CollectMember " + exc.Message, exc, LoggerType.Fatal);
+                                        Logger.Log("Error getting folder for CollectMember " + exc.Message, exc, LoggerType.Exceptions);
                                     }
                                 }
                             }
@@ -811,7 +811,7 @@ namespace NewsLook
             }
             catch (Exception exc)
             {
-                Logger.Log("Collect", exc, LoggerType.Fatal);
+                Logger.Log("Collect", exc, LoggerType.Exceptions);
             }
         }
 
@@ -820,11 +820,11 @@ namespace NewsLook
             try
             {
                 string mess = DateTime.Now.ToString("dd MMM yyyy HH:mm:ss") + "\t" + folderName + "\t" + messageId + "\t" + subject + "\r\n";
-                Logger.Log(mess, LoggerType.Reads);
+                Logger.Log(mess, LoggerType.CollectionStartAndStop);
             }
             catch (Exception exc)
             {
-                Logger.Log("LogCollection",exc, LoggerType.Fatal);
+                Logger.Log("LogCollection",exc, LoggerType.Exceptions);
             }
         }
 
@@ -837,11 +837,11 @@ namespace NewsLook
         {
             try
             {
-                Logger.Log("ReportError: clue " + clue, exc.Message + "\r\n" + exc.StackTrace, LoggerType.Fatal);
+                Logger.Log("ReportError: clue " + clue, exc.Message + "\r\n" + exc.StackTrace, LoggerType.Exceptions);
             }
             catch (Exception exc2)
             {
-                Logger.Log("ReportError error", exc2, LoggerType.Fatal);
+                Logger.Log("ReportError error", exc2, LoggerType.Exceptions);
             }
         }
 
@@ -858,7 +858,7 @@ namespace NewsLook
             }
             catch (Exception exc)
             {
-                Logger.Log("SaveCommandBarPosition", exc, LoggerType.Fatal);
+                Logger.Log("SaveCommandBarPosition", exc, LoggerType.Exceptions);
             }
         }
 
@@ -872,7 +872,7 @@ namespace NewsLook
             }
             catch (Exception exc)
             {
-                Logger.Log("CloseCollector", exc, LoggerType.Fatal);
+                Logger.Log("CloseCollector", exc, LoggerType.Exceptions);
             }
         }
 
@@ -884,7 +884,7 @@ namespace NewsLook
             }
             catch (Exception exc)
             {
-                Logger.Log("EnableCollectButton", exc, LoggerType.Fatal);
+                Logger.Log("EnableCollectButton", exc, LoggerType.Exceptions);
             }
         }
 
@@ -894,7 +894,7 @@ namespace NewsLook
         {
             try
             {
-                Logger.Log("Cleanup Started", LoggerType.Trace);
+                Logger.Log("Cleanup Started", LoggerType.EventCalled);
                 if (timedCollector != null)
                 {
                     timedCollector.TimedStart -= new TimedCollectionHandler(TimedStart);
@@ -910,9 +910,9 @@ namespace NewsLook
                 if (messagePoster != null)
                     messagePoster.Stop();
                 messagePoster = null;
-                Logger.Log("Close Collector Started", LoggerType.Trace);
+                Logger.Log("Close Collector Started", LoggerType.EventCalled);
                 CloseCollector();
-                Logger.Log("Close collector done", LoggerType.Trace);                     
+                Logger.Log("Close collector done", LoggerType.EventCalled);                     
                 if (images != null)
                 {
                     if (images[0] != null)
@@ -925,7 +925,7 @@ namespace NewsLook
                         images[3].Dispose();
                 }
                 images = null;
-                Logger.Log("Clearing ImageHolder", LoggerType.Trace);
+                Logger.Log("Clearing ImageHolder", LoggerType.EventCalled);
                 if (imageHolder != null)
                 {
                     try
@@ -943,29 +943,29 @@ namespace NewsLook
                 {
                     if (configurationForm != null)
                     {
-                        Logger.Log("Clearing configuration form", LoggerType.Trace);
+                        Logger.Log("Clearing configuration form", LoggerType.EventCalled);
                         configurationForm.Close();
                         configurationForm = null;
                     }
                 }
                 catch(Exception exc)
                 {
-                    Logger.Log("Cleanup: closing configuration", exc, LoggerType.Fatal);
+                    Logger.Log("Cleanup: closing configuration", exc, LoggerType.Exceptions);
                 }
-                Logger.Log("Unwiring posts", LoggerType.Trace);
+                Logger.Log("Unwiring posts", LoggerType.EventCalled);
                 if (wiredPosts != null)
                 {
                     wiredPosts.Dispose();
                     wiredPosts = null;
                 }
-                Logger.Log("Unloading ROT13", LoggerType.Trace);
+                Logger.Log("Unloading ROT13", LoggerType.EventCalled);
                 if (rot13Tool != null)
                 {
                     rot13Tool.ReallyClosing = true;
                     rot13Tool.Close();
                     rot13Tool = null;
                 }
-                Logger.Log("Clearing commandBars", LoggerType.Trace); 
+                Logger.Log("Clearing commandBars", LoggerType.EventCalled); 
                 ComUtil.ReleaseComObject(commandBarButtonCollect);
                 commandBarButtonCollect = null;
 
@@ -995,16 +995,16 @@ namespace NewsLook
             }
             catch (Exception exc)
             {
-                Logger.Log("Clean", exc, LoggerType.Fatal);               
+                Logger.Log("Clean", exc, LoggerType.Exceptions);               
             }
             if (Bootstrap.NewsLookSystem().ClearCache)
             {
-                Logger.Log("Cleaning cache", LoggerType.Trace);
+                Logger.Log("Cleaning cache", LoggerType.EventCalled);
                 // local app data for outlook forms. Delete the lot
                 string location = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Microsoft\\Forms";
                 if (Directory.Exists(location))
                 {
-                    Logger.Log("Cleaning cache in ", location, LoggerType.Trace);
+                    Logger.Log("Cleaning cache in ", location, LoggerType.EventCalled);
                     DirectoryInfo di = new DirectoryInfo(location);
                     try
                     {
@@ -1031,12 +1031,12 @@ namespace NewsLook
                     }
                     catch (Exception exc)
                     {
-                        Logger.Log("Connect Clear Cache", exc, LoggerType.Fatal);
+                        Logger.Log("Connect Clear Cache", exc, LoggerType.Exceptions);
                     }
                 }
             }
 
-            Logger.Log("Cleanup Done", LoggerType.Trace);            
+            Logger.Log("Cleanup Done", LoggerType.EventCalled);            
         }
 
 	}

@@ -17,7 +17,7 @@ namespace NewsLook
 		{
 			Outlook.Application application = ComUtil.outlookApplication;
 			Bootstrap.CurrentProfile = application.GetNamespace("MAPI").CurrentProfileName;
-			Logger.Log("WireNewExplorers profile " + Bootstrap.CurrentProfile + (Bootstrap.ProfileIsDisabled ? " (disabled)" : ""), LoggerType.Trace);
+			Logger.Log("WireNewExplorers profile " + Bootstrap.CurrentProfile + (Bootstrap.ProfileIsDisabled ? " (disabled)" : ""), LoggerType.EventCalled);
 			if (!Bootstrap.ProfileIsDisabled)
 				application.Explorers.NewExplorer += new Outlook.ExplorersEvents_NewExplorerEventHandler(Explorers_NewExplorer);
 		}
@@ -29,7 +29,7 @@ namespace NewsLook
 		{
 			try
 			{
-				Logger.Log("NewExplorer", LoggerType.Trace);
+				Logger.Log("NewExplorer", LoggerType.EventCalled);
 				if (!outlookIsFullyAlive || Bootstrap.ProfileIsDisabled)
 					return;
 				explorer = newExplorer;
@@ -46,7 +46,7 @@ namespace NewsLook
 			}
 			catch (Exception exc)
 			{
-				Logger.Log("Explorers_NewExplorer", exc, LoggerType.Fatal);
+				Logger.Log("Explorers_NewExplorer", exc, LoggerType.Exceptions);
 			}
 		}
 
@@ -67,7 +67,7 @@ namespace NewsLook
 			}
 			catch (Exception exc)
 			{
-				Logger.Log("StartPoster", exc, LoggerType.Fatal);
+				Logger.Log("StartPoster", exc, LoggerType.Exceptions);
 			}
 		}
 		#endregion
@@ -108,7 +108,7 @@ namespace NewsLook
 			}
 			catch (Exception exc)
 			{
-				Logger.Log("MakeCommandBars", exc, LoggerType.Fatal);
+				Logger.Log("MakeCommandBars", exc, LoggerType.Exceptions);
 			}
 		}
 

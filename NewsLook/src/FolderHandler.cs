@@ -29,7 +29,7 @@ namespace NewsLook
             if (newMessages.Count > 0)
             {
                 Logger.Log(
-                    "FolderHandler processing " + server.ServerName + "/" + group.Name, LoggerType.DEBUG);
+                    "FolderHandler processing " + server.ServerName + "/" + group.Name, LoggerType.DebugFocus);
                 try
                 {
                     FolderThreader threader = new FolderThreader(
@@ -40,10 +40,10 @@ namespace NewsLook
                 }
                 catch (Exception ex)
                 {
-                    Logger.Log("FolderHandler", ex, LoggerType.ERROR);
+                    Logger.Log("FolderHandler", ex, LoggerType.Exceptions);
                 }
                 Logger.Log(
-                    "FolderHandler done " + server.ServerName + "/" + group.Name, LoggerType.DEBUG);
+                    "FolderHandler done " + server.ServerName + "/" + group.Name, LoggerType.DebugFocus);
             }
 		}
 	}

@@ -39,7 +39,7 @@ namespace NewsLook
             System.Collections.Hashtable groupStore)
         {
             Logger.Log(
-                "ThreadFolder processing", group.Name, LoggerType.DEBUG);
+                "ThreadFolder processing", group.Name, LoggerType.DebugFocus);
             this.formName = formName;
             this.allMessageNodes
                 = groupStore;
@@ -59,7 +59,7 @@ namespace NewsLook
             // For each new message, find out who it is a reply to, and create
             // a structure with that information that can be read later on.
             //
-            Logger.Log("ThreadFolder", "Threading", LoggerType.DEBUG);
+            Logger.Log("ThreadFolder", "Threading", LoggerType.DebugFocus);
             foreach (ThreadNode node in newMessages.Values)
             {
                 try
@@ -86,7 +86,7 @@ namespace NewsLook
                 }
                 catch (Exception ex)
                 {
-                    Logger.Log("ThreadFolder getting parents ", ex, LoggerType.ERROR);
+                    Logger.Log("ThreadFolder getting parents ", ex, LoggerType.Exceptions);
                 }
             }
 
@@ -99,11 +99,11 @@ namespace NewsLook
             Thread.Sleep(10);
 
             Logger.Log("ThreadFolder " + group.Name, 
-                top.Count.ToString() + " at top", LoggerType.DEBUG);
+                top.Count.ToString() + " at top", LoggerType.DebugFocus);
             int posted = 0;
             foreach (ThreadNode node in top)
             {
-                Logger.Log("ThreadFolder", "Posting thread " + node.ConversationTopic, LoggerType.INFO);
+                Logger.Log("ThreadFolder", "Posting thread " + node.ConversationTopic, LoggerType.DebugFocus);
                 posted += PostNodes(node);
                 Thread.Sleep(10);
             }
@@ -111,7 +111,7 @@ namespace NewsLook
                 "NewsThread",
                 newMessages.Count.ToString()
                     + " found, posted " + posted.ToString(),
-                LoggerType.DEBUG);
+                LoggerType.DebugFocus);
         }
 
         private int PostNodes(ThreadNode node)
@@ -175,7 +175,7 @@ namespace NewsLook
             Logger.Log(
                 "NewsThread Post posting " + node.messageId,
                 "Action: " + actionFrom.ToString(),
-                LoggerType.INFO);
+                LoggerType.DebugFocus);
 
             if (actionFrom != KillAction.DoNotSave)
             {
@@ -542,7 +542,7 @@ namespace NewsLook
                         }
                         catch (Exception ex2)
                         {
-                            Logger.Log("MAPIWrapper: setting properties: " + status + " " + ex2.Message, ex2, LoggerType.ERROR);
+                            Logger.Log("MAPIWrapper: setting properties: " + status + " " + ex2.Message, ex2, LoggerType.Exceptions);
                             throw;
                         }
 
@@ -598,7 +598,7 @@ namespace NewsLook
                         }
                         catch (Exception ex2)
                         {
-                            Logger.Log("MAPIWrapper: setting ConversationIndex: " + status + " " + ex2.Message, ex2, LoggerType.ERROR);
+                            Logger.Log("MAPIWrapper: setting ConversationIndex: " + status + " " + ex2.Message, ex2, LoggerType.Exceptions);
                             throw;
                         }
 
@@ -629,7 +629,7 @@ namespace NewsLook
                         }
                         catch (Exception ex2)
                         {
-                            Logger.Log("MAPIWrapper: (Continuing) Attachments " + ex2.Message, ex2, LoggerType.ERROR);
+                            Logger.Log("MAPIWrapper: (Continuing) Attachments " + ex2.Message, ex2, LoggerType.Exceptions);
                         }
 
                         itemWrap.Save();
@@ -642,7 +642,7 @@ namespace NewsLook
                         }
                         catch (Exception ex3)
                         {
-                            Logger.Log("MAPIWrapper: Dispose: " + ex3.Message, ex3, LoggerType.ERROR);
+                            Logger.Log("MAPIWrapper: Dispose: " + ex3.Message, ex3, LoggerType.Exceptions);
                         }
                     }
 
@@ -678,7 +678,7 @@ namespace NewsLook
                 }
                 catch (Exception ex)
                 {
-                    Logger.Log("Post: " + status + " " + ex.Message, LoggerType.ERROR);
+                    Logger.Log("Post: " + status + " " + ex.Message, LoggerType.Exceptions);
                 }
             }
         }

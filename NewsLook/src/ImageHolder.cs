@@ -250,7 +250,7 @@ namespace NewsLook
 			try
 			{
 				string setName = (setToCollect == null ? "All" : setToCollect.Name);
-				Logger.Log("ImageHolder", (setToCollect == null ? "All" : setToCollect.List), LoggerType.Trace);
+				Logger.Log("ImageHolder", (setToCollect == null ? "All" : setToCollect.List), LoggerType.EventCalled);
 				if(!working)
 				{
 					evveno.NewsLook.Worker.NNTPServer[] nntpServers = ComUtil.ServersCapableOfCollection(setToCollect);
@@ -260,7 +260,7 @@ namespace NewsLook
 						if(icons == null) LoadIcons();
 						try
 						{
-							Logger.Log("ImageHolder", "ShowIcon SetVisible calling", LoggerType.Trace);
+							Logger.Log("ImageHolder", "ShowIcon SetVisible calling", LoggerType.EventCalled);
 							SetVisibleBits(setName);
 							notifyIcon1.Icon = icons[0];
 							imageIndex = 0;
@@ -278,31 +278,31 @@ namespace NewsLook
 							if(loadedMessages == null) AddNodeToProgress("Collecting existing messages",false);
 							if(loadedMessages == null) loadedMessages = new Hashtable();
 							ServerCollector sc = new ServerCollector(signal, nntpServers, loadedMessages,tvProgress);
-							Logger.Log("ImageHolder.ShowIcon starting", LoggerType.Trace);
+							Logger.Log("ImageHolder.ShowIcon starting", LoggerType.EventCalled);
 							thread = new System.Threading.Thread(new System.Threading.ThreadStart(sc.Collect));
 							thread.Name = "ShowIcon." + setName;
 							thread.IsBackground = true;
 							thread.Priority = System.Threading.ThreadPriority.Lowest;
-							Logger.Log("ImageHolder.ShowIcon Thread ready", LoggerType.Trace);
+							Logger.Log("ImageHolder.ShowIcon Thread ready", LoggerType.EventCalled);
 							thread.Start();
-							Logger.Log("ImageHolder.ShowIcon Thread started", LoggerType.Trace);
+							Logger.Log("ImageHolder.ShowIcon Thread started", LoggerType.EventCalled);
 						}
 						catch(Exception e)
 						{
-							Logger.Log("ImageHolder on start", e, LoggerType.Error);
+							Logger.Log("ImageHolder on start", e, LoggerType.Exceptions);
 							MessageBox.Show("NewsLook got an exception starting collection:\r\n" + e.Message + "\r\n","NewsLook");
 							Stop();
 						}
 					}
 					else
 					{
-						Logger.Log("ImageHolder", "No servers capable of collection", LoggerType.Trace);
+						Logger.Log("ImageHolder", "No servers capable of collection", LoggerType.EventCalled);
 					}
 				}
 			}
 			catch(Exception e)
 			{
-				Logger.Log("ShowIcon", e, LoggerType.Error);
+				Logger.Log("ShowIcon", e, LoggerType.Exceptions);
 				throw;
 			}
 		}
@@ -311,7 +311,7 @@ namespace NewsLook
 		{
 			try
 			{
-				Logger.Log("ImageHolder.timer_Elapsed " + signal.ServerIsComplete.ToString(), LoggerType.Flow);
+				Logger.Log("ImageHolder.timer_Elapsed " + signal.ServerIsComplete.ToString(), LoggerType.EventCalled);
 				if(signal.ServerIsComplete)
 				{
 					try
@@ -329,7 +329,7 @@ namespace NewsLook
 					}
 					catch(Exception ex)
 					{
-						Logger.Log("Error showing finish:", ex, LoggerType.Error);
+						Logger.Log("Error showing finish:", ex, LoggerType.Exceptions);
 					}
 					finally
 					{
@@ -347,7 +347,7 @@ namespace NewsLook
 			}
 			catch(Exception ex)
 			{
-				Logger.Log("ImageHolder elapsed event", ex, LoggerType.Error);
+				Logger.Log("ImageHolder elapsed event", ex, LoggerType.Exceptions);
 			}
 			
 			if(TopMost) TopMost = false;
@@ -367,7 +367,7 @@ namespace NewsLook
 			}
 			catch(Exception e)
 			{
-				Logger.Log("ImageHolder.Stop", e, LoggerType.Error);
+				Logger.Log("ImageHolder.Stop", e, LoggerType.Exceptions);
 			}
 			
 			working = false;
@@ -377,37 +377,37 @@ namespace NewsLook
 
 		private void ThreadStop()
 		{
-			Logger.Log("ImageHolder Stop, pre-Interrupt", LoggerType.Trace);
+			Logger.Log("ImageHolder Stop, pre-Interrupt", LoggerType.EventCalled);
 			try
 			{
 				while(thread != null)
 				{
-					Logger.Log("ImageHolder Stop, Thread available", LoggerType.Trace);
+					Logger.Log("ImageHolder Stop, Thread available", LoggerType.EventCalled);
 					if(thread.ThreadState != System.Threading.ThreadState.Stopped)
 					{
-						Logger.Log("ImageHolder Stop, Interrupting", LoggerType.Trace);
+						Logger.Log("ImageHolder Stop, Interrupting", LoggerType.EventCalled);
 						thread.Interrupt();
-						Logger.Log("ImageHolder Stop, post-Interrupt", LoggerType.Trace);
+						Logger.Log("ImageHolder Stop, post-Interrupt", LoggerType.EventCalled);
 						System.Threading.Thread.Sleep(100);
 					}
 					try
 					{
 						thread.Join(500);
-						Logger.Log("ImageHolder Stop, thread joined", LoggerType.Trace);
+						Logger.Log("ImageHolder Stop, thread joined", LoggerType.EventCalled);
 					}
 					catch(Exception e)
 					{
-						Logger.Log("ImageHolder Stop, pre-Abort", e, LoggerType.Error);
+						Logger.Log("ImageHolder Stop, pre-Abort", e, LoggerType.Exceptions);
 						if(thread != null)
 						{
 							try
 							{
 								thread.Abort();
-								Logger.Log("ImageHolder Stop, Thread aborted", LoggerType.Trace);
+								Logger.Log("ImageHolder Stop, Thread aborted", LoggerType.EventCalled);
 							}
 							catch(Exception ee)
 							{
-								Logger.Log("ImageHolder Stop, post-Abort", ee, LoggerType.Error);
+								Logger.Log("ImageHolder Stop, post-Abort", ee, LoggerType.Exceptions);
 							}
 						}
 					}
@@ -416,7 +416,7 @@ namespace NewsLook
 			}
 			catch(Exception e)
 			{
-				Logger.Log("ImageHolder stop, error in loop", e, LoggerType.Error);
+				Logger.Log("ImageHolder stop, error in loop", e, LoggerType.Exceptions);
 			}
 		}
 
@@ -483,7 +483,7 @@ namespace NewsLook
 			}
 			catch(Exception e)
 			{
-				Logger.Log("ImageHolder.AddNodeToProgress", e, LoggerType.Error);
+				Logger.Log("ImageHolder.AddNodeToProgress", e, LoggerType.Exceptions);
 			}
 		}
 
@@ -498,7 +498,7 @@ namespace NewsLook
 
 		public void MakeVisible(object sender, System.EventArgs e)
 		{
-			Logger.Log("ImageHolder", "MakeVisible making visible",LoggerType.Debug);
+			Logger.Log("ImageHolder", "MakeVisible making visible",LoggerType.DebugFocus);
 			Visible = true;
 			WindowState = System.Windows.Forms.FormWindowState.Normal;
 			BringToFront();
@@ -511,7 +511,7 @@ namespace NewsLook
 
 		private void ImageHolder_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			Logger.Log("ImageHolder", "Closing",LoggerType.Debug);
+			Logger.Log("ImageHolder", "Closing",LoggerType.DebugFocus);
 			TopMost = false;
 			Visible = false;
 			ShowInTaskbar = false;
@@ -530,7 +530,7 @@ namespace NewsLook
 
 		private void notifyIcon1_DoubleClick(object sender, System.EventArgs e)
 		{
-			Logger.Log("ImageHolder.NotifyIcon clicked", LoggerType.Flow);
+			Logger.Log("ImageHolder.NotifyIcon clicked", LoggerType.EventCalled);
 			MakeVisible(null,null);
 			BringToFront();
 		}

@@ -49,7 +49,7 @@ namespace NewsLook
 					}
 					catch(System.Exception e)
 					{
-						evveno.NewsLook.Worker.Logger.Log("Publishing form",e, evveno.NewsLook.Worker.LoggerType.Error);
+						evveno.NewsLook.Worker.Logger.Log("Publishing form",e, evveno.NewsLook.Worker.LoggerType.Exceptions);
 						MessageBox.Show("Initialisation failed!\r\nThe specific problem was in creating a Template post item from the imported form,\r\nwhich did not manage to create a PostItem in the Base Folder.\r\n\r\nThe error message returned was: " + e.Message + "\r\n\r\nIt is possible that the form template (the oft file) has been corrupted. Try re-installation,\r\nor use the Publish Form option in Newslook's Configuration on the Profiles tab.","NewsLook");
 						return false;
 					}
@@ -63,7 +63,7 @@ namespace NewsLook
 			catch(System.Exception e)
 			{
 				MessageBox.Show("NewsLook initialisation failed! The error was:\r\n\r\n" + e.Message + "\r\n\r\nPlease examine your selections in the previous pages and try again.","NewsLook");
-				evveno.NewsLook.Worker.Logger.Log("Installing...", e, evveno.NewsLook.Worker.LoggerType.Error);
+				evveno.NewsLook.Worker.Logger.Log("Installing...", e, evveno.NewsLook.Worker.LoggerType.Exceptions);
 			}
 			return success;
 		}

@@ -173,7 +173,7 @@ namespace NewsLook
 						}
 						catch (Exception er)
 						{
-							Logger.Log("MAPI loading existing: " + er.Message, er, LoggerType.Error);
+							Logger.Log("MAPI loading existing: " + er.Message, er, LoggerType.Exceptions);
 						}
 						finally
 						{
@@ -436,7 +436,7 @@ namespace NewsLook
 						}
 						catch (Exception er)
 						{
-							Logger.Log("MAPI loading existing: " + er.Message, er, LoggerType.Error);
+							Logger.Log("MAPI loading existing: " + er.Message, er, LoggerType.Exceptions);
 						}
 					}
 				}
@@ -466,7 +466,7 @@ namespace NewsLook
 
 				if (err != MAPI33.Error.SUCCESS)
 				{
-					Logger.Log("Couldn't move msg " + err.ToString(), LoggerType.Error);
+					Logger.Log("Couldn't move msg " + err.ToString(), LoggerType.Exceptions);
 					System.Console.WriteLine("");
 
 				}
@@ -505,7 +505,7 @@ namespace NewsLook
 			{
 				MAPI33.Error err = mapiMessage.OpenProperty(tag, MAPI33.IStream.IID, 0, MAPI33.IMAPIProp.FLAGS.DEFAULT, out iunknown);
 				if (err != MAPI33.Error.SUCCESS)
-					Logger.Log("MapiWrapper BigBody.OpenProperty returned " + err.ToString(), LoggerType.Error);
+					Logger.Log("MapiWrapper BigBody.OpenProperty returned " + err.ToString(), LoggerType.Exceptions);
 				else
 				{
 					iStream = (MAPI33.IStream)iunknown;
@@ -513,14 +513,14 @@ namespace NewsLook
 					MAPI33.STATFLAG statFlag = MAPI33.STATFLAG.DEFAULT;
 					err = iStream.Stat(out statStg, statFlag);
 					if (err != MAPI33.Error.SUCCESS)
-						Logger.Log("MapiWrapper BigBody.Stat returned " + err.ToString(), LoggerType.Error);
+						Logger.Log("MapiWrapper BigBody.Stat returned " + err.ToString(), LoggerType.Exceptions);
 					else
 					{
 						int offset = 0;
 						byte[] bytes = new byte[statStg.Size];
 						err = iStream.Read(bytes, Convert.ToUInt32(bytes.Length), out offset);
 						if (err != MAPI33.Error.SUCCESS)
-							Logger.Log("MapiWrapper BigBody.Read returned " + err.ToString(), LoggerType.Error);
+							Logger.Log("MapiWrapper BigBody.Read returned " + err.ToString(), LoggerType.Exceptions);
 						else
 							value = (((uint)tag & 0xFFFF) == 0x001F ? Encoding.Unicode : Encoding.UTF8).GetString(bytes);
 					}
@@ -581,15 +581,15 @@ namespace NewsLook
 						rows.SetColumns(columns, MAPI33.IMAPITable.FLAGS.LIST_CURRENT);
 						MAPI33.MapiTypes.Value[,] values = null;
 						err = rows.QueryRows(number, MAPI33.IMAPITable.FLAGS.LIST_CURRENT, out values);
-						Logger.Log("MAPI Attachments.QueryTable returned " + err.ToString(), LoggerType.Message);
+						Logger.Log("MAPI Attachments.QueryTable returned " + err.ToString(), LoggerType.MessagePosting);
 						if (values != null)
 						{
-							Logger.Log("MAPI found " + number.ToString() + " attachments " + values.GetUpperBound(0).ToString(), LoggerType.Message);
+							Logger.Log("MAPI found " + number.ToString() + " attachments " + values.GetUpperBound(0).ToString(), LoggerType.MessagePosting);
 							retVal = new string[number, 2];
 							for (int r = 0; r <= values.GetUpperBound(0); r++)
 							{
 								byte[] inBin = null;
-								Logger.Log("MAPI found " + values[r, 2] + " attachment", LoggerType.Message);
+								Logger.Log("MAPI found " + values[r, 2] + " attachment", LoggerType.MessagePosting);
 								if (File.Exists(values[r, 2].ToString()))
 								{
 									FileStream stream = new FileStream(values[r, 2].ToString(), FileMode.Open);
@@ -624,18 +624,18 @@ namespace NewsLook
 						StringBuilder paths = new StringBuilder();
 						for (int s = 0; s <= retVal.GetUpperBound(0); s++)
 							paths.Append((retVal[s, 0] != null ? retVal[s, 0] : "null") + "/" + (retVal[s, 1] != null ? retVal[s, 1] : "null") + "\r\n");
-						Logger.Log("Paths: " + paths.ToString(), LoggerType.Message);
+						Logger.Log("Paths: " + paths.ToString(), LoggerType.MessagePosting);
 
 					}
 					else
-						Logger.Log("Attachments.GetRowCount: " + err.ToString(), LoggerType.Message);
+						Logger.Log("Attachments.GetRowCount: " + err.ToString(), LoggerType.MessagePosting);
 				}
 				else
-					Logger.Log("Attachments.GetTable: " + err.ToString(), LoggerType.Message);
+					Logger.Log("Attachments.GetTable: " + err.ToString(), LoggerType.MessagePosting);
 			}
 			catch (Exception er)
 			{
-				Logger.Log("getting Mapi.Attachments", er, LoggerType.Error);
+				Logger.Log("getting Mapi.Attachments", er, LoggerType.Exceptions);
 			}
 			finally
 			{
@@ -684,13 +684,13 @@ namespace NewsLook
 					else
 						foreach (MAPI33.SPropProblem problem in problems)
 						{
-							Logger.Log("AddAttachment: " + problem.Index.ToString() + "/" + problem.Scode.ToString() + "/" + problem.Tag.ToString() + "/" + problem.ToString(), LoggerType.Error);
+							Logger.Log("AddAttachment: " + problem.Index.ToString() + "/" + problem.Scode.ToString() + "/" + problem.Tag.ToString() + "/" + problem.ToString(), LoggerType.Exceptions);
 						}
 				}
 			}
 			catch (Exception el)
 			{
-				Logger.Log("AddAttachment: " + el.Message, el, LoggerType.Error);
+				Logger.Log("AddAttachment: " + el.Message, el, LoggerType.Exceptions);
 			}
 			finally
 			{
@@ -809,7 +809,7 @@ namespace NewsLook
 
 			MAPI33.Error err = mapiMessage.SetProps(new MAPI33.MapiTypes.Value[] { dataValue }, out problems);
 			if (err != MAPI33.Error.SUCCESS)
-				Logger.Log("MAPI.SetBinary failed: " + err.ToString(), LoggerType.Error);
+				Logger.Log("MAPI.SetBinary failed: " + err.ToString(), LoggerType.Exceptions);
 		}
 
 		public void SetField(MAPI33.Tags tag, string val)

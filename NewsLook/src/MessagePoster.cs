@@ -58,13 +58,13 @@ namespace NewsLook
 			DialogResult res = DialogResult.Yes;
 			try
 			{
-				Logger.Log("MessagePoster.Post", LoggerType.Outlook);
+				Logger.Log("MessagePoster.Post", LoggerType.MessagePosting);
 				ConstructPreviousMessage();
 
-				Logger.Log("MessagePoster will try " + (postingServer != null ? postingServer.ServerName : "no server"), LoggerType.Outlook);
+				Logger.Log("MessagePoster will try " + (postingServer != null ? postingServer.ServerName : "no server"), LoggerType.MessagePosting);
 				if (postingServer == null)
 				{
-					Logger.Log("Posting Server not found", LoggerType.Error);
+					Logger.Log("Posting Server not found", LoggerType.Exceptions);
 					throw new NullReferenceException("Posting Server not found!");
 				}
 
@@ -74,7 +74,7 @@ namespace NewsLook
 				message.From = MyName(postingServer);
 
 				SetPostProperties(message, postingServer);
-				Logger.Log("MessagePoster collated message", LoggerType.Outlook) ;
+				Logger.Log("MessagePoster collated message", LoggerType.MessagePosting) ;
 
 				if (!isBackground && Bootstrap.NewsLookSystem().PreviewMessages)
 				{
@@ -89,7 +89,7 @@ namespace NewsLook
 				if (res == DialogResult.Yes) // do the work
 					if (postingServer != null)
 					{
-						Logger.Log("MessagePoster trying: " + postingServer.ServerName, LoggerType.Outlook);
+						Logger.Log("MessagePoster trying: " + postingServer.ServerName, LoggerType.MessagePosting);
 						NLEntry.Post(postingServer, message);
 					}
 					else res = DialogResult.Abort;
@@ -97,7 +97,7 @@ namespace NewsLook
 			catch (Exception e)
 			{
 				res = DialogResult.Abort;
-				Logger.Log("Posting: set properties", e, LoggerType.Error);
+				Logger.Log("Posting: set properties", e, LoggerType.Exceptions);
 				throw;
 			}
 			return res;
@@ -169,7 +169,7 @@ namespace NewsLook
 			// write attachments
 			if (hasAttachments)
 			{
-				Logger.Log("Attachments", LoggerType.Attachments);
+				Logger.Log("Attachments", LoggerType.MessagePosting);
 
 				string[,] paths = null;
 				if (post != null)
@@ -182,7 +182,7 @@ namespace NewsLook
 					{
 						Outlook.Attachment att = post.Attachments[i];
 
-						Logger.Log("Post.Att " + i.ToString() + " = " + att.FileName, LoggerType.Attachments);
+						Logger.Log("Post.Att " + i.ToString() + " = " + att.FileName, LoggerType.MessagePosting);
 
 						// save attachment to the configuration folder
 						att.SaveAsFile(path + att.FileName);
@@ -206,14 +206,14 @@ namespace NewsLook
 				else	// from MAPI
 					paths = wrapper.Attachments();
 
-				Logger.Log("Attachments in wrapper " + paths.Length.ToString(), LoggerType.Attachments);
+				Logger.Log("Attachments in wrapper " + paths.Length.ToString(), LoggerType.MessagePosting);
 
 				if (paths != null)
 				{
-					Logger.Log("paths != null " + paths.GetUpperBound(0).ToString(), LoggerType.Attachments);
+					Logger.Log("paths != null " + paths.GetUpperBound(0).ToString(), LoggerType.MessagePosting);
 					for (int f = 0; f <= paths.GetUpperBound(0); f++)
 					{
-						Logger.Log(f.ToString() + ": " + (paths[f,1] != null ? paths[f,1] : "null"), LoggerType.Attachments);
+						Logger.Log(f.ToString() + ": " + (paths[f,1] != null ? paths[f,1] : "null"), LoggerType.MessagePosting);
 						try
 						{
 							if (paths[f,0] != null && paths[f,1] != null)
@@ -221,12 +221,12 @@ namespace NewsLook
 							
 								// Filename and path for this attachment.
 								string fileName = paths[f,1];
-								Logger.Log("Filename = " + fileName, LoggerType.Attachments);
+								Logger.Log("Filename = " + fileName, LoggerType.MessagePosting);
 								string base64String = paths[f,0];
 
 								// Convert the binary file into a BASE64 string.
 								byte[] bin = System.Convert.FromBase64String(base64String);
-								Logger.Log("Length = " + bin.Length.ToString(), LoggerType.Attachments);
+								Logger.Log("Length = " + bin.Length.ToString(), LoggerType.MessagePosting);
 
 								// The "boundary" to use when separating each attachment.
 								message.Append("\r\n--" + boundary + "\r\n");
@@ -259,7 +259,7 @@ namespace NewsLook
 						{
 							// skip attachment if any error occurs.
 							message.Append("X-error: " + e.Message + "\r\n");
-							Logger.Log("Poster", e, LoggerType.Error);
+							Logger.Log("Poster", e, LoggerType.Exceptions);
 						}
 					}
 				}
@@ -269,7 +269,7 @@ namespace NewsLook
 			if (hasAttachments || isHtml)
 				message.Append("\r\n--" + boundary + "--\r\n");
 
-			Logger.Log(message.ToString(), LoggerType.Outlook);
+			Logger.Log(message.ToString(), LoggerType.MessagePosting);
 			return message.ToString();
 		}
 
@@ -355,7 +355,7 @@ namespace NewsLook
 
 		string MessageHtmlLines()
 		{
-			Logger.Log("Posting HTML message", LoggerType.Outlook);
+			Logger.Log("Posting HTML message", LoggerType.MessagePosting);
 
 			// message body
 			string body="";
@@ -369,7 +369,7 @@ namespace NewsLook
 				}
 				catch (Exception e)
 				{
-					Logger.Log("MessagePoster errored on MAPIPROP HtmlBody", e, LoggerType.Error);
+					Logger.Log("MessagePoster errored on MAPIPROP HtmlBody", e, LoggerType.Exceptions);
 					throw;
 				}
 				finally
@@ -396,7 +396,7 @@ namespace NewsLook
 
 		string MessagePlainTextLines()
 		{
-			Logger.Log("Posting Plain Text message", LoggerType.Outlook);
+			Logger.Log("Posting Plain Text message", LoggerType.MessagePosting);
 
 			// message body
 			string body ="";
@@ -410,7 +410,7 @@ namespace NewsLook
 				}
 				catch (Exception e)
 				{
-					Logger.Log("MessagePoster errored on MAPIPROP body", e, LoggerType.Error);
+					Logger.Log("MessagePoster errored on MAPIPROP body", e, LoggerType.Exceptions);
 					throw;
 				}
 				finally
@@ -521,7 +521,7 @@ namespace NewsLook
 			}
 			catch (Exception e)
 			{
-				Logger.Log("FormatReplyBody getting followups", e, LoggerType.Error);
+				Logger.Log("FormatReplyBody getting followups", e, LoggerType.Exceptions);
 			}
 			finally
 			{
@@ -576,7 +576,7 @@ namespace NewsLook
 			if (body == null) body = "";
 			if (enc != null && body != "") 
 			{
-				Logger.Log("FormatReplyBody", "Using encoding " + enc.EncodingName, LoggerType.Outlook);
+				Logger.Log("FormatReplyBody", "Using encoding " + enc.EncodingName, LoggerType.MessagePosting);
 				byte[] x = Encoding.UTF8.GetBytes(body); 
 				body = enc.GetString(x, 0, x.Length);
 			}

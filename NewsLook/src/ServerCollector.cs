@@ -51,11 +51,11 @@ namespace NewsLook
 					threads[i].Join(1000);
 					threads[i] = null;
 				}
-				Logger.Log("ServerCollector done", LoggerType.Trace);
+				Logger.Log("ServerCollector done", LoggerType.EventCalled);
 			}
 			catch (ThreadInterruptedException)
 			{
-				Logger.Log("ServerCollector interrupted", LoggerType.Threading);
+				Logger.Log("ServerCollector interrupted", LoggerType.CollectionDetails);
 				foreach (Thread thread in threads)
 					if (thread != null)
 						try
@@ -68,7 +68,7 @@ namespace NewsLook
 			}
 			catch (Exception exc)
 			{
-				Logger.Log("ServerCollector", exc, LoggerType.Error);
+				Logger.Log("ServerCollector", exc, LoggerType.Exceptions);
 				signal.CollectionException = exc;
 			}
 			finally

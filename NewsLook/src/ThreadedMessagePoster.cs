@@ -91,7 +91,7 @@ namespace NewsLook
 				}
 				catch (Exception exc)
 				{
-					Logger.Log("ThreadedMessagePoster", exc, LoggerType.Error);
+					Logger.Log("ThreadedMessagePoster", exc, LoggerType.Exceptions);
 				}
 				wake.WaitOne(60 * 1000);
 			}
@@ -127,7 +127,7 @@ namespace NewsLook
 				}
 				catch (Exception exc)
 				{
-					Logger.Log("ThreadedMessagePoster sending", exc, LoggerType.Error);
+					Logger.Log("ThreadedMessagePoster sending", exc, LoggerType.Exceptions);
 				}
 				finally
 				{

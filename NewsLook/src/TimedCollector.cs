@@ -31,7 +31,7 @@ namespace NewsLook
 			}
 			catch (Exception exc)
 			{
-				Logger.Log("TimedCollector", exc, LoggerType.Error);
+				Logger.Log("TimedCollector", exc, LoggerType.Exceptions);
 			}
 		}
 
@@ -46,7 +46,7 @@ namespace NewsLook
 			{
 				if (cs.CollectTimed && now >= cs.LastCollection.AddMinutes(cs.Interval))
 				{
-					Logger.Log("TimedCollector offering " + cs.Name, LoggerType.Trace);
+					Logger.Log("TimedCollector offering " + cs.Name, LoggerType.EventCalled);
 					if (TimedStart(true, cs))
 					{
 						cs.LastCollection = now;

@@ -56,7 +56,7 @@ namespace NewsLook
 				}
 			}
 			catch (Exception e) {
-				Logger.Log("WiredPost.CheckBody", e, LoggerType.ERR);
+				Logger.Log("WiredPost.CheckBody", e, LoggerType.Exceptions);
 			}
 			finally {
 				if (w != null) {
@@ -104,11 +104,11 @@ namespace NewsLook
 		}
 		public void post_CustomAction(object customAction, object Response, ref bool Cancel)
 		{
-			Logger.Log("CustomAction", LoggerType.DEBUG);
+			Logger.Log("CustomAction", LoggerType.DebugFocus);
 			try {
 				Outlook.Action ca = customAction as Outlook.Action;
 				if (ca != null) {
-					Logger.Log("Custom Action " + ca.Name, LoggerType.VERBOSE);
+					Logger.Log("Custom Action " + ca.Name, LoggerType.DebugFocus);
 					string action = ca.Name.Replace(" ","").ToLower();
 					switch (action) {
 						case "postreply" :
@@ -118,7 +118,7 @@ namespace NewsLook
 							
 							Outlook.PostItem response = Response as Outlook.PostItem;
 							if ((original != null) && (response != null)) {
-								Logger.Log("Post Reply " + response.MessageClass, LoggerType.VERBOSE);
+								Logger.Log("Post Reply " + response.MessageClass, LoggerType.DebugFocus);
 								
 
 								response.InternetCodepage = original.InternetCodepage;
@@ -227,7 +227,7 @@ namespace NewsLook
 								myBody = w.Body();
 							}
 							catch (Exception e) {
-								Logger.Log("Rot13 CustomAction", e, LoggerType.ERR);
+								Logger.Log("Rot13 CustomAction", e, LoggerType.Exceptions);
 							}
 							finally {
 								if (w != null) {
@@ -352,7 +352,7 @@ namespace NewsLook
 				string message = "Exception in CustomAction\r\n"+e.Message+"\r\n"+e.StackTrace+"\r\n"+
 					((e.InnerException == null) ? "" : "Inner: " + e.InnerException.Message);
 				MessageBox.Show(message,"NewsLook");
-				Logger.Log("CustomAction", e, LoggerType.ERR);
+				Logger.Log("CustomAction", e, LoggerType.Exceptions);
 			}
 		}
 
@@ -374,7 +374,7 @@ namespace NewsLook
 				alreadyPosted = true;
 				isNew = false;
 				
-				Logger.Log("PostMessage starting  "+name, LoggerType.TRACE);
+				Logger.Log("PostMessage starting  "+name, LoggerType.EventCalled);
 				try {
 
 					NNTPServer server = ComUtil.ServerForItem(post);
@@ -392,7 +392,7 @@ namespace NewsLook
 						w.SetField(MAPI33.Tags.PR_CLIENT_SUBMIT_TIME, DateTime.Now);
 						poster = null;
  						
-						Logger.Log("PostMessage posted", LoggerType.TRACE);
+						Logger.Log("PostMessage posted", LoggerType.EventCalled);
 					}
 					finally {
 						if (w != null) {
@@ -408,7 +408,7 @@ namespace NewsLook
 				}
 			}
 			catch (Exception e) {
-				Logger.Log("PostMessage", e, LoggerType.ERR);
+				Logger.Log("PostMessage", e, LoggerType.Exceptions);
 			}
 		}
 
@@ -426,7 +426,7 @@ namespace NewsLook
 					}
 					ComUtil.ReleaseComObject(post);
 					post = null;
-					Logger.Log("WiredPost "+GetHashCode()+" dispose", LoggerType.SYSMEM);
+					Logger.Log("WiredPost "+GetHashCode()+" dispose", LoggerType.DebugFocus);
 				}
 			}
 			catch {
@@ -446,7 +446,7 @@ namespace NewsLook
 				Outlook.PostItem resp_item = resp as Outlook.PostItem;
 			Logger.Log("Wired Post reply all click for a response which is ",
 				resp_item == null ? " null" : " not null",
-				LoggerType.DEBUG);
+				LoggerType.DebugFocus);
 			if (resp_item != null) {
 				resp_item.Display(false);
 			} 

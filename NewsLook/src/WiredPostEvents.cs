@@ -27,7 +27,7 @@ namespace NewsLook
 			post.Write += writeHandler;
 			customActionHandler = new Outlook.ItemEvents_10_CustomActionEventHandler(post_CustomAction);
 			post.CustomAction += customActionHandler;
-			Logger.Log("WiredPost " + GetHashCode() + " wired " + name + (isNew ? " (new)" : ""), LoggerType.SYSMEM);
+			Logger.Log("WiredPost " + GetHashCode() + " wired " + name + (isNew ? " (new)" : ""), LoggerType.DebugFocus);
 		}
 	}
 }
