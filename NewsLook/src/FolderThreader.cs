@@ -183,52 +183,52 @@ namespace NewsLook
 
 				// Find poster details
 				//
-				string multiPoster 
+				string fromLine 
 					= node.message.From;
-				if (multiPoster == null)
-					multiPoster
+				if (fromLine == null)
+					fromLine
 						= "unknown";
 				string 
-					myPosterName 
-						= multiPoster,
-					myEMailAddress
-						= multiPoster;
-				int iDelim
-					= multiPoster.LastIndexOf("<");
-				int jChar;
-				if (iDelim > 0)
+					posterName 
+						= fromLine,
+					eMailAddress
+						= fromLine;
+				int delimiter
+					= fromLine.LastIndexOf("<");
+				int end;
+				if (delimiter > 0)
 				{
-					myPosterName 
-						= multiPoster.Substring(
-						0, iDelim).Trim();
-					myEMailAddress
-						= multiPoster.Substring(
-						iDelim + 1).Trim();
-					jChar
-						= myEMailAddress.IndexOf(">");
-					if (jChar > 0)
-						myEMailAddress
-							= myEMailAddress.Substring(
-							0, jChar);
+					posterName 
+						= fromLine.Substring(
+						0, delimiter).Trim();
+					eMailAddress
+						= fromLine.Substring(
+						delimiter + 1).Trim();
+					end
+						= eMailAddress.IndexOf(">");
+					if (end > 0)
+						eMailAddress
+							= eMailAddress.Substring(
+							0, end);
 				}
 				else
 				{
-					iDelim
-						= multiPoster.IndexOf("(");
-					if (iDelim > 0)
+					delimiter
+						= fromLine.IndexOf("(");
+					if (delimiter > 0)
 					{
-						myEMailAddress
-							= multiPoster.Substring(
-							0, iDelim).Trim();
-						myPosterName
-							= multiPoster.Substring(
-							iDelim + 1).Trim();
-						jChar
-							= myPosterName.IndexOf(")");
-						if (jChar > 0)
-							myPosterName
-								= myPosterName.Substring(
-								0, jChar);
+						eMailAddress
+							= fromLine.Substring(
+							0, delimiter).Trim();
+						posterName
+							= fromLine.Substring(
+							delimiter + 1).Trim();
+						end
+							= posterName.IndexOf(")");
+						if (end > 0)
+							posterName
+								= posterName.Substring(
+								0, end);
 					}
 
 				}
@@ -319,7 +319,7 @@ namespace NewsLook
                                 = "PosterName";
                             itemWrap.SetField(
                                 propTag,
-                                myPosterName);
+                                posterName);
 
                             propTag
                                 = MAPI33.Tags.PR_SENDER_EMAIL_ADDRESS;
@@ -327,7 +327,7 @@ namespace NewsLook
                                 = "Email";
                             itemWrap.SetField(
                                 propTag,
-                                myEMailAddress);
+                                eMailAddress);
 
                             propTag
                                 = MAPI33.Tags.PR_SENDER_ADDRTYPE;
@@ -341,7 +341,7 @@ namespace NewsLook
                                 = "EMail3";
                             itemWrap.SetField(
                                 MAPI33.Tags.PR_SENT_REPRESENTING_NAME,
-                                myPosterName);
+                                posterName);
 
                             propTag
                                 = MAPI33.Tags.PR_SENT_REPRESENTING_EMAIL_ADDRESS;
@@ -349,7 +349,7 @@ namespace NewsLook
                                 = "EMail4";
                             itemWrap.SetField(
                                 propTag,
-                                myEMailAddress);
+                                eMailAddress);
 
                             propTag
                                 = MAPI33.Tags.PR_SENT_REPRESENTING_ADDRTYPE;

@@ -577,16 +577,15 @@ namespace NewsLook
 			if (enc != null && body != "") 
 			{
 				Logger.Log("FormatReplyBody", "Using encoding " + enc.EncodingName, LoggerType.MessagePosting);
-				byte[] x = Encoding.UTF8.GetBytes(body); 
-				body = enc.GetString(x, 0, x.Length);
+				byte[] bytes = Encoding.UTF8.GetBytes(body); 
+				body = enc.GetString(bytes, 0, bytes.Length);
 			}
 
 			StringBuilder b = new StringBuilder();
 			// get the intro line
 			NNTPServer server = ComUtil.ServerForItem(post);
 			string intro = server.ReplyIntro;
-			string repl = "%d";
-			string reply = intro.Replace(repl, post.SentOn.ToString("dd MMM yyyy HH:mm")).Replace("%n", who);
+			string reply = intro.Replace("%d", post.SentOn.ToString("dd MMM yyyy HH:mm")).Replace("%n", who);
 			string[] lines = body.Replace("\n", "").Split(new char[]{'\r'});
 			b.Append(reply + "\r\n");
 

@@ -27,13 +27,13 @@ namespace NewsLook
 
 		public void OnShowProgress(object sender, CollectionProgressEventArgs e)
 		{
-			bool nntp = false;
+			bool serverFound = false;
 			TreeNode scroller = null;
 			foreach (TreeNode node in this.Nodes[0].Nodes) {
 				
 				bool found = false;
 				if (node.Text.IndexOf(e.server.ServerName) == 0) {
-					nntp = true;
+					serverFound = true;
 
 					// found a NNTP server
 					if (e.group == null) {
@@ -110,7 +110,7 @@ namespace NewsLook
 					break;
 				}
 			}
-			if (!nntp) {
+			if (!serverFound) {
 				// didn't find a NNTP server
 				// add new NNTP server node
 				string nodeText = e.server.ServerName + ": " + e.State.ToString() + ": " + e.MessagesCollected.ToString()

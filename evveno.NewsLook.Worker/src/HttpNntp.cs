@@ -34,12 +34,12 @@ namespace evveno.NewsLook.Worker
 		{
 			NewsLookNews nln = new NewsLookNews();
 			nln.Url = server.ServerUrl;
-			string ac = nln.List(Bootstrap.NewsLookSystem().Licence);
+			string reply = nln.List(Bootstrap.NewsLookSystem().Licence);
 
-			SortedList gl = new SortedList();
+			SortedList groupList = new SortedList();
 
-			string realAc = ac.Replace("\r", "");
-			string[] groups = realAc.Split('\n');
+			string replyText = reply.Replace("\r", "");
+			string[] groups = replyText.Split('\n');
 			for(int i  = 1; i < groups.GetUpperBound(0) - 1; i++)
 			{
 				string currentString = groups[i];
@@ -49,9 +49,9 @@ namespace evveno.NewsLook.Worker
 				try{group.Last = Convert.ToInt64(props[1]);}catch{}
 				try{group.First = Convert.ToInt64(props[2]);}catch{}
 				try{group.Flag = props[3] == "y" ? true : false;}catch{}
-				gl.Add(group.Name, group);
+				groupList.Add(group.Name, group);
 			}
-			return gl;
+			return groupList;
 		}
 		public Hashtable CollectLastXMessages(NNTPServer server, NewsGroup group, int maxMessages)
 		{
@@ -61,14 +61,14 @@ namespace evveno.NewsLook.Worker
 			try
 			{
 			
-				string ac = news.Group(Bootstrap.NewsLookSystem().Licence, group.Name);
+				string reply = news.Group(Bootstrap.NewsLookSystem().Licence, group.Name);
 			
-				Logger.Log("HttpNntp from " + group.Name,"Local last " + group.LastMessageSequence.ToString() + " group: " + ac, LoggerType.CollectionStartAndStop);
-				string[] groupfigs = ac.Split(' ');
+				Logger.Log("HttpNntp from " + group.Name,"Local last " + group.LastMessageSequence.ToString() + " group: " + reply, LoggerType.CollectionStartAndStop);
+				string[] groupfigs = reply.Split(' ');
 				if(groupfigs[0] != "211")
 				{
-					Logger.Log("group " + group.Name + " returned " + ac ,  LoggerType.Exceptions);					
-					throw new InvalidOperationException("group " + group.Name + " returned " + ac);
+					Logger.Log("group " + group.Name + " returned " + reply ,  LoggerType.Exceptions);					
+					throw new InvalidOperationException("group " + group.Name + " returned " + reply);
 				}
 				long firstMessage = Convert.ToInt64(groupfigs[2]);
 				if(firstMessage <= group.LastMessageSequence)
@@ -80,18 +80,18 @@ namespace evveno.NewsLook.Worker
 
 				for(long msg = firstMessage; msg <= lastMessage; msg++)
 				{
-					string acMessage = news.Article(Bootstrap.NewsLookSystem().Licence, group.Name, msg);
-					if(acMessage.IndexOf("220") == 0)
+					string article = news.Article(Bootstrap.NewsLookSystem().Licence, group.Name, msg);
+					if(article.IndexOf("220") == 0)
 					{
 									
-						acMessage = acMessage.Replace("\n", "\r\n");
-						if(acMessage.Length > 5)
+						article = article.Replace("\n", "\r\n");
+						if(article.Length > 5)
 						{
-							string lastfive = acMessage.Substring(acMessage.Length - 5);
+							string lastfive = article.Substring(article.Length - 5);
 							if(lastfive == "\r\n.\r\n")
-								acMessage = acMessage.Substring(0, acMessage.Length - 5);
+								article = article.Substring(0, article.Length - 5);
 						}
-						NewsMessage nm = new NewsMessage(acMessage, server, group);
+						NewsMessage nm = new NewsMessage(article, server, group);
 						nm.ServerId = msg;
 						if(nm.MessageId != null && nm.MessageId != "" && !list.Contains(nm.MessageId))
 							list.Add(nm.MessageId, nm);
@@ -111,13 +111,13 @@ namespace evveno.NewsLook.Worker
 			NewsLookNews nln = new NewsLookNews();
             nln.Url = server.ServerUrl;
             string completeText = message.CompleteText + "\r\n" + "." + "\r\n";
-            string acResult = nln.Post(Bootstrap.NewsLookSystem().Licence, completeText);
-            if (acResult.IndexOf("240") == 0)
-                return acResult;
+            string result = nln.Post(Bootstrap.NewsLookSystem().Licence, completeText);
+            if (result.IndexOf("240") == 0)
+                return result;
             else
             {
-                Logger.Log("HttpNntp Post returned " + acResult, LoggerType.Exceptions);
-                throw new Exception("Posting returned " + acResult);
+                Logger.Log("HttpNntp Post returned " + result, LoggerType.Exceptions);
+                throw new Exception("Posting returned " + result);
             }
             
         }

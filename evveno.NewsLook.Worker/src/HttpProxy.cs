@@ -42,12 +42,12 @@ namespace evveno.NewsLook.Worker
 			nln.Credentials = CredentialCache.DefaultCredentials;
 			nln.Proxy.Credentials = CredentialCache.DefaultCredentials;
 
-			string ac = nln.List(authdata, server.ServerUrl, server.Port);
+			string reply = nln.List(authdata, server.ServerUrl, server.Port);
 			
-			SortedList gl = new SortedList();
+			SortedList groupList = new SortedList();
 
-			string realAc = ac.Replace("\r", "");
-			string[] groups = realAc.Split('\n');
+			string replyText = reply.Replace("\r", "");
+			string[] groups = replyText.Split('\n');
 			for(int i  = 1; i < groups.GetUpperBound(0) - 1; i++)
 			{
 				string currentString = groups[i];
@@ -57,9 +57,9 @@ namespace evveno.NewsLook.Worker
 				try{group.Last = Convert.ToInt64(props[1]);}catch{}
 				try{group.First = Convert.ToInt64(props[2]);}catch{}
 				try{group.Flag = props[3] == "y" ? true : false;}catch{}
-				gl.Add(group.Name, group);
+				groupList.Add(group.Name, group);
 			}
-			return gl;
+			return groupList;
 		}
 		public Hashtable CollectLastXMessages(NNTPServer server, NewsGroup group, int maxMessages)
 		{
@@ -78,14 +78,14 @@ namespace evveno.NewsLook.Worker
 				 * the newsgroup , if you dont select the newsgroup its an error. If you create a limit which
 				 * conflicts with services elsewhere
 				 */		
-				string ac = nln.Group(authdata, server.ServerUrl,server.Port, group.Name);
+				string reply = nln.Group(authdata, server.ServerUrl,server.Port, group.Name);
 			
-				Logger.Log("HttpNntp from " + group.Name,"Local last " + group.LastMessageSequence.ToString() + " group: " + ac, LoggerType.CollectionStartAndStop);
-				string[] groupfigs = ac.Split(' ');
+				Logger.Log("HttpNntp from " + group.Name,"Local last " + group.LastMessageSequence.ToString() + " group: " + reply, LoggerType.CollectionStartAndStop);
+				string[] groupfigs = reply.Split(' ');
 				if(groupfigs[0] != "211")
 				{
-					Logger.Log("group " + group.Name + " returned " + ac ,  LoggerType.Exceptions);					
-					throw new InvalidOperationException("group " + group.Name + " returned " + ac);
+					Logger.Log("group " + group.Name + " returned " + reply ,  LoggerType.Exceptions);					
+					throw new InvalidOperationException("group " + group.Name + " returned " + reply);
 				}
 				long firstMessage = Convert.ToInt64(groupfigs[2]);
 				if(firstMessage <= group.LastMessageSequence)
@@ -103,19 +103,19 @@ namespace evveno.NewsLook.Worker
 					if(articleBytes != null)
 					{
 						Logger.Log("getting msg " + msg.ToString() + " bytes " + articleBytes.Length.ToString(), LoggerType.DebugFocus);
-						string acMessage = System.Text.Encoding.UTF8.GetString(articleBytes);
-						acMessage = acMessage.Trim('\0', ' ');
+						string article = System.Text.Encoding.UTF8.GetString(articleBytes);
+						article = article.Trim('\0', ' ');
 						try
 						{
-							if(acMessage.IndexOf("220") == 0)
+							if(article.IndexOf("220") == 0)
 							{
-								if(acMessage.Length > 5)
+								if(article.Length > 5)
 								{
-									string lastfive = acMessage.Substring(acMessage.Length - 5);
+									string lastfive = article.Substring(article.Length - 5);
 									if(lastfive == "\r\n.\r\n")
-										acMessage = acMessage.Substring(0, acMessage.Length - 5);
+										article = article.Substring(0, article.Length - 5);
 								}
-								NewsMessage nm = new NewsMessage(acMessage, server, group);
+								NewsMessage nm = new NewsMessage(article, server, group);
 								if(nm.MessageId != null && nm.MessageId != "" && !list.Contains(nm.MessageId))
 									list.Add(nm.MessageId, nm);
 							}
@@ -139,13 +139,13 @@ namespace evveno.NewsLook.Worker
 			NewsLookNews nln = new NewsLookNews();
             nln.Url = server.ServerUrl;
             string completeText = message.CompleteText + "\r\n" + "." + "\r\n";
-            string acResult = nln.Post(Bootstrap.NewsLookSystem().Licence, completeText);
-            if (acResult.IndexOf("240") == 0)
-                return acResult;
+            string result = nln.Post(Bootstrap.NewsLookSystem().Licence, completeText);
+            if (result.IndexOf("240") == 0)
+                return result;
             else
             {
-                Logger.Log("HttpNntp Post returned " + acResult, LoggerType.Exceptions);
-                throw new Exception("Posting returned " + acResult);
+                Logger.Log("HttpNntp Post returned " + result, LoggerType.Exceptions);
+                throw new Exception("Posting returned " + result);
             }
 		}
 	}

@@ -51,12 +51,12 @@ namespace evveno.NewsLook.Worker
 			try 
 			{
 				//contact the server and find out what the latest newslook version is 
-				NewsLookVersion gVersionChecker = new NewsLookVersion();
+				NewsLookVersion versionService = new NewsLookVersion();
 				//getting from Bootstrap because Settings doesn't understand the XmlUrl type
-				gVersionChecker.Url = Bootstrap.NewsLookSystem().EvvenoUrl ;
-				latestVersion = gVersionChecker.LatestVersion();
-				gVersionChecker.Dispose();
-				gVersionChecker = null;
+				versionService.Url = Bootstrap.NewsLookSystem().EvvenoUrl ;
+				latestVersion = versionService.LatestVersion();
+				versionService.Dispose();
+				versionService = null;
 
 				//compare new version number with current version
 				return CompareVersions();
