@@ -495,8 +495,8 @@ namespace NewsLook
 		private void SetMainTZ(TimeZoneOffset tz)
 		{
 			this.txtTZName.Text = tz.tzName;
-			this.udTZHours.Value = (decimal) (tz.tzOffset/100);
-			this.udTZMins.Value = (decimal) Math.Abs(tz.tzOffset % 100);
+			this.udTZHours.Value = tz.tzOffset/100;
+			this.udTZMins.Value = Math.Abs(tz.tzOffset % 100);
 		}
 
 		private void cmdTZDelete_Click(object sender, System.EventArgs e)

@@ -48,7 +48,7 @@ namespace evveno.NewsLook.Worker
 				group.Name = props[0];
 				try{group.Last = Convert.ToInt64(props[1]);}catch{}
 				try{group.First = Convert.ToInt64(props[2]);}catch{}
-				try{group.Flag = props[3] == "y" ? true : false;}catch{}
+				try{group.Flag = props[3] == "y";}catch{}
 				groupList.Add(group.Name, group);
 			}
 			return groupList;

@@ -182,7 +182,7 @@ namespace evveno.NewsLook.Worker
 					catch{}
 					try
 					{
-						grp.Flag = (details[3] == "y" ? true : false);
+						grp.Flag = details[3] == "y";
 					}
 					catch{}
 					server.AddGroupName(grp);
