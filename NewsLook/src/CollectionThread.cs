@@ -41,6 +41,7 @@ namespace NewsLook
 		}
 		public void ThreadEntry()
 		{   
+			working = true;
 			try
 			{
 				bool threadPerGroup = Bootstrap.NewsLookSystem().ThreadPerGroup;
@@ -198,6 +199,7 @@ namespace NewsLook
 				  catch(Exception e)
 				  {
 						Logger.Log("HttpNntp collection "+server.ServerName+" "+Thread.CurrentThread.Name,e,LoggerType.Exceptions);
+						TellProgress(server,group,0,CollectionState.Aborted,e);
 				  }
            }
            else if(server.IsViaEvveno())
@@ -400,6 +402,7 @@ namespace NewsLook
 		   {
 			   NNTPServer baseServer = Bootstrap.Server(server.ServerName);
 			   if(baseServer != null)
+			   lock(baseServer) // the sub-threads of one server (thread per group) save the same files
 			   {	   
 				  foreach(NewsGroup workGroup in server.Groups)
 				  {

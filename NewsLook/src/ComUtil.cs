@@ -120,13 +120,21 @@ namespace NewsLook
 		public static NewsGroup GroupForItem(PostItem post,NNTPServer server)
 		{
 			MAPIFolder folderParent     = post.Parent as MAPIFolder;
-			if(folderParent != null)
+			try
 			{
-				foreach(NewsGroup ng in server.Groups)
-					if(ng.Name == folderParent.Name)
-						return ng;
+				if(folderParent != null)
+				{
+					foreach(NewsGroup ng in server.Groups)
+						if(ng.Name == folderParent.Name)
+							return ng;
+				}
+				return null;
 			}
-			return null;
+			finally
+			{
+				if(folderParent != null)
+					ReleaseComObject(folderParent);
+			}
 		}
 
 		public static NNTPServer ServerForItem(MAPIFolder groupFolder)

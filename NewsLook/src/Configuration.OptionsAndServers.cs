@@ -13,6 +13,7 @@ namespace NewsLook {
 		private void Configuration_Activated(object sender, EventArgs e) {
 			TopMost = true;
 			timer1.Interval = 500;
+			timer1.Tick -=new EventHandler(timerTick);
 			timer1.Tick +=new EventHandler(timerTick);
 			timer1.Enabled = true;
 			BringToFront();
@@ -153,7 +154,10 @@ namespace NewsLook {
 					tvMenu.Nodes[1].Nodes.Add(tvServer);
 				}
 			}
-			catch {}
+			catch (System.Exception ex) {
+				dontSetMenu = false;
+				Logger.Log("SetServerNodeChildren " + server.ServerName, ex, LoggerType.Exceptions);
+			}
 		}
 		private void tabControl1_SelectedIndexChanged(object sender, System.EventArgs e) {
 			label9.ForeColor = Color.Black;

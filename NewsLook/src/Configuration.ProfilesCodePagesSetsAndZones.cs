@@ -150,6 +150,11 @@ namespace NewsLook
 				}
 			}
 			this.lvCp.ResumeLayout();
+			if (posLi != null)
+			{
+				posLi.Selected = true;
+				posLi.EnsureVisible();
+			}
 		}
 
 		private void lvCp_SelectedIndexChanged(object sender, System.EventArgs e)
@@ -515,7 +520,7 @@ namespace NewsLook
 		private void cmdTZSave_Click(object sender, System.EventArgs e)
 		{
 			string key = this.txtTZName.Text;
-			int val = Convert.ToInt32(100m*udTZHours.Value + this.udTZMins.Value*Math.Sign(this.udTZHours.Value));
+			int val = Convert.ToInt32(100m*udTZHours.Value + this.udTZMins.Value*(this.udTZHours.Value < 0 ? -1 : 1));
 			TimeZoneOffset tzo = null;
 			if (evveno.NewsLook.Worker.TimeConverter.TimeZones().Contains(key))
 			{

@@ -206,13 +206,16 @@ namespace NewsLook
                             "NewsLook");
                     }
                 }
-                imageHolder.Visible = false;
-                // collectButton
-                images = new Image[4];
-                images[0] = imageHolder.imageList1.Images[0];
-                images[1] = imageHolder.imageList1.Images[1];
-                images[2] = imageHolder.imageList1.Images[2];
-                images[3] = imageHolder.imageList1.Images[3];
+                if (imageHolder != null)
+                {
+                    imageHolder.Visible = false;
+                    // collectButton
+                    images = new Image[4];
+                    images[0] = imageHolder.imageList1.Images[0];
+                    images[1] = imageHolder.imageList1.Images[1];
+                    images[2] = imageHolder.imageList1.Images[2];
+                    images[3] = imageHolder.imageList1.Images[3];
+                }
 
                 if(!Bootstrap.ProfileIsDisabled)
                 {
@@ -415,7 +418,7 @@ namespace NewsLook
                                     post.HTMLBody = "<!DOCTYPE HTML PUBLIC \"-//W3C//DTD HTML 4.0 Transitional//EN\">" +
                                             "<HTML><HEAD><META http-equiv=Content-Type content=\"text/html; charset=iso-8859-1\"><META content=\"MSHTML 6.00.2900.2802\" name=GENERATOR><STYLE></STYLE>" +
                                             "</HEAD><BODY bgColor=#ffffff>" +
-                                            "<p><br><br></p><p>" + (fix + nnserver.Sig).Replace("\r\n", "<br>") + "</p-></BODY></HTML>";
+                                            "<p><br><br></p><p>" + (fix + nnserver.Sig).Replace("\r\n", "<br>") + "</p></BODY></HTML>";
                                 }
                                 break;// no more servers to look at
                             }

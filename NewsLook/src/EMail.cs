@@ -17,7 +17,7 @@ namespace NewsLook
             {
                 string url =
                     "mailto:NewsLookErrors@errors.example?Subject=" +
-                    topic + "&body=" +
+                    Uri.EscapeDataString(topic) + "&body=" + Uri.EscapeDataString(
                     "Thank you for electing to send us error reports, " +
                     "thus helping to improve the quality of NewsLook. " +
                     "Unfortunately we cannot guarantee any time period in which we can guarantee to reply to this report, " +
@@ -27,7 +27,7 @@ namespace NewsLook
                     "the frequency of this error, or any thing else you feel may have contributed to this error." +
                     "\r\n\r\n\r\n" +
                     exc.Message + "\r\n" + exc.StackTrace + "\r\n" +
-                    evveno.NewsLook.Worker.Bootstrap.XmlSystem;
+                    evveno.NewsLook.Worker.Bootstrap.XmlSystem);
                 Uri uri = new Uri(url, false);
                 System.Diagnostics.Process.Start(uri.AbsoluteUri);
             }

@@ -392,7 +392,8 @@ namespace NewsLook
 					}
 					try
 					{
-						thread.Join(500);
+						if(!thread.Join(500))
+							throw new System.Threading.ThreadStateException("thread " + thread.Name + " still running after 500ms");
 						Logger.Log("ImageHolder Stop, thread joined", LoggerType.EventCalled);
 					}
 					catch(Exception e)

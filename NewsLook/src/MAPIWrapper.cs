@@ -856,6 +856,8 @@ namespace NewsLook
 		public void Save()
 		{
 			MAPI33.Error err = mapiMessage.SaveChanges(MAPI33.IMAPIProp.FLAGS.DEFAULT);
+			if (err != MAPI33.Error.SUCCESS)
+				throw new ApplicationException("MAPI.SaveChanges returned " + err.ToString());
 		}
 
 		public string GetNamedProperty(string name)
@@ -891,6 +893,7 @@ namespace NewsLook
 			catch (Exception er)
 			{
 				System.Console.WriteLine(er);
+				throw;
 			}
 		}
 
@@ -960,6 +963,7 @@ namespace NewsLook
 				session.Dispose();
 			}
 			MAPI33.MAPI.Uninitialize();
+			MAPI33.MAPI.Uninitialize(); // once for each Initialize of the static constructor
 		}
 	}
 }

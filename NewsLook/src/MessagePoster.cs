@@ -543,7 +543,10 @@ namespace NewsLook
 					"<div style='border:none;border-left:solid blue 1.5pt;padding:0in 0in 0in 4.0pt'>" +
 					wrapper.HtmlBody() + "</div>";
 			}
-			catch {}
+			catch (Exception e)
+			{
+				Logger.Log("FormatReplyHtml reading the original", e, LoggerType.Exceptions);
+			}
 			finally
 			{
 				if (wrapper != null) wrapper.Dispose();
@@ -567,7 +570,10 @@ namespace NewsLook
 				body = wrapper.Body();
 				who = wrapper.SenderNameAndEMail()[0];
 			}
-			catch {}
+			catch (Exception e)
+			{
+				Logger.Log("FormatReplyBody reading the original", e, LoggerType.Exceptions);
+			}
 			finally
 			{
 				if (wrapper != null) wrapper.Dispose();
@@ -584,7 +590,7 @@ namespace NewsLook
 			StringBuilder b = new StringBuilder();
 			// get the intro line
 			NNTPServer server = ComUtil.ServerForItem(post);
-			string intro = server.ReplyIntro;
+			string intro = server != null ? server.ReplyIntro : "";
 			string reply = intro.Replace("%d", post.SentOn.ToString("dd MMM yyyy HH:mm")).Replace("%n", who);
 			string[] lines = body.Replace("\n", "").Split(new char[]{'\r'});
 			b.Append(reply + "\r\n");

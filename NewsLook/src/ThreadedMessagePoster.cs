@@ -36,18 +36,16 @@ namespace NewsLook
 		public bool Post(Outlook.PostItem post, NNTPServer server)
 		{
 			MAPIWrapper original = new MAPIWrapper(post);
-			string[] names = new string[] { "Newsgroups", "Headers", "AddedHeaders", "Followups", "IsHtml" };
-			string[] values = Array.ConvertAll(names, name => original.GetNamedProperty(name));
-			MessagePoster poster = new MessagePoster(post, server);
-			poster.IsBackground = isBackground;
-			if (poster.Post() == DialogResult.Cancel)
-			{
-				original.Dispose();
-				return false;
-			}
-			MAPIWrapper copy = new MAPIWrapper(ComUtil.NewsLookOutboxName, true);
+			MAPIWrapper copy = null;
 			try
 			{
+				string[] names = new string[] { "Newsgroups", "Headers", "AddedHeaders", "Followups", "IsHtml" };
+				string[] values = Array.ConvertAll(names, name => original.GetNamedProperty(name));
+				MessagePoster poster = new MessagePoster(post, server);
+				poster.IsBackground = isBackground;
+				if (poster.Post() == DialogResult.Cancel)
+					return false;
+				copy = new MAPIWrapper(ComUtil.NewsLookOutboxName, true);
 				foreach (MAPI33.Tags tag in new MAPI33.Tags[] { MAPI33.Tags.PR_MESSAGE_CLASS, MAPI33.Tags.PR_SUBJECT, MAPI33.Tags.PR_BODY, MAPI33.Tags.PR_BODY_HTML })
 					copy.SetField(tag, tag == MAPI33.Tags.PR_BODY_HTML ? original.HtmlBody() ?? "" : original.GetString(tag));
 				for (int i = 0; i < names.Length; i++)
@@ -65,7 +63,8 @@ namespace NewsLook
 			finally
 			{
 				original.Dispose();
-				copy.Dispose();
+				if (copy != null)
+					copy.Dispose();
 			}
 			if (Bootstrap.NewsLookSystem().SendImmediately)
 				wake.Set();
@@ -107,8 +106,15 @@ namespace NewsLook
 			if (outbox == null || outbox == "" || !MAPIWrapper.FolderExists(outbox))
 				return sent;
 			MAPIWrapper folder = new MAPIWrapper(outbox);
-			MAPI33.ENTRYID[] ids = folder.MessageIds();
-			folder.Dispose();
+			MAPI33.ENTRYID[] ids = null;
+			try
+			{
+				ids = folder.MessageIds();
+			}
+			finally
+			{
+				folder.Dispose();
+			}
 			if (ids == null)
 				return sent;
 			foreach (MAPI33.ENTRYID id in ids)

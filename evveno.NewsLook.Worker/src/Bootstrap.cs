@@ -159,7 +159,8 @@ namespace evveno.NewsLook.Worker
 		{
 			NNTPServer server = Server(serverName);
 			if (server != null)
-				server.SaveGroups();
+				lock (server) // as CollectionThread's SaveBaseServer: the threads of one server save the same file
+					server.SaveGroups();
 		}
 		#endregion
 

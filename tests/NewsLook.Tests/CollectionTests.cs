@@ -191,9 +191,13 @@ namespace NewsLook.Tests
 				NNTPServer bad = host.Server("badserver", News.AuthPort, "test.gamma");
 				bad.UserName = "testuser";
 				bad.PassWord = Rot13.Apply("wrong");
+				NNTPServer groups = host.Server("badgroups", News.Port, "test.nosuchgroup");
+				groups.ServerType = 1;
+				groups.ServerUrl = HttpServerTests.Soap + "/NewsLookNews.asmx";
 				string progress = host.Collect("All");
 				Assert.Contains("Still collected", host.Posts(good, "test.gamma").Select(p => p.Subject));
 				Assert.True(System.Text.RegularExpressions.Regex.IsMatch(progress, "badserver: .*\n.*test.gamma Aborted at .*\n.*Exception: 481"), progress);
+				Assert.Contains("test.nosuchgroup Aborted at", progress);   // a NewsLook Groups server's error too
 			}
 		}
 	}

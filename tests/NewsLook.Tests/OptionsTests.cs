@@ -266,6 +266,7 @@ namespace NewsLook.Tests
 				Type(form, "txtCpDescription", "Cyrillic");
 				Run(form, "cmdCpSave_Click");
 				Assert.Equal(1251, CodePage.CodePageForCharset("x-options-charset"));
+				Assert.Equal("x-options-charset", Get<ListView>(form, "lvCp").SelectedItems[0].Text);   // the saved code page stays selected
 
 				Get<TabControl>(form, "tabControl1").SelectedIndex = 7;
 				Run(form, "cmdAddTiming_Click");
@@ -284,6 +285,10 @@ namespace NewsLook.Tests
 				Run(form, "cmdTZSave_Click");
 				Assert.Equal(-330, ((TimeZoneOffset)TimeConverter.TimeZones()["NST"]).tzOffset);
 				Assert.Contains("id=\"NST\" offset=\"-330\"", File.ReadAllText(Path.Combine(Bootstrap.ConfigFolder, "TimeZones.xml")));
+				Type(form, "txtTZName", "HALF");
+				Get<NumericUpDown>(form, "udTZHours").Value = 0;
+				Run(form, "cmdTZSave_Click");
+				Assert.Equal(30, ((TimeZoneOffset)TimeConverter.TimeZones()["HALF"]).tzOffset);
 
 				TreeView menu = Get<TreeView>(form, "tvMenu");
 				menu.SelectedNode = menu.Nodes.Cast<TreeNode>().Single(n => n.Text == "Help");

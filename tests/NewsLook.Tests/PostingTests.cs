@@ -97,6 +97,7 @@ namespace NewsLook.Tests
 				{
 					Outlook.PostItem post = NewPost(host, subject, "");
 					Assert.Equal(Outlook.OlBodyFormat.olFormatHTML, post.BodyFormat);
+					Assert.Contains("Tester's sig</p></BODY></HTML>", post.HTMLBody);
 					post.HTMLBody = post.HTMLBody.Replace("<p><br><br></p>", "<p>Bold <b>words</b> Gr\u00fc\u00dfe</p>");
 					post.RaiseWrite();
 					NewsMessage sent = News.Find("test.post", subject);
@@ -142,6 +143,9 @@ namespace NewsLook.Tests
 				Assert.Equal(root, sent.References.Last());
 				Assert.InRange(sent.References.Count(r => r != ""), 17, 21);
 				Assert.Contains(">First line of the original", sent.Text);
+
+				Bootstrap.Servers.Remove("posting");   // a reply where no server is known still quotes the original
+				Assert.StartsWith("\r\n>\r\n>First line of the original", MessagePoster.FormatReplyBody(original, null, null));
 			}
 		}
 
