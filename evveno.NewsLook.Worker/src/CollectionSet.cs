@@ -186,7 +186,7 @@ namespace evveno.NewsLook.Worker
 		{
 			if(!groups.Contains(group.Name.ToLower()))
 				groups.Add(group.Name.ToLower(), group);
-			if(group.Name == "default")
+			if(group.Name.ToLower() == "default")
 				defaultgroup = group;
 		}
 		public CollectionSet[] SavedSets

@@ -34,7 +34,15 @@ namespace evveno.NewsLook.Worker
 		{
 			NewsLookNews nln = new NewsLookNews();
 			nln.Url = server.ServerUrl;
-			string reply = nln.List(Bootstrap.NewsLookSystem().Licence);
+			string reply = "";
+			try
+			{
+				reply = nln.List(Bootstrap.NewsLookSystem().Licence);
+			}
+			finally
+			{
+				nln.Dispose();
+			}
 
 			SortedList groupList = new SortedList();
 
@@ -111,7 +119,15 @@ namespace evveno.NewsLook.Worker
 			NewsLookNews nln = new NewsLookNews();
             nln.Url = server.ServerUrl;
             string completeText = message.CompleteText + "\r\n" + "." + "\r\n";
-            string result = nln.Post(Bootstrap.NewsLookSystem().Licence, completeText);
+            string result = "";
+            try
+            {
+                result = nln.Post(Bootstrap.NewsLookSystem().Licence, completeText);
+            }
+            finally
+            {
+                nln.Dispose();
+            }
             if (result.IndexOf("240") == 0)
                 return result;
             else

@@ -175,10 +175,11 @@ namespace evveno.NewsLook.Worker
                             if (fileBracketed != "") saveFile = fileBracketed;
                             // Save
                             try {
-                                System.IO.FileStream fileCreator = new System.IO.FileStream(saveFile, System.IO.FileMode.OpenOrCreate);
-                                fileCreator.Write(theBytes, 0, theBytes.Length);
-                                fileCreator.Flush();
-                                fileCreator.Close();
+                                using (System.IO.FileStream fileCreator = new System.IO.FileStream(saveFile, System.IO.FileMode.OpenOrCreate)) {
+                                    fileCreator.Write(theBytes, 0, theBytes.Length);
+                                    fileCreator.Flush();
+                                    fileCreator.Close();
+                                }
                                 sections.Add(new MimeSection(saveFile, contentTyp));
                             } catch (Exception exc) {
                                 Logger.Log("Writing attachment " + saveFile, exc, LoggerType.Exceptions);
@@ -233,6 +234,7 @@ namespace evveno.NewsLook.Worker
 						{
 							int stop = body.IndexOf("\r\nend\r\n");
 							if (stop <= 0) stop = body.Length;
+							string endBody = stop < body.Length ? body.Substring(stop + "\r\nend\r\n".Length) : ""; // the text after the block
 							body = body.Substring(firstCR + 2, stop - firstCR - 2);
 							Console.WriteLine(body);
                             string saveFile = AttachmentPath(Environment.GetFolderPath(
@@ -252,13 +254,13 @@ namespace evveno.NewsLook.Worker
                             // Save
                             UUCodec theCoder = new UUCodec();
                             byte[] theBytes = theCoder.Decode(body);
-                            System.IO.FileStream fileCreator = new System.IO.FileStream(saveFile, System.IO.FileMode.Create);
-                            fileCreator.Write(theBytes, 0, theBytes.Length);
-                            fileCreator.Flush();
-                            fileCreator.Close();
-                            fileCreator = null;
+                            using (System.IO.FileStream fileCreator = new System.IO.FileStream(saveFile, System.IO.FileMode.Create)) {
+                                fileCreator.Write(theBytes, 0, theBytes.Length);
+                                fileCreator.Flush();
+                                fileCreator.Close();
+                            }
                             sections.Add(new MimeSection(saveFile, "Inline UUEncoded"));
-							sectionText = startBody;
+							sectionText = startBody + endBody;
 						} // if (filename != "")
 					} // isUUEncoded
 				} // Mainn try

@@ -158,6 +158,8 @@ namespace evveno.NewsLook.Worker
 				if (!loggedIn) Login();
 				string command = "list";
 				MemoryStream stream = ReadMessageRaw(command,215);
+				if (stream == null)
+					throw new IOException(reply);
 				byte[] bigBuffer = new byte[stream.Length];
 				stream.Position = 0;
 				stream.Read(bigBuffer,0,bigBuffer.Length);
@@ -383,7 +385,7 @@ namespace evveno.NewsLook.Worker
 						{
 							stream.Write(tmp,0,numberOfBytes);
 							totalRead += numberOfBytes;
-							string s = encoding.GetString(tmp, 0, numberOfBytes);
+							string s = encoding.GetString(stream.GetBuffer(), (int)Math.Max(0, stream.Length - 5), (int)Math.Min(5, stream.Length)); // the end may come split over two reads
 							if (s.Length >= 5)
 							{
 								if (s.LastIndexOf("\r\n.\r\n") == s.Length - 5)
@@ -430,6 +432,7 @@ namespace evveno.NewsLook.Worker
 			}
 			catch (Exception e)
 			{
+				Close();
 				throw new InvalidOperationException("Error opening the socket - is the url correct?\r\n"
 					+ e.Message);
 			}

@@ -120,11 +120,14 @@ namespace evveno.NewsLook.Worker
 				try
 				{
 					test = worker.TestLogin();
-					worker.Dispose();
 				}
 				catch (Exception exc)
 				{
 					test = exc.Message;
+				}
+				finally
+				{
+					worker.Dispose();
 				}
 			}
 			return test;
@@ -507,7 +510,7 @@ namespace evveno.NewsLook.Worker
 			try
 			{
 				string path = Path.Combine(Bootstrap.ConfigFolder, ServerName) + ".groups.dat";
-				fs = new FileStream(path, FileMode.OpenOrCreate, FileAccess.Write);
+				fs = new FileStream(path, FileMode.Create, FileAccess.Write);
 				foreach (string nname in serverGroups.Keys)
 				{
 					NewsGroup group = serverGroups[nname] as NewsGroup;
@@ -546,6 +549,8 @@ namespace evveno.NewsLook.Worker
 				serverGroups = new SortedList();
 				int bufferSize = 4096;
 				string overflow = "";
+				System.Text.Decoder decoder = System.Text.Encoding.UTF8.GetDecoder(); // keeps a character split between two reads
+				char[] chars = new char[System.Text.Encoding.UTF8.GetMaxCharCount(bufferSize)];
 				int offset = 0;
 				while (true)
 				{
@@ -553,7 +558,7 @@ namespace evveno.NewsLook.Worker
 					int bytes = fs.Read(buffer, offset, bufferSize);
 					if (bytes != 0)
 					{
-						string read = overflow + System.Text.Encoding.UTF8.GetString(buffer, 0, bytes);
+						string read = overflow + new string(chars, 0, decoder.GetChars(buffer, 0, bytes, chars, 0));
 						string[] names = read.Split('\n');
 						for (int n = 0; n < names.Length; n++)
 						{
@@ -596,8 +601,10 @@ namespace evveno.NewsLook.Worker
 		public void AddGroupName(NewsGroup group)
 		{
 			if (! serverGroups.ContainsKey(group.Name))
+			{
 				serverGroups.Add(group.Name, group);
-			CheckListSplit(group.Name);
+				CheckListSplit(group.Name);
+			}
 		}
 
 		public bool ShowInOne()
@@ -623,6 +630,7 @@ namespace evveno.NewsLook.Worker
 		{
 			serverGroups = new SortedList();
 			countByInitial = new int[26];
+			totalCount = 0;
 			if (IsNewsLookHome())
 			{
 				HttpNntp httpNntp = new HttpNntp();

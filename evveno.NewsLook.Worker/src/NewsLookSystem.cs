@@ -228,7 +228,8 @@ namespace evveno.NewsLook.Worker {
                 try {
                     CollectionSet[] sets = (CollectionSet[])serializer.Deserialize(reader);
                     collectionGroup.SavedSets = sets;
-                } catch {
+                } catch (Exception x) {
+                    Logger.Log("Reading " + collectionFile, x, LoggerType.Exceptions);
                 } finally {
                     reader.Close();
                 }
@@ -260,7 +261,8 @@ namespace evveno.NewsLook.Worker {
             if (collectionGroup != null) {
                 string configDir = Bootstrap.ConfigFolder;
                 string collectionFile = System.IO.Path.Combine(configDir, "CollectionGroups.xml");
-                System.IO.TextWriter textWriter = new System.IO.StreamWriter(collectionFile);
+                System.IO.MemoryStream written = new System.IO.MemoryStream(); // the file is replaced only once the sets are serialised
+                System.IO.TextWriter textWriter = new System.IO.StreamWriter(written);
                 System.Xml.Serialization.XmlSerializer serializer =
                 new System.Xml.Serialization.XmlSerializer(typeof(CollectionSet[]));
                 System.Xml.Serialization.XmlSerializerNamespaces ns = new System.Xml.Serialization.XmlSerializerNamespaces();
@@ -268,8 +270,11 @@ namespace evveno.NewsLook.Worker {
                 try {
                     CollectionSet[] sets = collectionGroup.SavedSets;
                     serializer.Serialize(textWriter, sets, ns);
+                    textWriter.Flush();
+                    System.IO.File.WriteAllBytes(collectionFile, written.ToArray());
                 } catch (Exception x) {
                     Console.WriteLine(x.Message);
+                    Logger.Log("Writing " + collectionFile, x, LoggerType.Exceptions);
                 }
                 textWriter.Close();
             }

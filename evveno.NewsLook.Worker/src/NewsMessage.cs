@@ -414,7 +414,7 @@ namespace evveno.NewsLook.Worker
 				if (codepage != 1252)
 				{
 					string filename = Path.Combine(Bootstrap.ConfigFolder, this.GetHashCode().ToString() + ".rtf");
-					byte[] data = CodePage.EncodingForCharset(charset).GetBytes(bodyText);
+					byte[] data = CodePage.EncodingForCharset(charsetName).GetBytes(bodyText);
 					FileStream fs = null;
 					try
 					{

@@ -59,7 +59,10 @@ namespace evveno.NewsLook.Worker
 							numericOffset = Offset(timeParts[4],server,group);
 						startTime = Convert.ToDateTime(stringDateTime);
 					} 
-					catch {}
+					catch
+					{
+						return startTime; // no date could be read: the time now, local already
+					}
 				}
 			}
 			try 
@@ -109,25 +112,26 @@ namespace evveno.NewsLook.Worker
 				{
 					if (tzs == null)
 					{
+						SortedList loaded = new SortedList(); // published whole, as other threads read tzs without the lock
 						try
 						{
 							string pathname = Bootstrap.SeededFile("TimeZones.xml");
 							XmlDocument xd = new XmlDocument();
 							xd.Load(pathname);
-							tzs = new SortedList();
 							foreach(XmlNode node in xd.SelectNodes(@"descendant::timeZone"))
 							{
 								TimeZoneOffset tz = new TimeZoneOffset(node);
-								if (tzs.Contains(tz.tzName))
+								if (loaded.Contains(tz.tzName))
 									Logger.Log("TimeZones contains duplicate:",tz.tzName,LoggerType.Exceptions);
 								else
-									tzs.Add(tz.tzName,tz);
+									loaded.Add(tz.tzName,tz);
 							}
 						}
 						catch (Exception e)
 						{
 							Logger.Log("TimeZones exception loading",e,LoggerType.Exceptions);
 						}
+						tzs = loaded;
 					}
 				}
 			}

@@ -54,8 +54,14 @@ namespace evveno.NewsLook.Worker
 				NewsLookVersion versionService = new NewsLookVersion();
 				//getting from Bootstrap because Settings doesn't understand the XmlUrl type
 				versionService.Url = Bootstrap.NewsLookSystem().EvvenoUrl ;
-				latestVersion = versionService.LatestVersion();
-				versionService.Dispose();
+				try
+				{
+					latestVersion = versionService.LatestVersion();
+				}
+				finally
+				{
+					versionService.Dispose();
+				}
 				versionService = null;
 
 				//compare new version number with current version

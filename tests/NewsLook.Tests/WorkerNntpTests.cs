@@ -35,10 +35,18 @@ namespace NewsLook.Tests
 			Assert.Contains("test.alpha", list.Keys.Cast<string>());
 			Assert.True(((NewsGroup)list["test.alpha"]).Flag);
 			Assert.False(((NewsGroup)list["control"]).Flag);
+			string saved = Path.Combine(Bootstrap.ConfigFolder, "grouplist.groups.dat");
+			File.WriteAllText(saved, string.Concat(Enumerable.Repeat("test.earlier.list\r\n", 300)));   // a longer list saved before
 			server.SaveFullGroupListLocally();
 
 			SortedList local = News.Server("grouplist").LoadFullGroupListFromLocal();
 			Assert.Equal(list.Keys.Cast<string>(), local.Keys.Cast<string>());
+
+			File.WriteAllText(saved, new string('a', 4087) + "\r\nde.caf\u00e9\r\n");   // the \u00e9 spans two reads
+			Assert.Contains("de.caf\u00e9", News.Server("grouplist").LoadFullGroupListFromLocal().Keys.Cast<string>());
+
+			IOException refused = Assert.Throws<IOException>(() => new NNTPWorker(News.Server("nologon", News.AuthPort)).FullGroupList(server));
+			Assert.StartsWith("480", refused.Message);
 		}
 
 		[Fact]

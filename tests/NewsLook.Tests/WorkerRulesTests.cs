@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using evveno.NewsLook.Worker;
 using Xunit;
@@ -44,6 +45,32 @@ namespace NewsLook.Tests
 		}
 
 		[Fact]
+		public void AnUnreadableDateOrTimeZoneFileStillGivesADate()
+		{
+			NewsMessage m = Parse("From: a@b\r\nSubject: s\r\nMessage-ID: <d2@x>\r\nDate: sometime +0500\r\n", "x\r\n");
+			Assert.InRange(m.DatePosted, DateTime.Now.AddMinutes(-1), DateTime.Now);
+
+			string zones = Path.Combine(Bootstrap.ConfigFolder, "TimeZones.xml");
+			string kept = File.Exists(zones) ? File.ReadAllText(zones) : null;
+			FieldInfo loaded = typeof(TimeConverter).GetField("tzs", BindingFlags.NonPublic | BindingFlags.Static);
+			try
+			{
+				File.WriteAllText(zones, "<timeZones><timeZone");
+				loaded.SetValue(null, null);
+				m = Parse("From: a@b\r\nSubject: s\r\nMessage-ID: <d3@x>\r\nDate: Thu, 10 Dec 2026 14:08:48 GMT\r\n", "x\r\n");
+				Assert.Equal(new DateTime(2026, 12, 10, 14, 8, 48, DateTimeKind.Utc).ToLocalTime(), m.DatePosted);
+			}
+			finally
+			{
+				if (kept != null)
+					File.WriteAllText(zones, kept);
+				else
+					File.Delete(zones);
+				loaded.SetValue(null, null);
+			}
+		}
+
+		[Fact]
 		public void NestedMimePartsGiveTextHtmlAndBase64Attachments()
 		{
 			string b = "----=_NextPart_000_0001", alt = "----=_NextPart_001_0002";   // as Outlook Express nests them
@@ -64,11 +91,12 @@ namespace NewsLook.Tests
 		public void UuencodedBodyBecomesAnAttachmentAndLeavesTheText()
 		{
 			NewsMessage m = Parse("From: a@b\r\nSubject: uu\r\nMessage-ID: <uu@x>\r\n",
-				"See the file\r\n\r\nbegin 644 hello.txt\r\nE2&5L;&\\@=75E;F-O9&5D('=O<FQD+\"!N;W0@,VX@8GET97,A\"@``\r\n`\r\nend\r\n");
+				"See the file\r\n\r\nbegin 644 hello.txt\r\nE2&5L;&\\@=75E;F-O9&5D('=O<FQD+\"!N;W0@,VX@8GET97,A\"@``\r\n`\r\nend\r\nText after the file\r\n");
 			string file = m.Attachments.TrimEnd(';');
 			Assert.Equal("Hello uuencoded world, not 3n bytes!\n", File.ReadAllText(file));
 			Assert.Contains("See the file", m.Text);
 			Assert.DoesNotContain("begin 644", m.Text);
+			Assert.Contains("Text after the file", m.Text);
 		}
 
 		[Fact]
@@ -85,6 +113,7 @@ namespace NewsLook.Tests
 		{
 			NewsMessage m = Parse("From: a@b\r\nSubject: s\r\nMessage-ID: <w@x>\r\n", "a\\b {c}\r\n");
 			Assert.Contains("a\\\\b \\{c\\}", m.RTFBody);
+			Assert.Contains("\\ansicpg1251", Parse("From: a@b\r\nSubject: s\r\nMessage-ID: <w2@x>\r\nContent-Type: text/plain; charset=windows-1251\r\n", "x\r\n").RTFBody);
 
 			NewsGroup group = new NewsGroup("test.alpha") { LastCollected = new DateTime(2026, 12, 10, 15, 4, 5, DateTimeKind.Utc).ToLocalTime() };
 			Assert.Equal("20261210 150405 UTC", group.FormatLastCollection);
@@ -163,6 +192,10 @@ namespace NewsLook.Tests
 
 			sets.Remove(sets["default"]);   // the unassigned groups go to a new default set
 			Assert.Contains(sets["default"].MemberList, cm => cm.ServerName == "setserver" && cm.GroupName == "g2");
+			sets = new CollectionSetCollection();   // a default set saved as "Default" takes the new groups
+			sets.SavedSets = new[] { new CollectionSet { Name = "Default" } };
+			sets.Check(server);
+			Assert.Contains(sets["default"].MemberList, cm => cm.GroupName == "g2");
 			Bootstrap.Servers.Remove("setserver");
 		}
 
