@@ -42,7 +42,15 @@ namespace evveno.NewsLook.Worker
 			nln.Credentials = CredentialCache.DefaultCredentials;
 			nln.Proxy.Credentials = CredentialCache.DefaultCredentials;
 
-			string reply = nln.List(authdata, server.ServerUrl, server.Port);
+			string reply = "";
+			try
+			{
+				reply = nln.List(authdata, server.ServerUrl, server.Port);
+			}
+			finally
+			{
+				nln.Dispose();
+			}
 			
 			SortedList groupList = new SortedList();
 
@@ -139,7 +147,15 @@ namespace evveno.NewsLook.Worker
 			NewsLookNews nln = new NewsLookNews();
             nln.Url = server.ServerUrl;
             string completeText = message.CompleteText + "\r\n" + "." + "\r\n";
-            string result = nln.Post(Bootstrap.NewsLookSystem().Licence, completeText);
+            string result = "";
+            try
+            {
+                result = nln.Post(Bootstrap.NewsLookSystem().Licence, completeText);
+            }
+            finally
+            {
+                nln.Dispose();
+            }
             if (result.IndexOf("240") == 0)
                 return result;
             else
