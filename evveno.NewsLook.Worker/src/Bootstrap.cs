@@ -159,8 +159,7 @@ namespace evveno.NewsLook.Worker
 		{
 			NNTPServer server = Server(serverName);
 			if (server != null)
-				lock (server) // as CollectionThread's SaveBaseServer: the threads of one server save the same file
-					server.SaveGroups();
+				server.SaveGroups();
 		}
 		#endregion
 

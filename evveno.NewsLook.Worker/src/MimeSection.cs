@@ -178,7 +178,6 @@ namespace evveno.NewsLook.Worker
                                 using (System.IO.FileStream fileCreator = new System.IO.FileStream(saveFile, System.IO.FileMode.OpenOrCreate)) {
                                     fileCreator.Write(theBytes, 0, theBytes.Length);
                                     fileCreator.Flush();
-                                    fileCreator.Close();
                                 }
                                 sections.Add(new MimeSection(saveFile, contentTyp));
                             } catch (Exception exc) {
@@ -257,7 +256,6 @@ namespace evveno.NewsLook.Worker
                             using (System.IO.FileStream fileCreator = new System.IO.FileStream(saveFile, System.IO.FileMode.Create)) {
                                 fileCreator.Write(theBytes, 0, theBytes.Length);
                                 fileCreator.Flush();
-                                fileCreator.Close();
                             }
                             sections.Add(new MimeSection(saveFile, "Inline UUEncoded"));
 							sectionText = startBody + endBody;

@@ -478,6 +478,7 @@ namespace evveno.NewsLook.Worker
 						n++;
 					}
 				TextWriter writer = null;
+				lock (this) // the collection threads of one server (thread per group) and the Options window save the same file
 				try
 				{
 					writer = new StreamWriter(groupsPath);
